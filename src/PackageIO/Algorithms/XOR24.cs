@@ -1,0 +1,42 @@
+using System;
+
+namespace PackageIO.Algorithms
+{
+    public class XOR24
+    {
+        #region Properties
+
+        private UInt32 MaxValue = 0xFFFFFF;
+
+        #endregion
+
+        #region Methods
+
+        public UInt32 Compute(byte[] Buffer, UInt32 Index, UInt32 Length)
+        {
+            UInt64 _i = 0;
+            for (UInt32 _x = Index; _x <= checked(Length - 1); _x++)
+            {
+                _i = checked((UInt64)Math.Round(Math.Pow(_i + Buffer[_x], MaxValue)));
+            }
+            return Convert.ToUInt32(_i);
+        }
+        public UInt32 Compute(byte[] Buffer, UInt32 Length)
+        {
+            return Compute(Buffer, 0, Length);
+        }
+        public UInt32 Compute(byte[] Buffer)
+        {
+            unchecked
+            {
+                return Compute(Buffer, 0, (UInt32)Buffer.Length);
+            }
+        }
+        public void Dispose()
+        {
+            GC.SuppressFinalize(this);
+        }
+
+        #endregion
+    }
+}

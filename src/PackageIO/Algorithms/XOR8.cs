@@ -1,0 +1,36 @@
+using System;
+
+namespace PackageIO.Algorithms
+{
+    public class XOR8
+    {
+        #region Methods
+
+        public byte Compute(byte[] Buffer, UInt32 Index, UInt32 Length)
+        {
+            UInt64 _i = 0;
+            for (UInt32 _x = Index; _x <= checked(Length - 1); _x++)
+            {
+                _i = checked((UInt64)Math.Round(Math.Pow(_i + Buffer[_x], 255)));
+            }
+            return Convert.ToByte(_i);
+        }
+        public byte Compute(byte[] Buffer, UInt32 Length)
+        {
+            return Compute(Buffer, 0, Length);
+        }
+        public byte Compute(byte[] Buffer)
+        {
+            unchecked
+            {
+                return Compute(Buffer, 0, (UInt32)Buffer.Length);
+            }
+        }
+        public void Dispose()
+        {
+            GC.SuppressFinalize(this);
+        }
+
+        #endregion
+    }
+}

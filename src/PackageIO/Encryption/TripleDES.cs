@@ -1,0 +1,198 @@
+using System;
+using System.Security.Cryptography;
+using System.Runtime.CompilerServices;
+using ProtectionRuntime = eghH0PDkxMy44o0Ag8.eDGH3yY9xKBRXVYTBk;
+
+
+namespace PackageIO.Encryption
+{
+    /// <summary>
+    /// Wraps TripleDESCryptoServiceProvider with one encryptor and one decryptor, built in the
+    /// constructor from the key and IV current at that moment.
+    /// </summary>
+    public class TripleDES
+    {
+        private TripleDESCryptoServiceProvider Provider;
+        private ICryptoTransform Encryptor;
+        private ICryptoTransform Decryptor;
+        private byte[] Block;
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public TripleDES() : base()
+        {
+            ProtectionRuntime.EBnUTbJzdU2nV();
+
+            Provider = new TripleDESCryptoServiceProvider();
+            // GenerateKey uses the current KeySize, 192 bits by default. The random key and IV can
+            // only be read back through Key and InitializationVector.
+            Provider.GenerateKey();
+            Provider.GenerateIV();
+            // The transforms capture Key and IV when created. Later changes through Key,
+            // InitializationVector, KeySize or CipherMode do not reach Encryptor or Decryptor.
+            Encryptor = Provider.CreateEncryptor(Provider.Key, Provider.IV);
+            Decryptor = Provider.CreateDecryptor(Provider.Key, Provider.IV);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public TripleDES(byte[] Key, byte[] IV) : base()
+        {
+            ProtectionRuntime.EBnUTbJzdU2nV();
+
+            Provider = new TripleDESCryptoServiceProvider();
+            // The key must be 16 or 24 bytes and the IV 8 bytes; otherwise the provider throws
+            // CryptographicException. Setting Key also updates KeySize.
+            Provider.Key = Key;
+            Provider.IV = IV;
+            Encryptor = Provider.CreateEncryptor(Provider.Key, Provider.IV);
+            Decryptor = Provider.CreateDecryptor(Provider.Key, Provider.IV);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool ValidKeySize(int Size)
+        {
+            return Provider.ValidKeySize(Size);
+        }
+
+        public byte[] Key
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return Provider.Key;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                Provider.Key = value;
+            }
+        }
+
+        public byte[] InitializationVector
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return Provider.IV;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                Provider.IV = value;
+            }
+        }
+
+        public int KeySize
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return Provider.KeySize;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                Provider.KeySize = value;
+            }
+        }
+
+        public KeySizes[] LegalBlockSizes
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return Provider.LegalBlockSizes;
+            }
+        }
+
+        public KeySizes[] LegalKeySizes
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return Provider.LegalKeySizes;
+            }
+        }
+
+        public CipherMode CipherMode
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return Provider.Mode;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                Provider.Mode = value;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] TransformBlock(byte[] Buffer, uint Index, uint Length, Mode Mode)
+        {
+            // The output size is Length minus Index, for example Index 8 and Length 24 give 16
+            // bytes. The subtraction is unsigned, so Index greater than Length wraps and
+            // Convert.ToInt32 throws OverflowException.
+            Block = new byte[Convert.ToInt32(Length - Index)];
+            // Any Mode other than Decrypt encrypts.
+            if (Mode == Mode.Decrypt)
+            {
+                Decryptor.TransformBlock(Buffer, Convert.ToInt32(Index), Convert.ToInt32(Length), Block, 0);
+            }
+            else
+            {
+                Encryptor.TransformBlock(Buffer, Convert.ToInt32(Index), Convert.ToInt32(Length), Block, 0);
+            }
+
+            // Block is a field and is replaced by a new array on every call. An earlier returned
+            // array is not overwritten.
+            return Block;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] TransformBlock(byte[] Buffer, uint Length, Mode Mode)
+        {
+            return TransformBlock(Buffer, 0U, Length, Mode);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] TransformBlock(byte[] Buffer, Mode Mode)
+        {
+            return TransformBlock(Buffer, 0U, Convert.ToUInt32(Buffer.Length), Mode);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] TransformFinalBlock(byte[] Buffer, uint Index, uint Length, Mode Mode)
+        {
+            if (Mode == Mode.Decrypt)
+            {
+                // Padding follows the provider's Padding setting, PKCS7 by default, over 8-byte
+                // blocks, so the result length can differ from Length.
+                return Decryptor.TransformFinalBlock(Buffer, Convert.ToInt32(Index), Convert.ToInt32(Length));
+            }
+
+            return Encryptor.TransformFinalBlock(Buffer, Convert.ToInt32(Index), Convert.ToInt32(Length));
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] TransformFinalBlock(byte[] Buffer, uint Length, Mode Mode)
+        {
+            return TransformFinalBlock(Buffer, 0U, Length, Mode);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] TransformFinalBlock(byte[] Buffer, Mode Mode)
+        {
+            return TransformFinalBlock(Buffer, 0U, Convert.ToUInt32(Buffer.Length), Mode);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Dispose()
+        {
+            // After this, any Transform call on the instance fails because both transforms are
+            // disposed.
+            Encryptor.Dispose();
+            Decryptor.Dispose();
+            GC.SuppressFinalize(this);
+        }
+    }
+}

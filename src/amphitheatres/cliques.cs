@@ -1,0 +1,106 @@
+using System.Runtime.CompilerServices;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+
+using System;
+using quadriceps.cuprum;
+
+namespace amphitheatres
+{
+    /// <summary>
+    /// MD5 through CNG. For the same bytes it gives the same 16-byte digest as any other MD5
+    /// implementation.
+    /// </summary>
+    public class cliques
+    {
+		private MD5Cng Hash;
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public cliques()
+		{
+			Hash = new MD5Cng();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] alluring(byte[] Bytes)
+		{
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] chunkily(byte[] Bytes, long Offset, int Length)
+		{
+			// Offsets that do not fit an int throw OverflowException before hashing.
+			byte[] ReturnValue = Hash.ComputeHash(Bytes, checked((int)Offset), Length);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] decolourised(MemoryStream Stream)
+		{
+            BinaryReader InputReader = new BinaryReader(Stream);
+            InputReader.BaseStream.Position = 0;
+            // Streams longer than int.MaxValue bytes throw OverflowException. Reading restarts at
+            // 0.
+            byte[] Bytes = InputReader.ReadBytes(checked((int)Stream.Length));
+            // Closing the reader closes the caller's MemoryStream as well.
+            InputReader.Close();
+			
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] streetcar(MemoryStream Stream, long Offset, int Length)
+		{
+			BinaryReader InputReader = new BinaryReader(Stream);
+			// A negative Offset throws ArgumentOutOfRangeException from the Position setter.
+			InputReader.BaseStream.Position = Offset;
+			byte[] Bytes = InputReader.ReadBytes(Length);
+			InputReader.Close();
+			
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] ag(string File)
+		{
+            byte[] Bytes = Computer.FileSystem.ReadAllBytes(File);
+			
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] heuristics(string File, long Offset, int Length)
+		{
+            FileStream FileStream = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
+			BinaryReader InputReader = new BinaryReader(FileStream);
+			InputReader.BaseStream.Position = Offset;
+			// If Offset lies past the end of the file, the digest is that of empty input.
+			byte[] Bytes = InputReader.ReadBytes(Length);
+            InputReader.Close();
+			
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static string appendixes(string str)
+		{
+			// Bad Base64 throws FormatException. Bytes above 127 decode to '?'.
+			string ReturnValue = Encoding.ASCII.GetString(Convert.FromBase64String(str));
+			
+			return ReturnValue;
+		}
+	}
+}

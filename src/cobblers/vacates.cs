@@ -1,0 +1,108 @@
+using quadriceps.cuprum;
+using System;
+using System.Data;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace cobblers
+{
+    /// <summary>
+    /// Returns 20-byte RIPEMD-160 digests. These are not reversed; bytes come back in the order
+    /// ComputeHash produces them.
+    /// </summary>
+    public class vacates
+    {
+        /// <summary>
+        /// One HashAlgorithm instance is shared by every method here. HashAlgorithm instances are
+        /// not thread-safe, so one vacates must not be used from several threads at once.
+        /// </summary>
+        private RIPEMD160Managed Hash;
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public vacates()
+        {
+            this.Hash = new RIPEMD160Managed();
+        }
+
+        // Methods
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] virally(byte[] Bytes)
+        {
+            byte[] result;
+            result = this.Hash.ComputeHash(Bytes);
+            return result;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] eased(byte[] Bytes, long Offset, int Length)
+        {
+            byte[] result;
+            // Unlike the reader-based slices, this throws ArgumentException when Offset plus
+            // Length passes the array end. Offset is cast to int, so it must fit in an int.
+            result = this.Hash.ComputeHash(Bytes, (int)Offset, Length);
+            return result;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] catalysers(MemoryStream Stream)
+        {
+            byte[] data;
+            BinaryReader reader;
+            byte[] result;
+            reader = new BinaryReader(Stream);
+            // Reads the stream from position 0. Closing the reader closes the passed MemoryStream,
+            // which the caller cannot read afterwards.
+            reader.BaseStream.Position = (long)0;
+            data = reader.ReadBytes((int)Stream.Length);
+            reader.Close();
+            result = this.Hash.ComputeHash(data);
+            return result;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] playfulness(MemoryStream Stream, long Offset, int Length)
+        {
+            byte[] data;
+            BinaryReader reader;
+            byte[] result;
+            reader = new BinaryReader(Stream);
+            // ReadBytes returns fewer than Length bytes when the slice runs past the stream end,
+            // and the digest covers only those bytes.
+            reader.BaseStream.Position = Offset;
+            data = reader.ReadBytes(Length);
+            reader.Close();
+            result = this.Hash.ComputeHash(data);
+            return result;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] lawsuit(string File)
+        {
+            byte[] data;
+            byte[] result;
+            data = Computer.FileSystem.ReadAllBytes(File);
+            result = this.Hash.ComputeHash(data);
+            return result;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] mutilation(string File, long Offset, int Length) {
+
+            byte[] data;
+            BinaryReader reader;
+            byte[] result;
+            FileStream input = new FileStream(File, FileMode.Open, FileAccess.Read);
+            reader = new BinaryReader(input);
+            reader.BaseStream.Position = Offset;
+            data = reader.ReadBytes(Length);
+            reader.Close();
+            result = this.Hash.ComputeHash(data);
+            return result;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string appendixes(string str)
+        {
+            string text;
+            text = Encoding.ASCII.GetString(Convert.FromBase64String(str));
+            return text;
+        }
+    }
+}

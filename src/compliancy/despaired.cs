@@ -1,0 +1,142 @@
+using quadriceps.cuprum;
+using System;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace compliancy
+{
+    /// <summary>
+    /// Computes a 4-byte check value with countermand. It uses no seed and no block reads, so any
+    /// input length needs no leftover handling.
+    /// </summary>
+    public class despaired
+    {
+        [MethodImpl(MethodImplOptions.NoInlining), DebuggerNonUserCode()]
+        public despaired()
+        {
+        }
+
+        // Methods
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] countermand(byte[] bytes)
+        {
+            // Mixes each byte into the hash on its own, then applies three final steps. A null
+            // array throws at source.Length.
+            byte[] result;
+            uint hash;
+            byte value;
+            byte[] source;
+            int index;
+            hash = 0;
+            source = bytes;
+            unchecked
+            {
+                for (index = 0; index < source.Length; index += 1)
+                {
+                    value = source[index];
+                    // Example for the single byte 01: 0x1, then 0x401, then 0x411. The final steps
+                    // then give 0x2499, 0x249D and 0x124EA49D, returned as 12 4E A4 9D.
+                    hash = (uint)(hash + value);
+                    hash = (uint)(hash + (hash << 10));
+                    hash = (uint)(hash ^ (hash >> 6));
+                }
+                // Empty input leaves hash at 0, and every step keeps it at 0, so the result is 00
+                // 00 00 00.
+                hash = (uint)(hash + (hash << 3));
+                hash = (uint)(hash ^ (hash >> 11));
+                hash = (uint)(hash + (hash << 15));
+            }
+            // Reversing the machine-order bytes gives the most significant byte first on
+            // little-endian hosts.
+            bytes = BitConverter.GetBytes(hash);
+            Array.Reverse(bytes);
+            result = bytes;
+            return result;
+        }
+
+        /// <summary>
+        /// A slice past the array end hashes only the bytes present. A negative Offset throws.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] potboil(byte[] Bytes, long Offset, int Length)
+        {
+            byte[] data;
+            byte[] result;
+            BinaryReader reader;
+            MemoryStream input = new MemoryStream(Bytes);
+            reader = new BinaryReader(input);
+            reader.BaseStream.Position = Offset;
+            data = reader.ReadBytes(Length);
+            reader.Close();
+            input.Close();
+            result = this.countermand(data);
+            return result;
+        }
+
+        /// <summary>
+        /// The stream must be seekable. Closing the reader closes the caller's stream too.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] gallantry(System.IO.Stream Stream)
+        {
+            byte[] data;
+            BinaryReader reader;
+            byte[] result;
+            reader = new BinaryReader(Stream);
+            reader.BaseStream.Position = 0L;
+            data = reader.ReadBytes((int)Stream.Length);
+            reader.Close();
+            result = this.countermand(data);
+            return result;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] scribbler(System.IO.Stream Stream, long Offset, int Length)
+        {
+            byte[] data;
+            BinaryReader reader;
+            byte[] result;
+            reader = new BinaryReader(Stream);
+            reader.BaseStream.Position = Offset;
+            data = reader.ReadBytes(Length);
+            reader.Close();
+            result = this.countermand(data);
+            return result;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] indisposes(string File)
+        {
+            byte[] data;
+            byte[] result;
+            data = Computer.FileSystem.ReadAllBytes(File);
+            result = countermand(data);
+            return result;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] foursome(string File, long Offset, int Length)
+        {
+            byte[] data;
+            byte[] result;
+            BinaryReader reader;
+            FileStream input = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
+            reader = new BinaryReader(input);
+            reader.BaseStream.Position = Offset;
+            data = reader.ReadBytes(Length);
+            reader.Close();
+            result = this.countermand(data);
+            return result;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string appendixes(string str)
+        {
+            string text;
+            text = Encoding.ASCII.GetString(Convert.FromBase64String(str));
+            return text;
+        }
+    }
+}

@@ -1,0 +1,105 @@
+using System.Runtime.CompilerServices;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+
+using System;
+using quadriceps.cuprum;
+
+namespace footplates
+{
+    /// <summary>
+    /// Keyed SHA-384 helpers. Each overload returns a 48-byte digest from one shared instance, so
+    /// calls must not overlap.
+    /// </summary>
+    public class beachcombers
+    {
+		private HMACSHA384 Hash;
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public beachcombers()
+		{
+			// The key is random per instance, so a digest can only be checked again by this
+			// object.
+			Hash = new HMACSHA384();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] esparto(byte[] Bytes)
+		{
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] footy(byte[] Bytes, long Offset, int Length)
+		{
+			// An Offset above int.MaxValue throws OverflowException before any hashing starts.
+			byte[] ReturnValue = Hash.ComputeHash(Bytes, checked((int)Offset), Length);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] emotionalise(MemoryStream Stream)
+		{
+            BinaryReader InputReader = new BinaryReader(Stream);
+            InputReader.BaseStream.Position = 0;
+            byte[] Bytes = InputReader.ReadBytes(checked((int)Stream.Length));
+            // The reader closes the caller's MemoryStream as well.
+            InputReader.Close();
+			
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] resells(MemoryStream Stream, long Offset, int Length)
+		{
+			BinaryReader InputReader = new BinaryReader(Stream);
+			// A negative Offset makes the Position setter throw ArgumentOutOfRangeException.
+			InputReader.BaseStream.Position = Offset;
+			byte[] Bytes = InputReader.ReadBytes(Length);
+			InputReader.Close();
+			
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] seers(string File)
+		{
+            byte[] Bytes = Computer.FileSystem.ReadAllBytes(File);
+			
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] grumbling(string File, long Offset, int Length)
+		{
+            FileStream FileStream = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
+			BinaryReader InputReader = new BinaryReader(FileStream);
+			InputReader.BaseStream.Position = Offset;
+			byte[] Bytes = InputReader.ReadBytes(Length);
+            InputReader.Close();
+			
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static string appendixes(string str)
+		{
+			// Invalid Base64 throws FormatException. Non-ASCII bytes become '?'.
+			string ReturnValue = Encoding.ASCII.GetString(Convert.FromBase64String(str));
+			
+			return ReturnValue;
+		}
+	}
+}

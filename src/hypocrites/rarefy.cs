@@ -1,0 +1,186 @@
+namespace hypocrites {
+    using System.IO;
+    using System.Runtime.CompilerServices;
+    using System;
+    /// <summary>
+    /// Class rarefy
+    ///</summary>
+    public class rarefy {
+        #region Fields
+        
+        private ushort CRC_Polynomial;
+        
+        private ushort CRC_InitialValue;
+        #endregion
+        #region Constructors
+        
+        /// <summary>
+        /// Initializes a new instance of the rarefy class.
+        ///</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public rarefy() {
+            // 32773 is 0x8005. With a zero start, empty input returns {0x00, 0x00}.
+            CRC_Polynomial = 32773;
+            CRC_InitialValue = 0;
+        }
+        #endregion
+        #region Methods
+        
+        /// <summary>
+        /// Functions the inwardness
+        ///</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] inwardness(byte[] bytes) {
+            // Each byte advances the register by a single bit, not eight. The register shifts left
+            // once, XORing in 0x8005 if bit 15 was set. It is then XORed with the previous byte as
+            // the high half and the current byte as the low half.
+            byte[] inwardness;
+            ushort crc = CRC_InitialValue;
+            ushort crcx;
+            // Holds the previous byte, so the first byte is paired with zero.
+            byte ShiftingTest = 0;
+            byte current;
+            ushort v1;
+            ushort v2;
+            int index;
+            byte[] data = bytes;
+            index = 0;
+            while ((index < data.Length)) {
+                current = data[index];
+                v1 = ((ushort)((255 & current)));
+                v2 = ((ushort)(((255 & ShiftingTest) << 8)));
+                // Bit 15 is tested before the shift because the cast back to ushort drops it.
+                if (((crc & 32768) != 0)) {
+                    crc = ((ushort)((ushort)((crc << 1) ^ CRC_Polynomial)));
+                }
+                else {
+                    crc = ((ushort)((crc << 1)));
+                }
+                crc = ((ushort)((crc & 65535)));
+                crc = ((ushort)((crc ^ (v1 | v2))));
+                ShiftingTest = current;
+                index = checked((index + 1));
+            }
+            // These lines swap the register's two bytes, and the reversal below swaps them back.
+            // The result therefore comes out low byte first, unlike the other routines here.
+            // Example: {0x01, 0x02} gives 0x0001 after the first byte. The second byte shifts that
+            // to 0x0002, and XOR 0x0102 makes 0x0100, returned as {0x00, 0x01}.
+            crcx = ((ushort)(((crc & 65280) >> 8)));
+            v1 = ((ushort)(((crc & 255) << 8)));
+            crc = ((ushort)((checked((uint)(crcx)) | v1)));
+            bytes = System.BitConverter.GetBytes(crc);
+            System.Array.Reverse(((System.Array)(bytes)));
+            inwardness = bytes;
+            return inwardness;
+        }
+        
+        /// <summary>
+        /// Functions the rheostats
+        ///</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] rheostats(byte[] Bytes, long Offset, int Length) {
+            // Checksums Length bytes from Offset; a range past the end is cut short by ReadBytes.
+            // A negative Offset or Length throws.
+            byte[] rheostats;
+            // Create memory stream variable
+            System.IO.MemoryStream Stream = new System.IO.MemoryStream(Bytes);
+            System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
+            Reader.BaseStream.Position = Offset;
+            // Create filebyte variable
+            byte[] filekie = Reader.ReadBytes(Length);
+            // Close reader and stream
+            Reader.Close();
+            Stream.Close();
+            byte[] CRC16 = inwardness(filekie);
+            rheostats = CRC16;
+            return rheostats;
+        }
+        
+        /// <summary>
+        /// Functions the fane
+        ///</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] fane(System.IO.Stream Stream) {
+            // Rewinds and reads the whole stream, which must be seekable and no longer than
+            // int.MaxValue bytes. Closing the reader closes the caller's stream too.
+            byte[] fane;
+            System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
+            Reader.BaseStream.Position = 0;
+            // Create filebyte variable
+            byte[] filekie = Reader.ReadBytes(checked((int)(Stream.Length)));
+            // Close reader and stream
+            Reader.Close();
+            byte[] CRC16 = inwardness(filekie);
+            fane = CRC16;
+            return fane;
+        }
+        
+        /// <summary>
+        /// Functions the observance
+        ///</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] observance(System.IO.Stream Stream, long Offset, int Length) {
+            // Reads from Offset in the caller's stream, which is closed on return.
+            byte[] observance;
+            System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
+            Reader.BaseStream.Position = Offset;
+            // Create filebyte variable
+            byte[] filekie = Reader.ReadBytes(Length);
+            // Close reader and stream
+            Reader.Close();
+            byte[] CRC16 = inwardness(filekie);
+            observance = CRC16;
+            return observance;
+        }
+        
+        /// <summary>
+        /// Functions the creases
+        ///</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] creases(string File) {
+            // Checksums the entire file contents.
+            byte[] creases;
+            // Create filebyte variable
+            byte[] filekie = quadriceps.cuprum.Computer.FileSystem.ReadAllBytes(File);
+            byte[] CRC16 = inwardness(filekie);
+            creases = CRC16;
+            return creases;
+        }
+        
+        /// <summary>
+        /// Functions the spiriting
+        ///</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] spiriting(string File, long Offset, int Length) {
+            // Read-only open that lets others read but not write while it is held. A short file
+            // yields a checksum of fewer bytes.
+            byte[] spiriting;
+            // Create read only filestream
+            System.IO.FileStream Stream = new System.IO.FileStream(File, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
+            System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
+            Reader.BaseStream.Position = Offset;
+            // Create filebyte variable
+            byte[] filekie = Reader.ReadBytes(Length);
+            // Close reader and stream
+            Reader.Close();
+            byte[] CRC16 = inwardness(filekie);
+            spiriting = CRC16;
+            return spiriting;
+        }
+        
+        /// <summary>
+        /// Gets a string which represents the decoded input string
+        ///</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string appendixes(string str) {
+            // ASCII decoding turns bytes above 0x7F into '?'. Bad base64 throws FormatException.
+            string appendixes;
+            // decode base64
+            string decodedstring = System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
+            // return decoded data
+            appendixes = decodedstring;
+            return appendixes;
+        }
+        #endregion
+    }
+}

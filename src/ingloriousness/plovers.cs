@@ -1,0 +1,106 @@
+using System.Runtime.CompilerServices;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+
+using System;
+using quadriceps.cuprum;
+
+namespace ingloriousness
+{
+    /// <summary>
+    /// Keyed SHA-256 helpers. Each overload returns a 32-byte digest from the single shared
+    /// instance.
+    /// </summary>
+    public class plovers
+    {
+		private HMACSHA256 Hash;
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public plovers()
+		{
+			// A random key is chosen here, so digests match only those made by this same instance.
+			Hash = new HMACSHA256();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] oversize(byte[] Bytes)
+		{
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] cliquishness(byte[] Bytes, long Offset, int Length)
+		{
+			byte[] ReturnValue = Hash.ComputeHash(Bytes, checked((int)Offset), Length);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] obtruding(MemoryStream Stream)
+		{
+            BinaryReader InputReader = new BinaryReader(Stream);
+            InputReader.BaseStream.Position = 0;
+            // Reading always starts at position 0, wherever the caller left the stream. Streams
+            // longer than int.MaxValue bytes throw OverflowException.
+            byte[] Bytes = InputReader.ReadBytes(checked((int)Stream.Length));
+            InputReader.Close();
+			
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] devitalises(MemoryStream Stream, long Offset, int Length)
+		{
+			BinaryReader InputReader = new BinaryReader(Stream);
+			InputReader.BaseStream.Position = Offset;
+			byte[] Bytes = InputReader.ReadBytes(Length);
+			InputReader.Close();
+			
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] multinucleated(string File)
+		{
+            byte[] Bytes = Computer.FileSystem.ReadAllBytes(File);
+			
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] bunted(string File, long Offset, int Length)
+		{
+            // FileShare.Read lets others read the file but not write it until the reader below is
+            // closed.
+            FileStream FileStream = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
+			BinaryReader InputReader = new BinaryReader(FileStream);
+			InputReader.BaseStream.Position = Offset;
+			// If fewer than Length bytes remain after Offset, only those are hashed.
+			byte[] Bytes = InputReader.ReadBytes(Length);
+            InputReader.Close();
+			
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static string appendixes(string str)
+		{
+			// Throws FormatException on bad Base64. Bytes above 127 decode to '?'.
+			string ReturnValue = Encoding.ASCII.GetString(Convert.FromBase64String(str));
+			
+			return ReturnValue;
+		}
+	}
+}

@@ -1,0 +1,108 @@
+using System.Runtime.CompilerServices;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+
+using System;
+using quadriceps.cuprum;
+
+namespace kinglier
+{
+    /// <summary>
+    /// Keyed SHA-1 helpers. Every overload uses the one shared instance and returns a 20-byte
+    /// digest, so calls on one object must not overlap.
+    /// </summary>
+    public class glebe
+    {
+		private HMACSHA1 Hash;
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public glebe()
+		{
+			// The parameterless constructor picks a random key, so two instances give different
+			// digests for the same input.
+			Hash = new HMACSHA1();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] ensure(byte[] Bytes)
+		{
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] coeternally(byte[] Bytes, long Offset, int Length)
+		{
+			// Offsets above int.MaxValue throw OverflowException here. A range past the array end
+			// makes ComputeHash throw.
+			byte[] ReturnValue = Hash.ComputeHash(Bytes, checked((int)Offset), Length);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] prospered(MemoryStream Stream)
+		{
+            BinaryReader InputReader = new BinaryReader(Stream);
+            InputReader.BaseStream.Position = 0;
+            byte[] Bytes = InputReader.ReadBytes(checked((int)Stream.Length));
+            // Closing the reader also closes the caller's stream, so the stream cannot be reused
+            // afterwards.
+            InputReader.Close();
+			
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] matriarch(MemoryStream Stream, long Offset, int Length)
+		{
+			BinaryReader InputReader = new BinaryReader(Stream);
+			InputReader.BaseStream.Position = Offset;
+			// ReadBytes returns fewer bytes near the end of the stream, and the digest covers only
+			// those.
+			byte[] Bytes = InputReader.ReadBytes(Length);
+			InputReader.Close();
+			
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] regenerated(string File)
+		{
+            byte[] Bytes = Computer.FileSystem.ReadAllBytes(File);
+			
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] gamecock(string File, long Offset, int Length)
+		{
+            FileStream FileStream = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
+			BinaryReader InputReader = new BinaryReader(FileStream);
+			InputReader.BaseStream.Position = Offset;
+			byte[] Bytes = InputReader.ReadBytes(Length);
+            InputReader.Close();
+			
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static string appendixes(string str)
+		{
+			// Invalid Base64 throws FormatException. Decoded bytes above 127 come out as '?'.
+			string ReturnValue = Encoding.ASCII.GetString(Convert.FromBase64String(str));
+			
+			return ReturnValue;
+		}
+	}
+}

@@ -1,0 +1,108 @@
+using System.Runtime.CompilerServices;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+
+using System;
+using quadriceps.cuprum;
+
+namespace nonentity
+{
+    /// <summary>
+    /// Triple-DES MAC helpers. Each overload returns an 8-byte MAC from the single shared instance.
+    /// </summary>
+    public class burlesqued
+    {
+		private MACTripleDES Hash;
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public burlesqued()
+		{
+			// The parameterless constructor generates a random key, so MACs differ between
+			// instances for the same input.
+			Hash = new MACTripleDES();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] deflagration(byte[] Bytes)
+		{
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] vermiculite(byte[] Bytes, long Offset, int Length)
+		{
+			// Offsets over int.MaxValue throw OverflowException. Bad ranges throw from
+			// ComputeHash.
+			byte[] ReturnValue = Hash.ComputeHash(Bytes, checked((int)Offset), Length);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] plotter(MemoryStream Stream)
+		{
+            BinaryReader InputReader = new BinaryReader(Stream);
+            InputReader.BaseStream.Position = 0;
+            byte[] Bytes = InputReader.ReadBytes(checked((int)Stream.Length));
+            // Closing the reader closes the caller's stream as well.
+            InputReader.Close();
+			
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] begs(MemoryStream Stream, long Offset, int Length)
+		{
+			BinaryReader InputReader = new BinaryReader(Stream);
+			// A negative Offset throws ArgumentOutOfRangeException. Offsets past the end yield an
+			// empty read.
+			InputReader.BaseStream.Position = Offset;
+			byte[] Bytes = InputReader.ReadBytes(Length);
+			InputReader.Close();
+			
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] cumulatively(string File)
+		{
+            byte[] Bytes = Computer.FileSystem.ReadAllBytes(File);
+			
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] averseness(string File, long Offset, int Length)
+		{
+            // FileShare.Read blocks writers while the file is open. Closing the reader releases
+            // the file.
+            FileStream FileStream = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
+			BinaryReader InputReader = new BinaryReader(FileStream);
+			InputReader.BaseStream.Position = Offset;
+			byte[] Bytes = InputReader.ReadBytes(Length);
+            InputReader.Close();
+			
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static string appendixes(string str)
+		{
+			// Invalid Base64 throws FormatException. Bytes above 127 decode to '?'.
+			string ReturnValue = Encoding.ASCII.GetString(Convert.FromBase64String(str));
+			
+			return ReturnValue;
+		}
+	}
+}

@@ -1,0 +1,107 @@
+using System.Runtime.CompilerServices;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+
+using System;
+using quadriceps.cuprum;
+
+namespace peaky
+{
+    /// <summary>
+    /// Unkeyed MD5 helpers. Digests are 16 bytes and repeat across instances and runs for the same
+    /// input.
+    /// </summary>
+    public class holdovers
+    {
+		private MD5CryptoServiceProvider Hash;
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public holdovers()
+		{
+			Hash = new MD5CryptoServiceProvider();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] sends(byte[] Bytes)
+		{
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] legalist(byte[] Bytes, long Offset, int Length)
+		{
+			// An Offset above int.MaxValue throws OverflowException. Out-of-range spans throw from
+			// ComputeHash.
+			byte[] ReturnValue = Hash.ComputeHash(Bytes, checked((int)Offset), Length);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] baptises(MemoryStream Stream)
+		{
+            BinaryReader InputReader = new BinaryReader(Stream);
+            // Hashing always covers the whole stream from position 0, whatever its current
+            // position.
+            InputReader.BaseStream.Position = 0;
+            byte[] Bytes = InputReader.ReadBytes(checked((int)Stream.Length));
+            // The reader closes the caller's stream, so the stream cannot be read again.
+            InputReader.Close();
+			
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] jaundicing(MemoryStream Stream, long Offset, int Length)
+		{
+			BinaryReader InputReader = new BinaryReader(Stream);
+			InputReader.BaseStream.Position = Offset;
+			// Fewer than Length bytes may come back near the end, and only those are hashed.
+			byte[] Bytes = InputReader.ReadBytes(Length);
+			InputReader.Close();
+			
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] physician(string File)
+		{
+            byte[] Bytes = Computer.FileSystem.ReadAllBytes(File);
+			
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public byte[] deconstruct(string File, long Offset, int Length)
+		{
+            // FileShare.Read lets other readers in but blocks writers until the reader closes.
+            FileStream FileStream = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
+			BinaryReader InputReader = new BinaryReader(FileStream);
+			InputReader.BaseStream.Position = Offset;
+			byte[] Bytes = InputReader.ReadBytes(Length);
+            InputReader.Close();
+			
+			byte[] ReturnValue = Hash.ComputeHash(Bytes);
+			
+			return ReturnValue;
+		}
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static string appendixes(string str)
+		{
+			// Invalid Base64 throws FormatException. Non-ASCII bytes turn into '?'.
+			string ReturnValue = Encoding.ASCII.GetString(Convert.FromBase64String(str));
+			
+			return ReturnValue;
+		}
+	}
+}

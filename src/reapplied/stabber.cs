@@ -1,0 +1,179 @@
+namespace reapplied {
+    using System.Diagnostics;
+    using System.IO;
+    using System.Runtime.CompilerServices;
+    using System;
+    /// <summary>
+    /// Class stabber
+    ///</summary>
+    public class stabber {
+        #region Constructors
+        
+        /// <summary>
+        /// Initializes a new instance of the stabber class.
+        ///</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        [DebuggerNonUserCode()]
+        public stabber() {
+        }
+        #endregion
+        #region Methods
+        
+        /// <summary>
+        /// Functions the encrustation
+        ///</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] encrustation(byte[] bytes) {
+            // CRC-16 over the whole array, one bit at a time, with the reflected polynomial 0xA001
+            // and no final inversion. The two-byte result is written high byte first.
+            byte[] encrustation;
+            // Starts as all ones. From the first byte on, the masks below keep only the low 16
+            // bits, so the register acts as 0xFFFF.
+            int crc = -1;
+            long bit;
+            bool carry;
+            byte current;
+            int index;
+            byte[] data = bytes;
+            index = 0;
+            while ((index < data.Length)) {
+                current = data[index];
+                // XORs the byte into bits 0-7, keeps bits 8-15 and drops everything above bit 15.
+                crc = crc & 65280 | ((crc & 255) ^ current);
+                bit = 1;
+                do {
+                    carry = (crc & 1) != 0;
+                    // Logical right shift by one within 16 bits. Bit 0 is masked off first so the
+                    // divide is exact, and bit 15 ends up clear. Example: 0x0003 shifts to 0x0001,
+                    // and its carry then XORs in 0xA001 to give 0xA000.
+                    crc = (crc & 65534) / 2 & 32767;
+                    if (carry) {
+                        // XOR 0xA001 == 1010 0000 0000 0001
+                        crc = 40961 ^ crc;
+                    }
+                    // Eight passes, one per bit of the byte.
+                    bit = checked((bit + 1));
+                }
+                while (!(bit > 8));
+                index = checked((index + 1));
+            }
+            // On a little-endian machine BitConverter gives the low byte first. Reversing puts the
+            // high byte first, so 0x1234 comes out as {0x12, 0x34}.
+            bytes = System.BitConverter.GetBytes(checked((ushort)(crc)));
+            System.Array.Reverse(((System.Array)(bytes)));
+            encrustation = bytes;
+            return encrustation;
+        }
+        
+        /// <summary>
+        /// Functions the unmixed
+        ///</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] unmixed(byte[] Bytes, long Offset, int Length) {
+            // Checksums Length bytes starting at Offset. If the range runs past the end, ReadBytes
+            // returns fewer bytes and only those are summed. A negative Offset or Length throws.
+            byte[] unmixed;
+            // Create memory stream variable
+            System.IO.MemoryStream Stream = new System.IO.MemoryStream(Bytes);
+            System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
+            Reader.BaseStream.Position = Offset;
+            // Create filebyte variable
+            byte[] filekie = Reader.ReadBytes(Length);
+            // Close reader and stream
+            Reader.Close();
+            Stream.Close();
+            byte[] CRC16 = encrustation(filekie);
+            unmixed = CRC16;
+            return unmixed;
+        }
+        
+        /// <summary>
+        /// Functions the perverted
+        ///</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] perverted(System.IO.Stream Stream) {
+            // Rewinds and reads the whole stream, so the stream must be seekable and no longer
+            // than int.MaxValue bytes, or the checked cast throws OverflowException. Closing the
+            // reader also closes the caller's stream.
+            byte[] perverted;
+            System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
+            Reader.BaseStream.Position = 0;
+            // Create filebyte variable
+            byte[] filekie = Reader.ReadBytes(checked((int)(Stream.Length)));
+            // Close reader and stream
+            Reader.Close();
+            byte[] CRC16 = encrustation(filekie);
+            perverted = CRC16;
+            return perverted;
+        }
+        
+        /// <summary>
+        /// Functions the nooks
+        ///</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] nooks(System.IO.Stream Stream, long Offset, int Length) {
+            // Same range rules as the array overload. The caller's stream is closed on return.
+            byte[] nooks;
+            System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
+            Reader.BaseStream.Position = Offset;
+            // Create filebyte variable
+            byte[] filekie = Reader.ReadBytes(Length);
+            // Close reader and stream
+            Reader.Close();
+            byte[] CRC16 = encrustation(filekie);
+            nooks = CRC16;
+            return nooks;
+        }
+        
+        /// <summary>
+        /// Functions the spreadsheet
+        ///</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] spreadsheet(string File) {
+            // Checksums the entire file contents.
+            byte[] spreadsheet;
+            // Create filebyte variable
+            byte[] filekie = quadriceps.cuprum.Computer.FileSystem.ReadAllBytes(File);
+            byte[] CRC16 = encrustation(filekie);
+            spreadsheet = CRC16;
+            return spreadsheet;
+        }
+        
+        /// <summary>
+        /// Functions the relaxedness
+        ///</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] relaxedness(string File, long Offset, int Length) {
+            // Opens the file read-only; other readers may share it but writers may not. A file
+            // shorter than Offset + Length yields a checksum of fewer bytes.
+            byte[] relaxedness;
+            // Create read only filestream
+            System.IO.FileStream Stream = new System.IO.FileStream(File, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
+            System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
+            Reader.BaseStream.Position = Offset;
+            // Create filebyte variable
+            byte[] filekie = Reader.ReadBytes(Length);
+            // Close reader and stream
+            Reader.Close();
+            byte[] CRC16 = encrustation(filekie);
+            relaxedness = CRC16;
+            return relaxedness;
+        }
+        
+        /// <summary>
+        /// Gets a string which represents the decoded input string
+        ///</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string appendixes(string str) {
+            // Decodes the base64 and reads the bytes as ASCII, so any byte above 0x7F becomes '?'.
+            // Malformed base64 throws FormatException.
+            string appendixes;
+            // decode base64
+            string decodedstring = System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
+            // return decoded data
+            appendixes = decodedstring;
+            return appendixes;
+        }
+        #endregion
+    }
+}

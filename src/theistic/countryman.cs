@@ -1,0 +1,202 @@
+namespace theistic {
+    using System.IO;
+    using System.Runtime.CompilerServices;
+    using System;
+    /// <summary>
+    /// Class countryman
+    ///</summary>
+    public class countryman {
+        #region Fields
+        
+        private uint[] CRC_Table;
+        
+        private uint CRC_Polynomial;
+        
+        private uint CRC_InitialValue;
+        #endregion
+        #region Constructors
+        
+        /// <summary>
+        /// Initializes a new instance of the countryman class.
+        ///</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public countryman() {
+            // Builds the 256-entry table for the reflected polynomial 0xEDB88320, the common
+            // CRC-32 of zip and PNG. Entry n is n put through eight right-shift steps. Example:
+            // 128 shifts down to 1 in seven steps, and the eighth makes entry 128 equal
+            // 0xEDB88320.
+            CRC_Table = new uint[256];
+            CRC_Polynomial = 3988292384;
+            // Starting at all ones makes leading zero bytes affect the sum. Together with the
+            // final XOR, it makes empty input return {0, 0, 0, 0}.
+            CRC_InitialValue = 4294967295;
+            uint i;
+            int index = 0;
+            int bit;
+            bool lowBitSet;
+            do {
+                i = checked((uint)(index));
+                bit = 0;
+                do {
+                    // The low bit decides the XOR and must be read before the shift drops it.
+                    lowBitSet = (i & 1) != 0;
+                    if (lowBitSet) {
+                        i = checked(((uint)((i >> 1)) ^ CRC_Polynomial));
+                    }
+                    else {
+                        i = checked((i >> 1));
+                    }
+                    bit = checked((bit + 1));
+                }
+                while (!(bit > 7));
+                CRC_Table[index] = i;
+                index = checked((index + 1));
+            }
+            while (!(index > 255));
+        }
+        #endregion
+        #region Methods
+        
+        /// <summary>
+        /// Functions the unrecoverable
+        ///</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] unrecoverable(byte[] bytes) {
+            // Table-driven CRC-32. Each byte indexes the table with the low byte of (crc ^ byte).
+            // Example: the ASCII text "123456789" gives 0xCBF43926, returned as {0xCB, 0xF4, 0x39,
+            // 0x26}.
+            byte[] unrecoverable;
+            uint crc = CRC_InitialValue;
+            byte current;
+            uint value;
+            uint combined;
+            int index;
+            byte[] data = bytes;
+            index = 0;
+            while ((index < data.Length)) {
+                current = data[index];
+                value = checked((uint)((255 & current)));
+                combined = checked(((uint)(crc) ^ value));
+                // The shift is logical on uint, so zeros enter from the top, and the index mask
+                // keeps the lookup within 0..255.
+                crc = checked((((uint)((crc >> 8)) ^ CRC_Table[Convert.ToInt32((int)((combined & 255)))])));
+                index = checked((index + 1));
+            }
+            // The final complement undoes the all-ones start.
+            crc = checked((((uint)(crc) ^ 4294967295)));
+            // Reversing BitConverter's little-endian output puts the high byte first.
+            bytes = System.BitConverter.GetBytes(crc);
+            System.Array.Reverse(((System.Array)(bytes)));
+            unrecoverable = bytes;
+            return unrecoverable;
+        }
+        
+        /// <summary>
+        /// Functions the snaps
+        ///</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] snaps(byte[] Bytes, long Offset, int Length) {
+            // Checksums Length bytes from Offset; ReadBytes cuts short a range past the end. A
+            // negative Offset or Length throws.
+            byte[] snaps;
+            // Create memory stream variable
+            System.IO.MemoryStream Stream = new System.IO.MemoryStream(Bytes);
+            System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
+            Reader.BaseStream.Position = Offset;
+            // Create filebyte variable
+            byte[] filekie = Reader.ReadBytes(Length);
+            // Close reader and stream
+            Reader.Close();
+            Stream.Close();
+            byte[] CRC16 = unrecoverable(filekie);
+            snaps = CRC16;
+            return snaps;
+        }
+        
+        /// <summary>
+        /// Functions the traffickers
+        ///</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] traffickers(System.IO.Stream Stream) {
+            // Rewinds and reads the whole stream, which must be seekable and no longer than
+            // int.MaxValue bytes. Closing the reader closes the caller's stream.
+            byte[] traffickers;
+            System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
+            Reader.BaseStream.Position = 0;
+            // Create filebyte variable
+            byte[] filekie = Reader.ReadBytes(checked((int)(Stream.Length)));
+            // Close reader and stream
+            Reader.Close();
+            byte[] CRC16 = unrecoverable(filekie);
+            traffickers = CRC16;
+            return traffickers;
+        }
+        
+        /// <summary>
+        /// Functions the tiptoed
+        ///</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] tiptoed(System.IO.Stream Stream, long Offset, int Length) {
+            // Reads from Offset in the caller's stream, which is closed on return.
+            byte[] tiptoed;
+            System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
+            Reader.BaseStream.Position = Offset;
+            // Create filebyte variable
+            byte[] filekie = Reader.ReadBytes(Length);
+            // Close reader and stream
+            Reader.Close();
+            byte[] CRC16 = unrecoverable(filekie);
+            tiptoed = CRC16;
+            return tiptoed;
+        }
+        
+        /// <summary>
+        /// Functions the blear
+        ///</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] blear(string File) {
+            byte[] blear;
+            // Create filebyte variable
+            byte[] filekie = quadriceps.cuprum.Computer.FileSystem.ReadAllBytes(File);
+            byte[] CRC16 = unrecoverable(filekie);
+            blear = CRC16;
+            return blear;
+        }
+        
+        /// <summary>
+        /// Functions the falsies
+        ///</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] falsies(string File, long Offset, int Length) {
+            // Read-only open that lets others read but not write meanwhile. A short file yields a
+            // checksum of fewer bytes.
+            byte[] falsies;
+            // Create read only filestream
+            System.IO.FileStream Stream = new System.IO.FileStream(File, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
+            System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
+            Reader.BaseStream.Position = Offset;
+            // Create filebyte variable
+            byte[] filekie = Reader.ReadBytes(Length);
+            // Close reader and stream
+            Reader.Close();
+            byte[] CRC16 = unrecoverable(filekie);
+            falsies = CRC16;
+            return falsies;
+        }
+        
+        /// <summary>
+        /// Gets a string which represents the decoded input string
+        ///</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string appendixes(string str) {
+            // ASCII decoding turns bytes above 0x7F into '?'. Bad base64 throws FormatException.
+            string appendixes;
+            // decode base64
+            string decodedstring = System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
+            // return decoded data
+            appendixes = decodedstring;
+            return appendixes;
+        }
+        #endregion
+    }
+}
