@@ -10,7 +10,7 @@ namespace Mpeg2Crc
     /// entry equals what the Crc32Bzip2 constructor builds for polynomial 79764919, each result
     /// here is the bitwise complement of Crc32Bzip2's for the same bytes.
     /// </summary>
-    public class Crc32Mpeg2
+    public partial class Crc32Mpeg2
     {
         private uint[] crctab;
 

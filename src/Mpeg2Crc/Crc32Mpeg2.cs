@@ -13,29 +13,9 @@ namespace Mpeg2Crc
 	/// Uses the same left-shifting table as the other 32-bit checksum and returns four bytes, most
 	/// significant first.
 	/// </summary>
-	public class Crc32Mpeg2
+	public partial class Crc32Mpeg2
 	{
 		
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		public Crc32Mpeg2()
-		{
-			crctab = new uint[256];
-			
-			for (uint i = 0; i < 256; i++)
-			{
-				uint entry = i << 24;
-				
-				for (int bit = 0; bit < 8; bit++)
-				{
-					entry = (entry & 0x80000000u) != 0 ? (entry << 1) ^ Polynomial : entry << 1;
-				}
-				
-				crctab[i] = entry;
-			}
-		}
-		
-		private const uint Polynomial = 0x04C11DB7u;
-		private uint[] crctab;
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] Compute(byte[] bytes)
@@ -143,14 +123,6 @@ namespace Mpeg2Crc
 		
 		
 		
-		//Decode
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string DecodeBase64(string str)
-		{
-			string result = Encoding.ASCII.GetString(Convert.FromBase64String(str));
-			
-			return result;
-		}
 
 	}
 }

@@ -562,7 +562,7 @@ namespace Rennetix.IOPackage
         {
             try
             {
-                return Functions.ByteArrayToUInt40(this.ReadBytes(7, isBigEndian));
+                return Functions.ByteArrayToUInt56(this.ReadBytes(7, isBigEndian));
             }
             catch (Exception exception)
             {
@@ -1161,7 +1161,7 @@ namespace Rennetix.IOPackage
             try
             {
                 // Peeks 7 bytes, the same count ReadUInt56 takes.
-                return Functions.ByteArrayToUInt40(this.PeekBytes(7, isBigEndian));
+                return Functions.ByteArrayToUInt56(this.PeekBytes(7, isBigEndian));
             }
             catch (Exception exception)
             {
