@@ -302,7 +302,7 @@ namespace Rennetix.GPDPackage
 
         public bool ExtractEntryData(int EntryIndex, string Filepath)
         {
-            if(EntryIndex > ArchievementsList.Count)
+            if(EntryIndex > EntryList.Count)
             {
                 return false;
             }
@@ -735,7 +735,7 @@ namespace Rennetix.GPDPackage
                         uint Imageid = ToUint32(br.ReadBytes(4), true);
                         int gamerscore = ToInt32(br.ReadBytes(4), true);
                         uint Flags = ToUint32(br.ReadBytes(4), true);
-                        long unix = (int)ToUint64(br.ReadBytes(8), true);
+                        long unix = (long)ToUint64(br.ReadBytes(8), true);
                         int xxxx;
                         xxxx = 0;
                         long yf = br.BaseStream.Position;
@@ -1025,7 +1025,7 @@ namespace Rennetix.GPDPackage
                     }
                     else
                     {
-                        bw.Write(Encoding.ASCII.GetBytes(_gameInfo.ID));
+                        bw.Write(UInt32ToBytes(Convert.ToUInt32(_gameInfo.ID, 16), true));
 
                         bw.Write(UInt32ToBytes(_gameInfo.ArgievementsCount, true));
                         bw.Write(UInt32ToBytes(_gameInfo.ArgievementsUnlocked, true));
@@ -1035,6 +1035,7 @@ namespace Rennetix.GPDPackage
                         bw.Write(UInt32ToBytes(_gameInfo.Unknown2, true));
                         bw.Write(UInt64ToBytes(_gameInfo.LastPlayed, true));
                         bw.Write(Encoding.BigEndianUnicode.GetBytes(_gameInfo.TitleName));
+                        bw.Write(new byte[2]);
                     }
                 }
                 else if(DataList._EntryList[EntryIndex].XNameSpace == 5)
