@@ -40,12 +40,13 @@ namespace PackageIO.Compression
 
             Stream Sr = new MemoryStream(Buffer);
             Stream Ms = new MemoryStream();
+            MemoryStream Out = new MemoryStream();
 
             // Any Mode value other than Compress selects decompression.
             if (Mode == Mode.Compress)
             {
-                // leaveOpen is true, so closing the DeflateStream leaves Ms open.
-                this.Stream = new DeflateStream(Ms, CompressionMode.Compress, true);
+                // leaveOpen is true, so closing the DeflateStream leaves Out open.
+                this.Stream = new DeflateStream(Out, CompressionMode.Compress, true);
             }
             else
             {
@@ -66,13 +67,17 @@ namespace PackageIO.Compression
             Sr.Close();
             Sr.Dispose();
 
-            // This size equals Ms.Length, so 10 bytes in Ms gives a 10-byte array.
-            Buffer = new byte[(int)(Ms.Length - 1L) + 1];
-            Ms.Read(Buffer, 0, Buffer.Length);
-            Ms.Close();
+            Ms.Position = 0;
+            if (Mode == Mode.Compress)
+                Ms.CopyTo(this.Stream);
+            else
+                this.Stream.CopyTo(Out);
 
+            // Closing the compressor writes its last block into Out.
             this.Stream.Close();
             this.Stream.Dispose();
+            Buffer = Out.ToArray();
+            Ms.Close();
 
             return Buffer;
         }

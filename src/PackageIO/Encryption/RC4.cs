@@ -59,7 +59,7 @@ namespace PackageIO.Encryption
                 Buffer1[Random] = Temporary;
             }
 
-            Code = Random;
+            Code = Random = 0;
 
             for (r = 0; r <= Buffer.Length - 1; r++)
             {
