@@ -1270,6 +1270,13 @@ namespace Rennetix.IOPackage
         }
 
         // Properties code
+        /// <summary>
+        /// The stream the reads use, for RWStream's writes.
+        /// </summary>
+        protected Stream BaseStream
+        {
+            get { return this._fStream; }
+        }
         public bool Accessed
         {
             // True from construction until Close; Dispose alone does not clear it.
