@@ -8,7 +8,7 @@ namespace interwoven
     /// <summary>
     /// A colour with a display name plus a ready-made Pen and Brush for drawing it.
     /// </summary>
-    internal class NamedColor
+    public class sturdy
     {
         private string _Name;
         private Color _Value;
@@ -80,7 +80,7 @@ namespace interwoven
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public NamedColor(string name, Color value) : base()
+        public sturdy(string name, Color value) : base()
         {
             _Name = name;
             _Value = value;

@@ -497,7 +497,7 @@ namespace playfulness
 				int num2;
 				do
 				{
-					base.Opacity = (double)num / 90.0;
+					base.Opacity = (double)num / 100.0;
 					Refresh();
 					Thread.Sleep(50);
 					num += 10;
@@ -518,7 +518,7 @@ namespace playfulness
 				int num2;
 				do
 				{
-					base.Opacity = (double)num / 90.0;
+					base.Opacity = (double)num / 100.0;
 					Thread.Sleep(50);
 					num += -10;
 					num2 = num;
