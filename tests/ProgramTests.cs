@@ -10,6 +10,9 @@ using System.Windows.Forms;
 using playfulness;
 using Xunit;
 
+// WinForms and GDI+ under Mono crash when two test classes drive windows at once: run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     /// <summary>
