@@ -12,9 +12,7 @@ namespace Tests
     /// <summary>
     /// The checksum and hash classes: each one's check value for "123456789", and that its range,
     /// stream, stream range, file and file range overloads hash exactly the same bytes. Left out
-    /// while they fail on good input: the Murmur classes (congealed, photometer, isochronously,
-    /// repository) and queerly.SuperFastHash give wrong values, interbrain.Checksum32 throws once
-    /// the sum passes 32 bits and reapplied.stabber throws on empty input.
+    /// while it fails on good input: reapplied.stabber throws on empty input.
     /// </summary>
     public class ChecksumTests
     {
@@ -41,6 +39,13 @@ namespace Tests
             Func<MemoryStream, long, int, byte[]> sr, Func<string, byte[]> f, Func<string, long, int, byte[]> fr) =>
             new Job { Name = b.Method.DeclaringType.FullName + "." + b.Method.Name, Expected = () => Hex(hex),
                 Bytes = b, Range = r, Stream = s, StreamRange = sr, File = f, FileRange = fr };
+
+        // The classes whose hash method takes an optional seed.
+        private static Job Seeded(string name, Job job)
+        {
+            job.Name = name;
+            return job;
+        }
 
         // The classes that return a single byte.
         private static Job J(string hex, Func<byte[], byte> b, Func<byte[], long, int, byte> r, Func<MemoryStream, byte> s,
@@ -89,6 +94,7 @@ namespace Tests
             { var c = new wrestles.Checksum40(); yield return J("00000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
             { var c = new snooty.Checksum48(); yield return J("0000000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
             { var c = new gory.Checksum56(); yield return J("000000000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new interbrain.Checksum32(); yield return J("000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
             { var c = new politicking.Checksum64(); yield return J("00000000000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
             const string md5 = "25F9E794323B453885F5181F1B624D0B";
             { var c = new amphitheatres.cliques(); yield return J(md5, c.alluring, c.chunkily, c.decolourised, c.streetcar, c.ag, c.heuristics); }
@@ -112,6 +118,11 @@ namespace Tests
             { var c = new inviolately.ebulliently(); yield return J("90A4224B", c.pieta, c.preordainment, c.integrated, c.overdoses, c.footlessly, c.oppositions); }
             { var c = new kill.reformulating(); yield return J("704952E9", c.com, c.transference, c.frightfulness, c.setline, c.clavichord, c.apace); }
             { var c = new lei.insolent(); yield return J("0678AEE9", c.toll, c.lean, c.ain, c.creaturely, c.vindicatory, c.elks); }
+            { var c = new congealed.associative(); yield return Seeded("congealed.associative.fiendish", J("DCCB0167", x => c.fiendish(x), c.demark, c.frothily, c.perusing, c.secondly, c.dissatisfying)); }
+            { var c = new photometer.grails(); yield return Seeded("photometer.grails.nationwide", J("A1C1E4A4", x => c.nationwide(x), c.unwieldiness, c.demiurge, c.photochemistry, c.licit, c.icy)); }
+            { var c = new isochronously.egghead(); yield return Seeded("isochronously.egghead.orbited", J("56CECFEE", x => c.orbited(x), c.fordable, c.countershaft, c.whippet, c.rooting, c.trance)); }
+            { var c = new repository.spontaneity(); yield return Seeded("repository.spontaneity.rpt", J("E9B7BC47", x => c.rpt(x), c.lambkill, c.upspring, c.emblazes, c.schlock, c.percussive)); }
+            { var c = new queerly.SuperFastHash(); yield return J("7A93BD40", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new remediably.XorChecksum(); yield return J("31", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new reorganized.CrcHash(); yield return J("CBFD397C", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
         }
@@ -153,6 +164,31 @@ namespace Tests
                 File.Delete(file);
                 File.Delete(padded);
             }
+        }
+
+        // Murmur2 shifts each block unsigned; Murmur1 and Murmur2 mix every tail byte, in its
+        // place, before the tail's multiply.
+        [Theory]
+        [InlineData("congealed.associative.fiendish", "Tr", "DD3BD59C")]
+        [InlineData("congealed.associative.fiendish", "abcd", "26873021")]
+        [InlineData("photometer.grails.nationwide", "Tr", "042C991A")]
+        [InlineData("isochronously.egghead.orbited", "Tr", "B8128117")]
+        [InlineData("repository.spontaneity.rpt", "Tr", "AF2C1AF2")]
+        public void MurmurMixesWholeBlocksAndEveryTailByte(string job, string text, string hash)
+        {
+            Assert.Equal(Hex(hash), Get(job).Bytes(Encoding.ASCII.GetBytes(text)));
+        }
+
+        [Fact]
+        public void SuperFastHashMixesTheWholeShiftedHalfWord()
+        {
+            Assert.Equal(Hex("B09DC87B"), new queerly.SuperFastHash().Compute(Encoding.ASCII.GetBytes("hello")));
+        }
+
+        [Fact]
+        public void Checksum32WrapsPast32Bits()
+        {
+            Assert.Equal(Hex("000000FE"), new interbrain.Checksum32().Compute(Enumerable.Repeat((byte)0xFF, 16843010).ToArray()));
         }
 
         // A CRC is linear: for one-byte inputs, C(x) ^ C(y) ^ C(0) == C(x ^ y). Each x reaches its

@@ -107,6 +107,18 @@ namespace Tests
         }
 
         [Fact]
+        public void GpdGivesTheBlankImageForAnAchievementWithoutOne()
+        {
+            var gpd = new GPD(Build(new (ushort, ulong, byte[])[]
+            {
+                (1, 1, Cat(BE(0x1C, 4), BE(1, 4), BE(7, 4), BE(25, 4), BE(0x20002, 4), BE(UnlockTime, 8),
+                    Text("First"), Text("Locked"), Text("Unlocked"))),
+                (5, 0x8000, Encoding.BigEndianUnicode.GetBytes("Game")),
+            }));
+            Assert.Equal(new Size(64, 64), gpd.ExtractArchievementImage(0).Size); // the blank noImage
+        }
+
+        [Fact]
         public void GpdExtractsAnEntryPastTheAchievementCountToAFile()
         {
             var gpd = new GPD(GameGpd(Png(2, 3), Free));

@@ -85,6 +85,22 @@ namespace Tests
             File.Delete(path);
         }
 
+        [Fact]
+        public void LittleEndianReaderDecodesTextInTheOrderItStands()
+        {
+            var r = new Reader(Encoding.ASCII.GetBytes("Rennetix").Concat(Encoding.Unicode.GetBytes("Hi!")).ToArray(), false);
+            Assert.Equal("Rennetix", r.PeekString(StringType.Ascii, 8));
+            Assert.Equal("Rennetix", r.ReadString(StringType.Ascii, 8));
+            Assert.Equal("Hi!", r.ReadString(StringType.Unicode, 6));
+        }
+
+        [Fact]
+        public void ReaderSearchesFindMatchesUpToTheLastByteAndNonePastIt()
+        {
+            Assert.Equal(2, new Reader(Encoding.ASCII.GetBytes("xxEND"), true).SearchString("END", StringType.Ascii));
+            Assert.Empty(new Reader(new byte[] { 0x41, 0x00 }, true).SearchHexString("0000", false));
+        }
+
         private static byte[] BookmarkEntry(string name, string offset, string length, string count)
         {
             var entry = new byte[656];

@@ -47,9 +47,7 @@ namespace congealed
                     block |= (bytes[index + 2] & 0xff) << 0x10;
                     block |= (bytes[index + 3] & 0xff) << 24;
                     block *= (int)multiplier;
-                    // block is an int, so >> is an arithmetic shift. When bit 31 is set, the sign
-                    // bit is copied into the vacated high bits.
-                    block ^= block >> (int)shift;
+                    block ^= (int)((uint)block >> (int)shift);
                     block *= (int)multiplier;
                     hash *= multiplier;
                     hash = (uint)(hash ^ ((uint)block));
@@ -67,11 +65,11 @@ namespace congealed
 
                     case 1:
                         hash = (uint)(hash ^ ((bytes[index + 1] & 0xff) << 8));
-                        break;
+                        goto case 0;
 
                     case 2:
                         hash = (uint)(hash ^ ((bytes[index + 2] & 0xff) << 0x10));
-                        break;
+                        goto case 1;
                 }
                 // Changing the order of shift, multiply and shift changes every value this class
                 // produces, and stored check values would no longer match.

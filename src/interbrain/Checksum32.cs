@@ -24,9 +24,7 @@ namespace interbrain
 				while (num2 < (int)Information.UBound((Array)Bytes) + 1)
 				{
 					b = Bytes[num2];
-					// The byte widens to uint and the addition is checked, so a sum past
-					// uint.MaxValue throws OverflowException instead of wrapping.
-					num = (uint)(num + b & ulong.MaxValue);
+					num = unchecked((uint)(num + b & ulong.MaxValue));
 					num2++;
 				}
 				// On a little-endian host, sum 0x01020304 comes out as {0x01, 0x02, 0x03, 0x04}.

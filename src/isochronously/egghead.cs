@@ -67,12 +67,12 @@ namespace isochronously
                         break;
 
                     case 1:
-                        hash = (uint)(hash + ((byte)(bytes[index + 1] << 0)));
-                        break;
+                        hash = (uint)(hash + ((bytes[index + 1] & 0xff) << 8));
+                        goto case 0;
 
                     case 2:
-                        hash = (uint)(hash + ((byte)(bytes[index + 2] << 0)));
-                        break;
+                        hash = (uint)(hash + ((bytes[index + 2] & 0xff) << 0x10));
+                        goto case 1;
                 }
                 hash = (uint)(hash * multiplier);
                 hash = (uint)(hash ^ (hash >> 10));

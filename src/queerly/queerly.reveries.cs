@@ -46,9 +46,7 @@ namespace queerly
             while (blocks > 0)
             {
                 hash = (uint)unchecked(hash + BitConverter.ToUInt16(bytes, position));
-                // The second half-word is shifted and then cut back to 16 bits before it is mixed
-                // in. Changing this cast changes every hash.
-                var temp = (uint)(unchecked((ushort)(BitConverter.ToUInt16(bytes, position + 2) << 11)) ^ hash);
+                var temp = (uint)(BitConverter.ToUInt16(bytes, position + 2) << 11) ^ hash;
                 hash = (hash << 16) ^ temp;
                 hash = unchecked(hash + (hash >> 11));
 

@@ -54,11 +54,11 @@ namespace repository
                         num2 ^= num2 >> 16;
                         break;
                     case 1:
-                        num2 += bytes[index + 1];
-                        break;
+                        num2 += (uint)(bytes[index + 1] << 8);
+                        goto case 0;
                     case 2:
-                        num2 += bytes[index + 2];
-                        break;
+                        num2 += (uint)(bytes[index + 2] << 16);
+                        goto case 1;
                 }
                 // The final multiply and shift steps spread the high bits into the low ones before
                 // output.

@@ -57,6 +57,7 @@ namespace PackageIO.Compression
             // input is rejected. Length is an end position, not a count: Index 2 with Length 10
             // runs the loop over positions 2 to 9, which is eight bytes.
             uint Last = checked(Length - 1);
+            Sr.Position = Index;
             for (uint I = Index; I <= Last; I++)
             {
                 // ReadByte returns -1 at the end of Sr. The checked cast turns that into an

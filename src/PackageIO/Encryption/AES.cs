@@ -129,10 +129,8 @@ namespace PackageIO.Encryption
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] TransformBlock(byte[] Buffer, uint Index, uint Length, Mode Mode)
         {
-            // The output size is Length minus Index, for example Index 16 and Length 48 give 32
-            // bytes. The subtraction is unsigned, so Index greater than Length wraps and
-            // Convert.ToInt32 throws OverflowException.
-            Block = new byte[Convert.ToInt32(Length - Index)];
+            // The output holds Length bytes, read from Buffer starting at Index.
+            Block = new byte[Convert.ToInt32(Length)];
             // Any Mode other than Decrypt encrypts.
             if (Mode == Mode.Decrypt)
             {

@@ -104,7 +104,7 @@ namespace PackageIO.Encryption
 
         public Byte[] TransformBlock(Byte[] Buffer, UInt32 Index, UInt32 Length, Mode Mode)
         {
-            Block = new Byte[Length - Index];
+            Block = new Byte[Length];
 
             if (Mode == Mode.Decrypt)
             {

@@ -129,10 +129,8 @@ namespace PackageIO.Encryption
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] TransformBlock(byte[] Buffer, uint Index, uint Length, Mode Mode)
         {
-            // The output size is Length minus Index, for example Index 8 and Length 24 give 16
-            // bytes. The subtraction is unsigned, so Index greater than Length wraps and
-            // Convert.ToInt32 throws OverflowException.
-            Block = new byte[Convert.ToInt32(Length - Index)];
+            // The output holds Length bytes, read from Buffer starting at Index.
+            Block = new byte[Convert.ToInt32(Length)];
             // Any Mode other than Decrypt encrypts.
             if (Mode == Mode.Decrypt)
             {

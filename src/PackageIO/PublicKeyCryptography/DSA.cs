@@ -33,10 +33,9 @@ namespace PackageIO.PublicKeyCryptography
         [MethodImpl(MethodImplOptions.NoInlining)]
         public DSA(string Algorithm = "sha-1")
         {
-            // The provider must exist and hold its key before the formatter and deformatter are
-            // built, because both sign and verify with this provider's current key.
+            // The provider starts with its own new key; the formatter and deformatter are built
+            // after it, because both sign and verify with this provider's current key.
             this.Provider = new DSACryptoServiceProvider();
-            this.Provider.ImportParameters(new DSAParameters());
             this.Formatter = new DSASignatureFormatter(this.Provider);
             // The DSA formatter and deformatter accept only a name that maps to SHA-1 and throw
             // for any other. An unrecognized Algorithm therefore fails in the constructor.

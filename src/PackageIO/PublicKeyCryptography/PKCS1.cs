@@ -33,11 +33,10 @@ namespace PackageIO.PublicKeyCryptography
         [MethodImpl(MethodImplOptions.NoInlining)]
         public PKCS1(string Algorithm = "sha-1")
         {
-            // The provider must exist and hold its key before the formatter and deformatter are
+            // The provider starts with its own new key before the formatter and deformatter are
             // built. Both are bound to this provider object and sign or verify with whatever key
             // it holds at call time.
             this.Provider = new RSACryptoServiceProvider();
-            this.Provider.ImportParameters(new RSAParameters());
             this.Formatter = new RSAPKCS1SignatureFormatter(this.Provider);
             // GenerateSignature and ValidateSignature replace this algorithm on every call,
             // because each sets it again from its own argument. SignData, SignHash, VerifyData and

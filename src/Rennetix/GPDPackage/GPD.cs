@@ -1179,7 +1179,7 @@ namespace Rennetix.GPDPackage
             private Int32 _entryindex;
             private long _UnlockTime;
             private string _Name, _LockedDescription, _UnlockedDescription;
-            private int _ImageEntryIndex;
+            private int _ImageEntryIndex = -1;
 
             //--Properties--
 

@@ -412,7 +412,7 @@ namespace Rennetix.IOPackage
             }
             // length counts bytes, not characters: for Unicode, 6 bytes decode to 3 UTF-16
             // characters.
-            byte[] buffer = this.ReadBytes(length, this._isBigEndian);
+            byte[] buffer = this.ReadBytes(length, true);
             // Any type other than Unicode decodes as ASCII.
             if (stringType != StringType.Unicode)
             {
@@ -633,9 +633,9 @@ namespace Rennetix.IOPackage
             // startposition is cast to int, so offsets past int.MaxValue are not reachable.
             for (int i = (int)startposition; i < this.Length; i++)
             {
-                // Stops before any window that would reach the last byte. With Length 100 and a
-                // 4-byte needle, the last offset tried is 94; an offset of 95 or more returns -1.
-                if ((buffer != null) && ((i + buffer.Length) >= (this.Length - 1L)))
+                // Stops at the first window that would run past the end. With Length 100 and a
+                // 4-byte needle, the last offset tried is 96.
+                if ((buffer != null) && ((i + buffer.Length) > this.Length))
                 {
                     return -1;
                 }
@@ -662,7 +662,7 @@ namespace Rennetix.IOPackage
             try
             {
                 List<long> list = new List<long>();
-                for (long i = startPosition; i < this.Length; i++)
+                for (long i = startPosition; i + (data.Length / 2) <= this.Length; i++)
                 {
                     this.Position = i;
                     // Window size is data.Length / 2 bytes, so an odd trailing hex digit is never
@@ -1012,7 +1012,7 @@ namespace Rennetix.IOPackage
             {
                 return "";
             }
-            byte[] buffer = this.PeekBytes(length, this._isBigEndian);
+            byte[] buffer = this.PeekBytes(length, true);
             if (stringType != StringType.Unicode)
             {
                 return Encoding.ASCII.GetString(buffer);
