@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests
 {
     // The modal windows are answered from a WinForms timer, as a person would: type a name and
-    // press a button. About.CheckUpdate and About.LaunchWebsite reach the network and are left out.
+    // press a button. About.LaunchWebsite opens a browser and is left out.
     public class PackageIOUiTests : IDisposable
     {
         private readonly string Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;

@@ -52,7 +52,6 @@ namespace PackageIO
                         File.Delete(_Complete);
                         System.Threading.Thread.Sleep(50);
                     }
-                    File.Create(_Complete).Close();
                     _Network.DownloadFile(new StreamReader(WebRequest.Create("https://pkgio.example/svn/PackageIO.xml").GetResponse().GetResponseStream()).ReadToEnd().Replace("\r\n", ""), _Complete);
                     return true;
                 }
