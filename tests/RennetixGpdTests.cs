@@ -64,14 +64,17 @@ namespace Tests
                 BE(freeCount, 4), BE(freeCount, 4), table.ToArray(), freeTable.ToArray(), body.ToArray());
         }
 
+        // Achievement 1: image 7, 25 points, unlocked at UnlockTime.
+        private static readonly byte[] Achievement = Cat(BE(0x1C, 4), BE(1, 4), BE(7, 4), BE(25, 4), BE(0x20002, 4),
+            BE(UnlockTime, 8), Text("First"), Text("Locked"), Text("Unlocked"));
+
         /// <summary>
         /// A game's GPD: an achievement, its image, the title image, title-specific save data and the
         /// title string, then one free block.
         /// </summary>
         private static byte[] GameGpd(byte[] achievementImage, byte[] free) => Build(new (ushort, ulong, byte[])[]
         {
-            (1, 1, Cat(BE(0x1C, 4), BE(1, 4), BE(7, 4), BE(25, 4), BE(0x20002, 4), BE(UnlockTime, 8),
-                Text("First"), Text("Locked"), Text("Unlocked"))),
+            (1, 1, Achievement),
             (2, 7, achievementImage),
             (2, 0x8000, Png(4, 5)),
             (3, 0x63E83FFF, Cat(BE(0x63E83FFF, 4), BE(2, 4), BE(3, 8), BE((ulong)Save.Length, 4), BE(4, 4), Save)),
@@ -111,8 +114,7 @@ namespace Tests
         {
             var gpd = new GPD(Build(new (ushort, ulong, byte[])[]
             {
-                (1, 1, Cat(BE(0x1C, 4), BE(1, 4), BE(7, 4), BE(25, 4), BE(0x20002, 4), BE(UnlockTime, 8),
-                    Text("First"), Text("Locked"), Text("Unlocked"))),
+                (1, 1, Achievement),
                 (5, 0x8000, Encoding.BigEndianUnicode.GetBytes("Game")),
             }));
             Assert.Equal(new Size(64, 64), gpd.ExtractArchievementImage(0).Size); // the blank noImage

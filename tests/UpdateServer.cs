@@ -14,7 +14,7 @@ namespace Tests
     /// </summary>
     internal static class UpdateServer
     {
-        public static readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
+        private static readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
         private static readonly HttpListener Listener = new HttpListener();
         private static readonly string Address = Start();
 
