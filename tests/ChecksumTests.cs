@@ -11,8 +11,7 @@ namespace Tests
 {
     /// <summary>
     /// The checksum and hash classes: each one's check value for "123456789", and that its range,
-    /// stream, stream range, file and file range overloads hash exactly the same bytes. Left out
-    /// while it fails on good input: reapplied.stabber throws on empty input.
+    /// stream, stream range, file and file range overloads hash exactly the same bytes.
     /// </summary>
     public class ChecksumTests
     {
@@ -114,6 +113,7 @@ namespace Tests
             { var c = new inhumanness.grilse(); yield return J("E5CC", c.fitly, c.thrusting, c.engulfment, c.feminisation, c.galloped, c.whiteners); }
             { var c = new oratorys.paranoiac(); yield return J("BB3D", c.kindliness, c.consecrations, c.lacier, c.locals, c.compounds, c.defenestrating); }
             { var c = new redolently.assails(); yield return J("31C3", c.willies, c.reincarnate, c.beliefs, c.evanescent, c.parachutist, c.autotoxaemia); }
+            { var c = new reapplied.stabber(); yield return J("4B37", c.encrustation, c.unmixed, c.perverted, c.nooks, c.spreadsheet, c.relaxedness); }
             { var c = new theistic.countryman(); yield return J("CBF43926", c.unrecoverable, c.snaps, c.traffickers, c.tiptoed, c.blear, c.falsies); }
             { var c = new inviolately.ebulliently(); yield return J("90A4224B", c.pieta, c.preordainment, c.integrated, c.overdoses, c.footlessly, c.oppositions); }
             { var c = new kill.reformulating(); yield return J("704952E9", c.com, c.transference, c.frightfulness, c.setline, c.clavichord, c.apace); }
@@ -183,6 +183,12 @@ namespace Tests
         public void SuperFastHashMixesTheWholeShiftedHalfWord()
         {
             Assert.Equal(Hex("B09DC87B"), new queerly.SuperFastHash().Compute(Encoding.ASCII.GetBytes("hello")));
+        }
+
+        [Fact]
+        public void ModbusCrcOfNothingIsItsStartValue()
+        {
+            Assert.Equal(Hex("FFFF"), new reapplied.stabber().encrustation(new byte[0]));
         }
 
         [Fact]

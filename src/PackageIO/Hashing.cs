@@ -270,7 +270,7 @@ namespace PackageIO
             /// </summary>
             public void TransformBlock(byte[] Buffer, uint Index, uint Length)
             {
-                Md5.TransformBlock(Buffer, (int)Index, (int)Length, Hash, 0);
+                Md5.TransformBlock(Buffer, (int)Index, (int)Length, null, 0);
             }
             
             public void TransformBlock(byte[] Buffer, uint Length)
@@ -287,7 +287,8 @@ namespace PackageIO
             {
                 // The (int) casts turn an Index or Length above int.MaxValue negative, and the
                 // library rejects that with an exception.
-                return Md5.TransformFinalBlock(Buffer, (int)Index, (int)Length);
+                Md5.TransformFinalBlock(Buffer, (int)Index, (int)Length);
+                return Hash = Md5.Hash;
             }
             
             public byte[] TransformFinalBlock(byte[] Buffer, uint Length)
@@ -359,7 +360,7 @@ namespace PackageIO
             
             public void TransformBlock(byte[] Buffer, uint Index, uint Length)
             {
-                SHA.TransformBlock(Buffer, (int)Index, (int)Length, Hash, 0);
+                SHA.TransformBlock(Buffer, (int)Index, (int)Length, null, 0);
             }
             
             public void TransformBlock(byte[] Buffer, uint Length)
@@ -374,7 +375,8 @@ namespace PackageIO
             
             public byte[] TransformFinalBlock(byte[] Buffer, uint Index, uint Length)
             {
-                return SHA.TransformFinalBlock(Buffer, (int)Index, (int)Length);
+                SHA.TransformFinalBlock(Buffer, (int)Index, (int)Length);
+                return Hash = SHA.Hash;
             }
             
             public byte[] TransformFinalBlock(byte[] Buffer, uint Length)
@@ -440,7 +442,7 @@ namespace PackageIO
             
             public void TransformBlock(byte[] Buffer, uint Index, uint Length)
             {
-                SHA.TransformBlock(Buffer, (int)Index, (int)Length, Hash, 0);
+                SHA.TransformBlock(Buffer, (int)Index, (int)Length, null, 0);
             }
             
             public void TransformBlock(byte[] Buffer, uint Length)
@@ -455,7 +457,8 @@ namespace PackageIO
             
             public byte[] TransformFinalBlock(byte[] Buffer, uint Index, uint Length)
             {
-                return SHA.TransformFinalBlock(Buffer, (int)Index, (int)Length);
+                SHA.TransformFinalBlock(Buffer, (int)Index, (int)Length);
+                return Hash = SHA.Hash;
             }
             
             public byte[] TransformFinalBlock(byte[] Buffer, uint Length)
@@ -521,7 +524,7 @@ namespace PackageIO
             
             public void TransformBlock(byte[] Buffer, uint Index, uint Length)
             {
-                SHA.TransformBlock(Buffer, (int)Index, (int)Length, Hash, 0);
+                SHA.TransformBlock(Buffer, (int)Index, (int)Length, null, 0);
             }
             
             public void TransformBlock(byte[] Buffer, uint Length)
@@ -536,7 +539,8 @@ namespace PackageIO
             
             public byte[] TransformFinalBlock(byte[] Buffer, uint Index, uint Length)
             {
-                return SHA.TransformFinalBlock(Buffer, (int)Index, (int)Length);
+                SHA.TransformFinalBlock(Buffer, (int)Index, (int)Length);
+                return Hash = SHA.Hash;
             }
             
             public byte[] TransformFinalBlock(byte[] Buffer, uint Length)
@@ -602,7 +606,7 @@ namespace PackageIO
             
             public void TransformBlock(byte[] Buffer, uint Index, uint Length)
             {
-                SHA.TransformBlock(Buffer, (int)Index, (int)Length, Hash, 0);
+                SHA.TransformBlock(Buffer, (int)Index, (int)Length, null, 0);
             }
             
             public void TransformBlock(byte[] Buffer, uint Length)
@@ -617,7 +621,8 @@ namespace PackageIO
             
             public byte[] TransformFinalBlock(byte[] Buffer, uint Index, uint Length)
             {
-                return SHA.TransformFinalBlock(Buffer, (int)Index, (int)Length);
+                SHA.TransformFinalBlock(Buffer, (int)Index, (int)Length);
+                return Hash = SHA.Hash;
             }
             
             public byte[] TransformFinalBlock(byte[] Buffer, uint Length)

@@ -27,9 +27,8 @@ namespace reapplied {
             // CRC-16 over the whole array, one bit at a time, with the reflected polynomial 0xA001
             // and no final inversion. The two-byte result is written high byte first.
             byte[] encrustation;
-            // Starts as all ones. From the first byte on, the masks below keep only the low 16
-            // bits, so the register acts as 0xFFFF.
-            int crc = -1;
+            // Starts as all ones in 16 bits, 0xFFFF, so empty input gives FF FF.
+            int crc = 65535;
             long bit;
             bool carry;
             byte current;

@@ -79,10 +79,8 @@ namespace PackageIO.Algorithms
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void TransformBlock(byte[] Buffer, uint Index, uint Length)
         {
-            // Input bytes are copied into Hash at offset 0, so Length above 20 throws
-            // ArgumentException. Values above int.MaxValue throw OverflowException in
-            // Convert.ToInt32.
-            HMAC.TransformBlock(Buffer, Convert.ToInt32(Index), Convert.ToInt32(Length), Hash, 0);
+            // Values above int.MaxValue throw OverflowException in Convert.ToInt32.
+            HMAC.TransformBlock(Buffer, Convert.ToInt32(Index), Convert.ToInt32(Length), null, 0);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -100,8 +98,9 @@ namespace PackageIO.Algorithms
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] TransformFinalBlock(byte[] Buffer, uint Index, uint Length)
         {
-            // Returns the 20-byte tag directly; Hash is not updated with it.
-            return HMAC.TransformFinalBlock(Buffer, Convert.ToInt32(Index), Convert.ToInt32(Length));
+            // Returns the 20-byte tag and keeps it in Hash for GetHashBytes.
+            HMAC.TransformFinalBlock(Buffer, Convert.ToInt32(Index), Convert.ToInt32(Length));
+            return Hash = HMAC.Hash;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

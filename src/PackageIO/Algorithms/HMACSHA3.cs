@@ -47,7 +47,7 @@ namespace PackageIO.Algorithms {
         public void TransformBlock(byte[] Buffer, uint Index, uint Length) {
             // Checked casts: an Index or Length above int.MaxValue throws OverflowException.
             checked {
-                HMAC.TransformBlock(Buffer, (int)Index, (int)Length, Hash, 0);
+                HMAC.TransformBlock(Buffer, (int)Index, (int)Length, null, 0);
             }
         }
 
@@ -59,7 +59,8 @@ namespace PackageIO.Algorithms {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] TransformFinalBlock(byte[] Buffer, uint Index, uint Length) {
-            return checked(HMAC.TransformFinalBlock(Buffer, (int)Index, (int)Length));
+            checked { HMAC.TransformFinalBlock(Buffer, (int)Index, (int)Length); }
+            return Hash = HMAC.Hash;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -80,9 +80,7 @@ namespace PackageIO.Algorithms
         public void TransformBlock(byte[] Buffer, uint Index, uint Length)
         {
             // Convert.ToInt32 throws OverflowException above int.MaxValue rather than wrapping.
-            // The framework copies the Length input bytes into Hash at offset 0, so Length above
-            // 64 throws ArgumentException.
-            HMAC.TransformBlock(Buffer, Convert.ToInt32(Index), Convert.ToInt32(Length), Hash, 0);
+            HMAC.TransformBlock(Buffer, Convert.ToInt32(Index), Convert.ToInt32(Length), null, 0);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -100,8 +98,9 @@ namespace PackageIO.Algorithms
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] TransformFinalBlock(byte[] Buffer, uint Index, uint Length)
         {
-            // The final tag is the return value; GetHashBytes does not receive it.
-            return HMAC.TransformFinalBlock(Buffer, Convert.ToInt32(Index), Convert.ToInt32(Length));
+            // The final tag is the return value, and GetHashBytes gives it too.
+            HMAC.TransformFinalBlock(Buffer, Convert.ToInt32(Index), Convert.ToInt32(Length));
+            return Hash = HMAC.Hash;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -59,7 +59,7 @@ namespace PackageIO.Algorithms {
             // Checked casts: an Index or Length above int.MaxValue throws OverflowException rather
             // than becoming negative.
             checked {
-                MAC.TransformBlock(Buffer, (int)Index, (int)Length, Hash, 0);
+                MAC.TransformBlock(Buffer, (int)Index, (int)Length, null, 0);
             }
         }
 
@@ -71,7 +71,8 @@ namespace PackageIO.Algorithms {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] TransformFinalBlock(byte[] Buffer, uint Index, uint Length) {
-            return checked(MAC.TransformFinalBlock(Buffer, (int)Index, (int)Length));
+            checked { MAC.TransformFinalBlock(Buffer, (int)Index, (int)Length); }
+            return Hash = MAC.Hash;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

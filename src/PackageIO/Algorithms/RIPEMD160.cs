@@ -22,7 +22,7 @@ namespace PackageIO.Algorithms {
             // The checked context makes an Index or Length above int.MaxValue throw
             // OverflowException instead of wrapping to a negative int.
             checked {
-                RIPE.TransformBlock(Buffer, (int)Index, (int)Length, Hash, 0);
+                RIPE.TransformBlock(Buffer, (int)Index, (int)Length, null, 0);
             }
         }
 
@@ -37,7 +37,8 @@ namespace PackageIO.Algorithms {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] TransformFinalBlock(byte[] Buffer, uint Index, uint Length) {
-            return checked(RIPE.TransformFinalBlock(Buffer, (int)Index, (int)Length));
+            checked { RIPE.TransformFinalBlock(Buffer, (int)Index, (int)Length); }
+            return Hash = RIPE.Hash;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

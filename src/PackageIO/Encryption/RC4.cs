@@ -61,7 +61,7 @@ namespace PackageIO.Encryption
 
             Code = Random = 0;
 
-            for (r = 0; r <= Buffer.Length - 1; r++)
+            for (r = Index; r < Index + Length; r++)
             {
                 Code = (Code + 1) % 256;
                 Random = (Random + Buffer1[Code]) % 256;

@@ -1,6 +1,7 @@
 namespace PackageIO.PublicKeyCryptography
 {
     using global::System;
+    using global::System.Linq;
     using global::System.Runtime.CompilerServices;
     using global::System.Security.Cryptography;
 
@@ -248,8 +249,9 @@ namespace PackageIO.PublicKeyCryptography
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] SignHash(byte[] Hash, uint Index, uint Length, string Algorithm = "sha-1")
         {
-            // Hash must be a 20-byte SHA-1 digest, and Algorithm has to name SHA-1.
-            return this.Provider.SignHash(Hash, Algorithm);
+            // The Length bytes from Index must be a 20-byte SHA-1 digest, and Algorithm has to
+            // name SHA-1.
+            return this.Provider.SignHash(Hash.Skip((int)Index).Take((int)Length).ToArray(), Algorithm);
         }
 
         /// <summary>

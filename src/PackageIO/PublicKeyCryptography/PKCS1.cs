@@ -1,6 +1,7 @@
 namespace PackageIO.PublicKeyCryptography
 {
     using global::System;
+    using global::System.Linq;
     using global::System.Runtime.CompilerServices;
     using global::System.Security.Cryptography;
 
@@ -268,9 +269,9 @@ namespace PackageIO.PublicKeyCryptography
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] SignHash(byte[] Hash, uint Index, uint Length, string Algorithm = "sha-1")
         {
-            // Hash must already be the digest made by the named algorithm, for example 20 bytes
-            // for SHA-1. It is not hashed again.
-            return this.Provider.SignHash(Hash, Algorithm);
+            // The Length bytes from Index must already be the digest made by the named
+            // algorithm, for example 20 bytes for SHA-1. They are not hashed again.
+            return this.Provider.SignHash(Hash.Skip((int)Index).Take((int)Length).ToArray(), Algorithm);
         }
 
         /// <summary>
