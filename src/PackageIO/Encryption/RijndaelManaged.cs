@@ -44,6 +44,8 @@ namespace PackageIO.Encryption
             set
             {
                 Provider.Key = value;
+                Encryptor = Provider.CreateEncryptor(Provider.Key, Provider.IV);
+                Decryptor = Provider.CreateDecryptor(Provider.Key, Provider.IV);
             }
         }
 
@@ -57,6 +59,8 @@ namespace PackageIO.Encryption
             set
             {
                 Provider.IV = value;
+                Encryptor = Provider.CreateEncryptor(Provider.Key, Provider.IV);
+                Decryptor = Provider.CreateDecryptor(Provider.Key, Provider.IV);
             }
         }
 
@@ -99,6 +103,8 @@ namespace PackageIO.Encryption
             set
             {
                 Provider.Mode = value;
+                Encryptor = Provider.CreateEncryptor(Provider.Key, Provider.IV);
+                Decryptor = Provider.CreateDecryptor(Provider.Key, Provider.IV);
             }
         }
 
@@ -108,7 +114,7 @@ namespace PackageIO.Encryption
 
             if (Mode == Mode.Decrypt)
             {
-                Decryptor.TransformBlock(Buffer, (Int32)Index, (Int32)Length, Block, 0);
+                Array.Resize(ref Block, Decryptor.TransformBlock(Buffer, (Int32)Index, (Int32)Length, Block, 0));
             }
             else
             {
@@ -154,6 +160,7 @@ namespace PackageIO.Encryption
         {
             Encryptor.Dispose();
             Decryptor.Dispose();
+            Provider.Dispose();
             GC.SuppressFinalize(this);
         }
     }

@@ -7,8 +7,8 @@ using ProtectionRuntime = eghH0PDkxMy44o0Ag8.eDGH3yY9xKBRXVYTBk;
 namespace PackageIO.Encryption
 {
     /// <summary>
-    /// Wraps TripleDESCryptoServiceProvider with one encryptor and one decryptor, built in the
-    /// constructor from the key and IV current at that moment.
+    /// Wraps TripleDESCryptoServiceProvider with one encryptor and one decryptor, built from the
+    /// key, IV and mode in the constructor and again whenever one of them is set.
     /// </summary>
     public class TripleDES
     {
@@ -26,8 +26,8 @@ namespace PackageIO.Encryption
             // only be read back through Key and InitializationVector.
             Provider.GenerateKey();
             Provider.GenerateIV();
-            // The transforms capture Key and IV when created. Later changes through Key,
-            // InitializationVector, KeySize or CipherMode do not reach Encryptor or Decryptor.
+            // The transforms capture Key, IV and CipherMode when created. Setting Key,
+            // InitializationVector or CipherMode builds them again; KeySize does not reach them.
             Encryptor = Provider.CreateEncryptor(Provider.Key, Provider.IV);
             Decryptor = Provider.CreateDecryptor(Provider.Key, Provider.IV);
         }
@@ -63,6 +63,8 @@ namespace PackageIO.Encryption
             set
             {
                 Provider.Key = value;
+                Encryptor = Provider.CreateEncryptor(Provider.Key, Provider.IV);
+                Decryptor = Provider.CreateDecryptor(Provider.Key, Provider.IV);
             }
         }
 
@@ -77,6 +79,8 @@ namespace PackageIO.Encryption
             set
             {
                 Provider.IV = value;
+                Encryptor = Provider.CreateEncryptor(Provider.Key, Provider.IV);
+                Decryptor = Provider.CreateDecryptor(Provider.Key, Provider.IV);
             }
         }
 
@@ -123,18 +127,22 @@ namespace PackageIO.Encryption
             set
             {
                 Provider.Mode = value;
+                Encryptor = Provider.CreateEncryptor(Provider.Key, Provider.IV);
+                Decryptor = Provider.CreateDecryptor(Provider.Key, Provider.IV);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] TransformBlock(byte[] Buffer, uint Index, uint Length, Mode Mode)
         {
-            // The output holds Length bytes, read from Buffer starting at Index.
+            // The output holds the bytes written for the Length bytes read from Buffer starting at
+            // Index. A decryptor that pads holds back the last block until the next call, so its
+            // output can be a block shorter.
             Block = new byte[Convert.ToInt32(Length)];
             // Any Mode other than Decrypt encrypts.
             if (Mode == Mode.Decrypt)
             {
-                Decryptor.TransformBlock(Buffer, Convert.ToInt32(Index), Convert.ToInt32(Length), Block, 0);
+                Array.Resize(ref Block, Decryptor.TransformBlock(Buffer, Convert.ToInt32(Index), Convert.ToInt32(Length), Block, 0));
             }
             else
             {
@@ -190,6 +198,7 @@ namespace PackageIO.Encryption
             // disposed.
             Encryptor.Dispose();
             Decryptor.Dispose();
+            Provider.Dispose();
             GC.SuppressFinalize(this);
         }
     }

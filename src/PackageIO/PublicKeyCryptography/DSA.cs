@@ -310,6 +310,7 @@ namespace PackageIO.PublicKeyCryptography
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Dispose()
         {
+            this.Provider.Dispose();
             GC.SuppressFinalize(this);
         }
 

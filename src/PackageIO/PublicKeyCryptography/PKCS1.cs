@@ -331,6 +331,7 @@ namespace PackageIO.PublicKeyCryptography
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Dispose()
         {
+            this.Provider.Dispose();
             GC.SuppressFinalize(this);
         } 
 
