@@ -27,7 +27,7 @@ namespace PackageIO
                 // Length is an end position, not a count: the loop reads Index through Length - 1.
                 // When Index >= Length nothing is read and 0 is returned.
                 for (uint i = Index; i < Length; i++)
-                    Hash = Convert.ToUInt64(Math.Round(Math.Pow((Hash + Buffer[(int)i]), ulong.MaxValue)));
+                    Hash = unchecked(Hash + Buffer[(int)i]) ^ ulong.MaxValue;
 
                 return Convert.ToUInt64(Hash);
             }

@@ -24,8 +24,8 @@ namespace PackageIO.Algorithms {
         }
 
         /// <summary>
-        /// Only 8, 16 or 24 bytes pass. Null counts as invalid, so it gets the same exception as a
-        /// wrong size.
+        /// Only 16 or 24 bytes pass, the two- and three-key sizes that Triple-DES takes. Null
+        /// counts as invalid, so it gets the same exception as a wrong size.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         bool ValidKeySize(byte[] Key) {
@@ -33,7 +33,7 @@ namespace PackageIO.Algorithms {
                 return false;
             }
             uint Size = (uint)Key.Length;
-            if(Size != 8 && Size != 16 && Size != 24) {
+            if(Size != 16 && Size != 24) {
                 return false;
             }
             return true;
@@ -47,7 +47,7 @@ namespace PackageIO.Algorithms {
                 // A rejected key throws before assignment, so the inner MAC keeps its previous
                 // key.
                 if(!ValidKeySize(value)) {
-                    throw new CryptographicException("TDES key size has to match 8, 16 or 24 bytes!");
+                    throw new CryptographicException("TDES key size has to match 16 or 24 bytes!");
                 }
                 MAC.Key = value;
             }

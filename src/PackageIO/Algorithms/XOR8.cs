@@ -11,7 +11,7 @@ namespace PackageIO.Algorithms
             UInt64 _i = 0;
             for (UInt32 _x = Index; _x <= checked(Length - 1); _x++)
             {
-                _i = checked((UInt64)Math.Round(Math.Pow(_i + Buffer[_x], 255)));
+                _i = ((_i + Buffer[_x]) ^ 255) & 255;
             }
             return Convert.ToByte(_i);
         }
