@@ -9,9 +9,6 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>
-    /// GPD keeps its lists in static fields, so every GPD test stays in this one class and runs in turn.
-    /// </summary>
     public class RennetixGpdTests
     {
         private const ulong UnlockTime = 0x01CF234589ABCDEF; // high half set, and bit 31 of the low word
@@ -88,6 +85,7 @@ namespace Tests
             string path = Path.GetTempFileName();
             File.WriteAllBytes(path, GameGpd(image, Free));
             var gpd = new GPD(path);
+            new GPD(Build(new (ushort, ulong, byte[])[] { (5, 0x8000, Encoding.BigEndianUnicode.GetBytes("Other")) }));
             var achievement = gpd.ArchievementsList.Single();
             Assert.Equal(("First", "Locked", "Unlocked", 25, 7u, 0x20002u),
                 (achievement.Name, achievement.LockedDescription, achievement.UnlockedDescription,
@@ -107,17 +105,25 @@ namespace Tests
             Assert.True(gpd.RebuildFile(path));
             Assert.Equal(GameGpd(image2, free2), File.ReadAllBytes(path));
             File.Delete(path);
+
+            byte[] save2 = Save.Reverse().ToArray();
+            Assert.True(gpd.ReplaceSavedata(save2, GPD.SaveData.TitleSpecific1));
+            Assert.Equal(save2, gpd.ExtractSaveData(GPD.SaveData.TitleSpecific1));
         }
 
         [Fact]
         public void GpdGivesTheBlankImageForAnAchievementWithoutOne()
         {
-            var gpd = new GPD(Build(new (ushort, ulong, byte[])[]
+            byte[] file = Build(new (ushort, ulong, byte[])[]
             {
+                (1, 0x100000000, BE(5, 8)),
                 (1, 1, Achievement),
                 (5, 0x8000, Encoding.BigEndianUnicode.GetBytes("Game")),
-            }));
+            });
+            var gpd = new GPD(file);
             Assert.Equal(new Size(64, 64), gpd.ExtractArchievementImage(0).Size); // the blank noImage
+            // The achievement, second in the entry list, is rebuilt from its own record.
+            Assert.Equal(file, gpd.GetRebuild());
         }
 
         [Fact]

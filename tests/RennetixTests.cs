@@ -58,6 +58,11 @@ namespace Tests
             Assert.Equal("0ABCDE", r.ReadHexString(3));
             Assert.Equal(r.Length, r.Position);
             Assert.ThrowsAny<Exception>(() => r.ReadBytes(1));
+
+            // Near the end only the bytes that are there come back, so a typed read of them fails.
+            var nearEnd = new Reader(new byte[] { 1, 2 }, bigEndian);
+            Assert.Equal(new byte[] { 1, 2 }, nearEnd.PeekBytes(4, true));
+            Assert.ThrowsAny<Exception>(() => nearEnd.ReadUInt32());
         }
 
         [Fact]
@@ -155,6 +160,11 @@ namespace Tests
             rc4.TransformBlock(ref data);
             Assert.Equal("Plaintext", Encoding.ASCII.GetString(data));
             Assert.Throws<ArgumentException>(() => rc4.TransformBlock(ref data, 5, 5));
+
+            // A new key starts its keystream from the first byte.
+            rc4.Key = Encoding.ASCII.GetBytes("Key");
+            rc4.TransformBlock(ref data);
+            Assert.Equal(new byte[] { 0xBB, 0xF3, 0x16, 0xE8, 0xD9, 0x40, 0xAF, 0x0A, 0xD3 }, data);
         }
     }
 }

@@ -141,7 +141,10 @@ namespace Rennetix.Encryptions
                 this.xKey = new byte[value.Length];
 
                 Array.Copy(value, 0, this.xKey, 0, value.Length);
-                // This rebuilds the table only. IndexI and IndexJ keep their current values.
+                // Both indices are zeroed and the table is rebuilt, so the new key's keystream
+                // starts from its first byte.
+                this.IndexI = 0;
+                this.IndexJ = 0;
                 this.GenerateTable();
 
                 value = null;

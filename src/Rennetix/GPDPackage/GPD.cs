@@ -12,18 +12,19 @@ namespace Rennetix.GPDPackage
     public class GPD : IDisposable
     {
 
-        public struct DataList
+        public struct DataLists
         {
-            public static List<Entries> _EntryList;
-            public static List<Achievements> _argievements;
-            public static List<ulong> _SyncList1;
-            public static List<ulong> _SyncList2;
-            public static List<ulong> _SyncList3;
-            public static List<SyncData> _SyncData;
-            public static List<ulong> _TitleCreditEarned;
-            public static List<ulong> _TitleArgievementEarned;
-            public static List<FreeSpaceEntries> _FreeSpaceEntries;
+            public List<Entries> _EntryList;
+            public List<Achievements> _argievements;
+            public List<ulong> _SyncList1;
+            public List<ulong> _SyncList2;
+            public List<ulong> _SyncList3;
+            public List<SyncData> _SyncData;
+            public List<ulong> _TitleCreditEarned;
+            public List<ulong> _TitleArgievementEarned;
+            public List<FreeSpaceEntries> _FreeSpaceEntries;
         }
+        DataLists DataList;
 
         #region "Private items with constructurs"
 
@@ -513,7 +514,8 @@ namespace Rennetix.GPDPackage
         }
 
         /// <summary>
-        /// As for now embedded savedata isnt very possible to change, sorry!
+        /// Replaces a title-specific save behind its 24-byte header. The save keeps the length it
+        /// was parsed with, so only data of that length extracts and rebuilds whole.
         /// </summary>
         /// <param name="data"></param>
         /// <param name="Titlespecific"></param>
@@ -534,12 +536,12 @@ namespace Rennetix.GPDPackage
                         {
                             return false;
                         }
-                        ms = new MemoryStream();
+                        bw = new BinaryWriter(ms = new MemoryStream());
                         bw.Write(UInt32ToBytes(TitleSpecific1.ID, true));
                         bw.Write(UInt32ToBytes(TitleSpecific1.Value1, true));
                         bw.Write(UInt64ToBytes(TitleSpecific1.Value2, true));
                         bw.Write(Int32ToBytes((int)data.Length, true));
-                        bw.Write(UInt64ToBytes(TitleSpecific1.Value3, true));
+                        bw.Write(UInt32ToBytes(TitleSpecific1.Value3, true));
                         bw.Write(data);
                         ReplaceEntryData(TitleSpecific1.EntryIndex, ms.ToArray());
                         break;
@@ -548,12 +550,12 @@ namespace Rennetix.GPDPackage
                         {
                             return false;
                         }
-                        ms = new MemoryStream();
+                        bw = new BinaryWriter(ms = new MemoryStream());
                         bw.Write(UInt32ToBytes(TitleSpecific2.ID, true));
                         bw.Write(UInt32ToBytes(TitleSpecific2.Value1, true));
                         bw.Write(UInt64ToBytes(TitleSpecific2.Value2, true));
                         bw.Write(Int32ToBytes(data.Length, true));
-                        bw.Write(UInt64ToBytes(TitleSpecific2.Value3, true));
+                        bw.Write(UInt32ToBytes(TitleSpecific2.Value3, true));
                         bw.Write(data);
                         ReplaceEntryData(TitleSpecific2.EntryIndex, ms.ToArray());
                         break;
@@ -562,12 +564,12 @@ namespace Rennetix.GPDPackage
                         {
                             return false;
                         }
-                        ms = new MemoryStream();
+                        bw = new BinaryWriter(ms = new MemoryStream());
                         bw.Write(UInt32ToBytes(TitleSpecific3.ID, true));
                         bw.Write(UInt32ToBytes(TitleSpecific3.Value1, true));
                         bw.Write(UInt64ToBytes(TitleSpecific3.Value2, true));
                         bw.Write(Int32ToBytes(data.Length, true));
-                        bw.Write(UInt64ToBytes(TitleSpecific3.Value3, true));
+                        bw.Write(UInt32ToBytes(TitleSpecific3.Value3, true));
                         bw.Write(data);
                         ReplaceEntryData(TitleSpecific3.EntryIndex, ms.ToArray());
                         break;
@@ -919,20 +921,20 @@ namespace Rennetix.GPDPackage
                     }
                     else
                     {
-
-                        bw.Write(UInt32ToBytes(ArchievementsList[EntryIndex].Magic, true));
-                        bw.Write(UInt32ToBytes(ArchievementsList[EntryIndex].ID, true));
-                        bw.Write(UInt32ToBytes(ArchievementsList[EntryIndex].ImageID, true));
-                        bw.Write(Int32ToBytes(Convert.ToInt32(ArchievementsList[EntryIndex].GameScore), true));
-                        bw.Write(UInt32ToBytes(ArchievementsList[EntryIndex].Flags, true));
-                        bw.Write(UInt64ToBytes(Convert.ToUInt64(ArchievementsList[EntryIndex].UnlockTime), true));
-                        bw.Write(Encoding.BigEndianUnicode.GetBytes(ArchievementsList[EntryIndex].Name));
+                        int AchievementIndex = ArchievementsList.FindIndex(x => x.EntryIndex == EntryIndex);
+                        bw.Write(UInt32ToBytes(ArchievementsList[AchievementIndex].Magic, true));
+                        bw.Write(UInt32ToBytes(ArchievementsList[AchievementIndex].ID, true));
+                        bw.Write(UInt32ToBytes(ArchievementsList[AchievementIndex].ImageID, true));
+                        bw.Write(Int32ToBytes(Convert.ToInt32(ArchievementsList[AchievementIndex].GameScore), true));
+                        bw.Write(UInt32ToBytes(ArchievementsList[AchievementIndex].Flags, true));
+                        bw.Write(UInt64ToBytes(Convert.ToUInt64(ArchievementsList[AchievementIndex].UnlockTime), true));
+                        bw.Write(Encoding.BigEndianUnicode.GetBytes(ArchievementsList[AchievementIndex].Name));
                         byte[] a = new byte[2];
                         bw.Write(a);
-                        bw.Write(Encoding.BigEndianUnicode.GetBytes(ArchievementsList[EntryIndex].LockedDescription));
+                        bw.Write(Encoding.BigEndianUnicode.GetBytes(ArchievementsList[AchievementIndex].LockedDescription));
                         byte[] a1 = new byte[2];
                         bw.Write(a1);
-                        bw.Write(Encoding.BigEndianUnicode.GetBytes(ArchievementsList[EntryIndex].UnlockedDescription));
+                        bw.Write(Encoding.BigEndianUnicode.GetBytes(ArchievementsList[AchievementIndex].UnlockedDescription));
                         byte[] a2 = new byte[2];
                         bw.Write(a2);
                     }

@@ -129,8 +129,9 @@ namespace Rennetix.IOPackage
                     return new byte[0];
                 }
                 // A negative length fails here, and the failure is rewrapped by the catch below.
-                byte[] buffer = new byte[length];
-                this._fStream.Read(buffer, 0, length);
+                // Reads until length bytes have come or the data ends, so near the end fewer bytes
+                // come back, never zero padding.
+                byte[] buffer = this._bReader.ReadBytes(length);
                 // For little-endian data the buffer is reversed so the result reads
                 // most-significant byte first. File bytes 01 02 03 04 come back as {04, 03, 02,
                 // 01}.
@@ -735,8 +736,9 @@ namespace Rennetix.IOPackage
                 {
                     return new byte[0];
                 }
-                byte[] buffer = new byte[length];
-                this._fStream.Read(buffer, 0, length);
+                // Reads until length bytes have come or the data ends, so near the end fewer bytes
+                // come back, never zero padding.
+                byte[] buffer = this._bReader.ReadBytes(length);
                 // The position is restored before the reversal. It is only restored when the read
                 // succeeds; a failure skips this line.
                 this.Position = position;
