@@ -192,6 +192,16 @@ namespace Tests
         }
 
         [Fact]
+        public void Checksum40LeavesTheCallersStreamOpen()
+        {
+            var sum = new wrestles.Checksum40();
+            var stream = new MemoryStream(Padded);
+            Assert.Equal(sum.Compute(Check), sum.ComputeMemoryStream(stream, 3, 9));
+            Assert.Equal(sum.Compute(Padded), sum.ComputeStream(stream));
+            Assert.True(stream.CanRead);
+        }
+
+        [Fact]
         public void Checksum32WrapsPast32Bits()
         {
             Assert.Equal(Hex("000000FE"), new interbrain.Checksum32().Compute(Enumerable.Repeat((byte)0xFF, 16843010).ToArray()));

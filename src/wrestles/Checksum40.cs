@@ -58,7 +58,8 @@ namespace wrestles
 		{
 			checked
 			{
-				BinaryReader binaryReader = new BinaryReader(Stream);
+				// leaveOpen is true, so closing the reader leaves the caller's stream open.
+				BinaryReader binaryReader = new BinaryReader(Stream, Encoding.UTF8, true);
 				binaryReader.BaseStream.Position = 0L;
 				byte[] bytes = binaryReader.ReadBytes((int)Stream.Length);
 				binaryReader.Close();
@@ -69,7 +70,7 @@ namespace wrestles
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] ComputeMemoryStream(MemoryStream Stream, long Offset, int Length)
 		{
-			BinaryReader binaryReader = new BinaryReader(Stream);
+			BinaryReader binaryReader = new BinaryReader(Stream, Encoding.UTF8, true);
 			checked
 			{
 				binaryReader.BaseStream.Position = Offset;
