@@ -4,7 +4,7 @@ using System.Security.Cryptography;
 using System.Text;
 
 using System;
-using quadriceps.cuprum;
+using tormetro_world_cup_hash_fixer.My;
 
 namespace amphitheatres
 {
@@ -72,7 +72,7 @@ namespace amphitheatres
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] ag(string File)
 		{
-            byte[] Bytes = Computer.FileSystem.ReadAllBytes(File);
+            byte[] Bytes = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			
 			byte[] ReturnValue = Hash.ComputeHash(Bytes);
 			

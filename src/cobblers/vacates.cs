@@ -1,4 +1,4 @@
-using quadriceps.cuprum;
+using tormetro_world_cup_hash_fixer.My;
 using System;
 using System.Data;
 using System.IO;
@@ -78,7 +78,7 @@ namespace cobblers
         {
             byte[] data;
             byte[] result;
-            data = Computer.FileSystem.ReadAllBytes(File);
+            data = MyProject.Computer.FileSystem.ReadAllBytes(File);
             result = this.Hash.ComputeHash(data);
             return result;
         }

@@ -1,4 +1,4 @@
-using quadriceps.cuprum;
+using tormetro_world_cup_hash_fixer.My;
 using System;
 using System.Data;
 using System.Diagnostics;
@@ -112,7 +112,7 @@ namespace compliancy
         {
             byte[] data;
             byte[] result;
-            data = Computer.FileSystem.ReadAllBytes(File);
+            data = MyProject.Computer.FileSystem.ReadAllBytes(File);
             result = countermand(data);
             return result;
         }

@@ -1,4 +1,4 @@
-using quadriceps.cuprum;
+using tormetro_world_cup_hash_fixer.My;
 using System;
 using System.Data;
 using System.Diagnostics;
@@ -140,7 +140,7 @@ namespace congealed
         {
             byte[] data;
             byte[] result;
-            data = Computer.FileSystem.ReadAllBytes(File);
+            data = MyProject.Computer.FileSystem.ReadAllBytes(File);
             result = fiendish(data, 0);
             return result;
         }

@@ -4,7 +4,7 @@ using System.Security.Cryptography;
 using System.Text;
 
 using System;
-using quadriceps.cuprum;
+using tormetro_world_cup_hash_fixer.My;
 
 namespace footplates
 {
@@ -72,7 +72,7 @@ namespace footplates
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] seers(string File)
 		{
-            byte[] Bytes = Computer.FileSystem.ReadAllBytes(File);
+            byte[] Bytes = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			
 			byte[] ReturnValue = Hash.ComputeHash(Bytes);
 			

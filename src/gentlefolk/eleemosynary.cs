@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using System.IO;
 using System.Runtime.CompilerServices;
-using quadriceps.cuprum;
+using tormetro_world_cup_hash_fixer.My;
 namespace gentlefolk {
     /// <summary>
     /// Reflected byte-wise update like the 0xA001 variant, starting from 0, but using a fixed table
@@ -115,7 +115,7 @@ namespace gentlefolk {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] flags(string File)
 		{
-			var res = Computer.FileSystem.ReadAllBytes(File);
+			var res = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			byte[] output = genuflecting(res);
 			return output;
 		}

@@ -83,7 +83,7 @@ namespace gory
 		public byte[] ComputeFile(string File)
 		{
 			// Gives the same result as Compute over the file's full contents.
-			byte[] bytes = quadriceps.cuprum.Computer.FileSystem.ReadAllBytes(File);
+			byte[] bytes = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
 			return Compute(bytes);
 		}
 

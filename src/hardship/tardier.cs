@@ -157,7 +157,7 @@ namespace hardship {
             // Checksums the entire file contents.
             byte[] axons;
             // Create filebyte variable
-            byte[] filekie = quadriceps.cuprum.Computer.FileSystem.ReadAllBytes(File);
+            byte[] filekie = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
             byte[] CRC16 = ellipse(filekie);
             axons = CRC16;
             return axons;

@@ -144,7 +144,7 @@ namespace howling {
         public byte[] built(string File) {
             byte[] built;
             // Create filebyte variable
-            byte[] filekie = quadriceps.cuprum.Computer.FileSystem.ReadAllBytes(File);
+            byte[] filekie = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
             byte[] CRC16 = impaction(filekie);
             built = CRC16;
             return built;

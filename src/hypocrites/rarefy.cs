@@ -141,7 +141,7 @@ namespace hypocrites {
             // Checksums the entire file contents.
             byte[] creases;
             // Create filebyte variable
-            byte[] filekie = quadriceps.cuprum.Computer.FileSystem.ReadAllBytes(File);
+            byte[] filekie = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
             byte[] CRC16 = inwardness(filekie);
             creases = CRC16;
             return creases;

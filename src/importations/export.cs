@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text;
 using System.IO;
 using System.Runtime.CompilerServices;
-using quadriceps.cuprum;
+using tormetro_world_cup_hash_fixer.My;
 namespace importations {
     /// <summary>
     /// 16-bit CRC processed high bit first: polynomial 0x1021, start value 0xFFFF.
@@ -99,7 +99,7 @@ namespace importations {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] displaying(string File)
 		{
-			var res = Computer.FileSystem.ReadAllBytes(File);
+			var res = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			byte[] output = resells(res);
 			return output;
 		}

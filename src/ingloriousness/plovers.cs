@@ -4,7 +4,7 @@ using System.Security.Cryptography;
 using System.Text;
 
 using System;
-using quadriceps.cuprum;
+using tormetro_world_cup_hash_fixer.My;
 
 namespace ingloriousness
 {
@@ -70,7 +70,7 @@ namespace ingloriousness
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] multinucleated(string File)
 		{
-            byte[] Bytes = Computer.FileSystem.ReadAllBytes(File);
+            byte[] Bytes = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			
 			byte[] ReturnValue = Hash.ComputeHash(Bytes);
 			

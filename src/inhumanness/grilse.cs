@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text;
 using System.IO;
 using System.Runtime.CompilerServices;
-using quadriceps.cuprum;
+using tormetro_world_cup_hash_fixer.My;
 namespace inhumanness {
     /// <summary>
     /// Same table and update as the zero-start 0x1021 variant, but the running value starts at
@@ -105,7 +105,7 @@ namespace inhumanness {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] galloped(string File)
 		{
-			var res = Computer.FileSystem.ReadAllBytes(File);
+			var res = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			byte[] output = fitly(res);
 			return output;
 		}

@@ -82,7 +82,7 @@ namespace interbrain
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] ComputeFile(string File)
 		{
-			byte[] bytes = quadriceps.cuprum.Computer.FileSystem.ReadAllBytes(File);
+			byte[] bytes = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
 			return Compute(bytes);
 		}
 

@@ -2,7 +2,7 @@ using System.Runtime.CompilerServices;
 using System.IO;
 
 using System;
-using quadriceps.cuprum;
+using tormetro_world_cup_hash_fixer.My;
 
 namespace inviolately
 {
@@ -93,7 +93,7 @@ namespace inviolately
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] footlessly(string File)
 		{
-            byte[] Bytes = Computer.FileSystem.ReadAllBytes(File);
+            byte[] Bytes = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			
 			byte[] ReturnValue = pieta(Bytes);
 			

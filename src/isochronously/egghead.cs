@@ -1,4 +1,4 @@
-using quadriceps.cuprum;
+using tormetro_world_cup_hash_fixer.My;
 using System;
 using System.Data;
 using System.Diagnostics;
@@ -144,7 +144,7 @@ namespace isochronously
         {
             byte[] data;
             byte[] result;
-            data = Computer.FileSystem.ReadAllBytes(File);
+            data = MyProject.Computer.FileSystem.ReadAllBytes(File);
             result = orbited(data, uint.MaxValue);
             return result;
         }

@@ -4,7 +4,7 @@ using System.Security.Cryptography;
 using System.Text;
 
 using System;
-using quadriceps.cuprum;
+using tormetro_world_cup_hash_fixer.My;
 
 namespace kinglier
 {
@@ -75,7 +75,7 @@ namespace kinglier
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] regenerated(string File)
 		{
-            byte[] Bytes = Computer.FileSystem.ReadAllBytes(File);
+            byte[] Bytes = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			
 			byte[] ReturnValue = Hash.ComputeHash(Bytes);
 			

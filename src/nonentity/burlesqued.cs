@@ -4,7 +4,7 @@ using System.Security.Cryptography;
 using System.Text;
 
 using System;
-using quadriceps.cuprum;
+using tormetro_world_cup_hash_fixer.My;
 
 namespace nonentity
 {
@@ -73,7 +73,7 @@ namespace nonentity
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] cumulatively(string File)
 		{
-            byte[] Bytes = Computer.FileSystem.ReadAllBytes(File);
+            byte[] Bytes = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			
 			byte[] ReturnValue = Hash.ComputeHash(Bytes);
 			

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text;
 using System.IO;
 using System.Runtime.CompilerServices;
-using quadriceps.cuprum;
+using tormetro_world_cup_hash_fixer.My;
 namespace oratorys {
     /// <summary>
     /// Reflected 16-bit CRC: polynomial 0xA001, start value 0, bits taken low bit first. Each
@@ -109,7 +109,7 @@ namespace oratorys {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] compounds(string File)
 		{
-			var res = Computer.FileSystem.ReadAllBytes(File);
+			var res = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			return kindliness(res);
 		}
 

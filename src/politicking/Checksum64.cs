@@ -84,7 +84,7 @@ namespace politicking
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] ComputeFile(string File)
 		{
-			byte[] bytes = quadriceps.cuprum.Computer.FileSystem.ReadAllBytes(File);
+			byte[] bytes = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
 			return Compute(bytes);
 		}
 

@@ -148,7 +148,7 @@ namespace queerly
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeFile(string File)
         {
-            var OutBytes = quadriceps.cuprum.Computer.FileSystem.ReadAllBytes(File);
+            var OutBytes = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
 
             var ret = Compute(OutBytes);
 

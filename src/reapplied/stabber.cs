@@ -132,7 +132,7 @@ namespace reapplied {
             // Checksums the entire file contents.
             byte[] spreadsheet;
             // Create filebyte variable
-            byte[] filekie = quadriceps.cuprum.Computer.FileSystem.ReadAllBytes(File);
+            byte[] filekie = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
             byte[] CRC16 = encrustation(filekie);
             spreadsheet = CRC16;
             return spreadsheet;

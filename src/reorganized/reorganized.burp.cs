@@ -166,7 +166,7 @@ namespace reorganized
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeFile(string File)
         {
-            var OutBytes = quadriceps.cuprum.Computer.FileSystem.ReadAllBytes(File);
+            var OutBytes = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
 
             var ret = Compute(OutBytes);
 

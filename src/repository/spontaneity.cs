@@ -3,7 +3,7 @@ using System.IO;
 using System.Security.Cryptography;
 
 using System;
-using quadriceps.cuprum;
+using tormetro_world_cup_hash_fixer.My;
 
 namespace repository
 {
@@ -128,7 +128,7 @@ namespace repository
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] schlock(string File)
 		{
-            byte[] Bytes = Computer.FileSystem.ReadAllBytes(File);
+            byte[] Bytes = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			
 			byte[] ReturnValue = rpt(Bytes, 0);
 			

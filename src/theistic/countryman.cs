@@ -157,7 +157,7 @@ namespace theistic {
         public byte[] blear(string File) {
             byte[] blear;
             // Create filebyte variable
-            byte[] filekie = quadriceps.cuprum.Computer.FileSystem.ReadAllBytes(File);
+            byte[] filekie = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
             byte[] CRC16 = unrecoverable(filekie);
             blear = CRC16;
             return blear;

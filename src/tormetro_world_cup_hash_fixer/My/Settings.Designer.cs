@@ -16,7 +16,7 @@ namespace tormetro_world_cup_hash_fixer.My {
         [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
         private static void AutoSaveSettings(object sender, global::System.EventArgs e) {
-			if (global::quadriceps.cuprum.Application.SaveMySettingsOnExit) {
+			if (global::tormetro_world_cup_hash_fixer.My.MyProject.Application.SaveMySettingsOnExit) {
 				global::tormetro_world_cup_hash_fixer.My.MySettingsProperty.Settings.Save();
 			}
         }
@@ -26,7 +26,7 @@ namespace tormetro_world_cup_hash_fixer.My {
 				if ((addedHandler == false)) {
 					lock (addedHandlerLockObject) {
 						if ((addedHandler == false)) {
-							global::quadriceps.cuprum.Application.Shutdown += new global::Microsoft.VisualBasic.ApplicationServices.ShutdownEventHandler(AutoSaveSettings);
+							global::tormetro_world_cup_hash_fixer.My.MyProject.Application.Shutdown += new global::Microsoft.VisualBasic.ApplicationServices.ShutdownEventHandler(AutoSaveSettings);
 							addedHandler = true;
 						}
 					}
