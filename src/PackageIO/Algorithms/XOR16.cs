@@ -8,12 +8,12 @@ namespace PackageIO.Algorithms
 
         public UInt16 Compute(byte[] Buffer, UInt32 Index, UInt32 Length)
         {
-            UInt64 _i = 0;
-            for (UInt32 _x = Index; _x <= checked(Length - 1); _x++)
+            UInt64 Hash = 0;
+            for (UInt32 i = Index; i <= checked(Length - 1); i++)
             {
-                _i = ((_i + Buffer[_x]) ^ 65535) & 65535;
+                Hash = ((Hash + Buffer[i]) ^ 65535) & 65535;
             }
-            return Convert.ToUInt16(_i);
+            return Convert.ToUInt16(Hash);
         }
         public UInt16 Compute(byte[] Buffer, UInt32 Length)
         {

@@ -14,12 +14,12 @@ namespace PackageIO.Algorithms
 
         public UInt32 Compute(byte[] Buffer, UInt32 Index, UInt32 Length)
         {
-            UInt64 _i = 0;
-            for (UInt32 _x = Index; _x <= checked(Length - 1); _x++)
+            UInt64 Hash = 0;
+            for (UInt32 i = Index; i <= checked(Length - 1); i++)
             {
-                _i = ((_i + Buffer[_x]) ^ MaxValue) & MaxValue;
+                Hash = ((Hash + Buffer[i]) ^ MaxValue) & MaxValue;
             }
-            return Convert.ToUInt32(_i);
+            return Convert.ToUInt32(Hash);
         }
         public UInt32 Compute(byte[] Buffer, UInt32 Length)
         {

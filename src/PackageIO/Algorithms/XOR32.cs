@@ -8,12 +8,12 @@ namespace PackageIO.Algorithms
 
         public UInt32 Compute(byte[] Buffer, UInt32 Index, UInt32 Length)
         {
-            UInt64 _i = 0;
-            for (UInt32 _x = Index; _x <= checked(Length - 1); _x++)
+            UInt64 Hash = 0;
+            for (UInt32 i = Index; i <= checked(Length - 1); i++)
             {
-                _i = ((_i + Buffer[_x]) ^ 4294967295) & 4294967295;
+                Hash = ((Hash + Buffer[i]) ^ 4294967295) & 4294967295;
             }
-            return Convert.ToUInt32(_i);
+            return Convert.ToUInt32(Hash);
         }
         public UInt32 Compute(byte[] Buffer, UInt32 Length)
         {

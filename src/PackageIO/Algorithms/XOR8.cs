@@ -8,12 +8,12 @@ namespace PackageIO.Algorithms
 
         public byte Compute(byte[] Buffer, UInt32 Index, UInt32 Length)
         {
-            UInt64 _i = 0;
-            for (UInt32 _x = Index; _x <= checked(Length - 1); _x++)
+            UInt64 Hash = 0;
+            for (UInt32 i = Index; i <= checked(Length - 1); i++)
             {
-                _i = ((_i + Buffer[_x]) ^ 255) & 255;
+                Hash = ((Hash + Buffer[i]) ^ 255) & 255;
             }
-            return Convert.ToByte(_i);
+            return Convert.ToByte(Hash);
         }
         public byte Compute(byte[] Buffer, UInt32 Length)
         {
