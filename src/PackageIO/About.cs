@@ -39,11 +39,11 @@ namespace PackageIO
         }
         public static bool CheckUpdate(string DestinationDirectory, string DestinationFileName = "PackageIO.dll")
         {
-            bool _ = CheckUpdate();
+            bool _UpdateAvailable = CheckUpdate();
             Network _Network = new Microsoft.VisualBasic.Devices.Network();
             try
             {
-                if (_)
+                if (_UpdateAvailable)
                 {
                     if (!Directory.Exists(DestinationDirectory)) { throw new DirectoryNotFoundException("Error directory for downloading file not found"); }
                     string _Complete = Path.Combine(DestinationDirectory.Replace("\r\n", ""), DestinationFileName.Replace("\r\n", ""));

@@ -31,45 +31,45 @@ namespace PackageIO.Encryption
 
         private Byte[] Core(Byte[] Buffer, Int32 Index, Int32 Length)
         {
-            Byte[] Buffer1, Buffer2;
+            Byte[] State, RepeatedKey;
             Byte Temporary;
-            Int32 Code, Map;
-            Byte XOR;
-            Int32 Random, r;
+            Int32 I, Map;
+            Byte StreamIndex;
+            Int32 J, r;
 
             if (Key == null || Key.Length == 0) throw new CryptographicException("key is null");
             if (Buffer == null || Buffer.Length == 0) throw new CryptographicException("buffer is null");
 
-            Buffer1 = new Byte[256];
-            Buffer2 = new Byte[256];
+            State = new Byte[256];
+            RepeatedKey = new Byte[256];
 
-            for (Random = 0; Random <= 255; Random++)
+            for (J = 0; J <= 255; J++)
             {
-                Buffer1[Random] = (Byte)Random;
-                Buffer2[Random] = CryptoKey[Random % CryptoKey.Length];
+                State[J] = (Byte)J;
+                RepeatedKey[J] = CryptoKey[J % CryptoKey.Length];
             }
 
-            Random = 0;
+            J = 0;
 
             for (r = 0; r <= 255; r++)
             {
-                Random = (Random + Buffer1[r] + Buffer2[r]) % 256;
-                Temporary = Buffer1[r];
-                Buffer1[r] = Buffer1[Random];
-                Buffer1[Random] = Temporary;
+                J = (J + State[r] + RepeatedKey[r]) % 256;
+                Temporary = State[r];
+                State[r] = State[J];
+                State[J] = Temporary;
             }
 
-            Code = Random = 0;
+            I = J = 0;
 
             for (r = Index; r < Index + Length; r++)
             {
-                Code = (Code + 1) % 256;
-                Random = (Random + Buffer1[Code]) % 256;
-                Temporary = Buffer1[Code];
-                Buffer1[Code] = Buffer1[Random];
-                Buffer1[Random] = Temporary;
-                XOR = (Byte)((Buffer1[Code] + Buffer1[Random]) % 256);
-                Buffer[r] = (Byte)(Buffer[r] ^ Buffer1[XOR]);
+                I = (I + 1) % 256;
+                J = (J + State[I]) % 256;
+                Temporary = State[I];
+                State[I] = State[J];
+                State[J] = Temporary;
+                StreamIndex = (Byte)((State[I] + State[J]) % 256);
+                Buffer[r] = (Byte)(Buffer[r] ^ State[StreamIndex]);
             }
 
             return Buffer;
