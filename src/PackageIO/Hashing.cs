@@ -29,7 +29,7 @@ namespace PackageIO
                 for (uint i = Index; i < Length; i++)
                     Hash = unchecked(Hash + Buffer[(int)i]) ^ ulong.MaxValue;
 
-                return Convert.ToUInt64(Hash);
+                return Hash;
             }
             
             public ulong Compute(byte[] Buffer, uint Length)
@@ -220,7 +220,7 @@ namespace PackageIO
                 for (uint i = Index; i < Length; i++)
                     chksum = (chksum + Buffer[(int)i]) & ulong.MaxValue;
 
-                return Convert.ToUInt64(chksum);
+                return chksum;
             }
 
             public ulong Compute(byte[] Buffer, uint Length)

@@ -24,8 +24,8 @@ namespace PackageIO.Algorithms
 			{
 				for (i = Index; i < Length; i++)
 				{
-					sumA = (UInt32)((sumA + Buffer[i]) % 65521);
-					sumB = (UInt32)((sumB + sumA) % 65521);
+					sumA = (sumA + Buffer[i]) % 65521;
+					sumB = (sumB + sumA) % 65521;
 				}
 			}
 		}
