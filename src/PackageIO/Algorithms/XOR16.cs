@@ -11,7 +11,7 @@ namespace PackageIO.Algorithms
             UInt64 Hash = 0;
             for (UInt32 i = Index; i <= checked(Length - 1); i++)
             {
-                Hash = ((Hash + Buffer[i]) ^ 65535) & 65535;
+                Hash = ((Hash + Buffer[i]) ^ UInt16.MaxValue) & UInt16.MaxValue;
             }
             return Convert.ToUInt16(Hash);
         }

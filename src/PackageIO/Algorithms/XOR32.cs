@@ -11,7 +11,7 @@ namespace PackageIO.Algorithms
             UInt64 Hash = 0;
             for (UInt32 i = Index; i <= checked(Length - 1); i++)
             {
-                Hash = ((Hash + Buffer[i]) ^ 4294967295) & 4294967295;
+                Hash = ((Hash + Buffer[i]) ^ UInt32.MaxValue) & UInt32.MaxValue;
             }
             return Convert.ToUInt32(Hash);
         }

@@ -11,7 +11,7 @@ namespace PackageIO.Algorithms
             UInt64 Hash = 0;
             for (UInt32 i = Index; i <= checked(Length - 1); i++)
             {
-                Hash = ((Hash + Buffer[i]) ^ 255) & 255;
+                Hash = ((Hash + Buffer[i]) ^ byte.MaxValue) & byte.MaxValue;
             }
             return Convert.ToByte(Hash);
         }
