@@ -645,10 +645,10 @@ namespace Rennetix.IOPackage
                 {
                     // Each read uses the reader's byte order, so on a little-endian reader the
                     // window is reversed before comparison.
-                    byte[] buffer2 = this.ReadBytes(buffer.Length, this._isBigEndian);
+                    byte[] window = this.ReadBytes(buffer.Length, this._isBigEndian);
                     // Also accepts the window after Functions.EndianSwap, so a match is reported
                     // in either of those two arrangements.
-                    if (!(buffer.SequenceEqual(buffer2) || buffer.SequenceEqual(Functions.EndianSwap(buffer2))))
+                    if (!(buffer.SequenceEqual(window) || buffer.SequenceEqual(Functions.EndianSwap(window))))
                     {
                         continue;
                     }
@@ -672,7 +672,7 @@ namespace Rennetix.IOPackage
                     // An exact ordinal comparison with the text Functions.ByteArrayToHexString
                     // produces. data must use the same letter case, and on a little-endian reader
                     // it must name the bytes in reversed order.
-                    if (!(data != Functions.ByteArrayToHexString(bytes)))
+                    if (data == Functions.ByteArrayToHexString(bytes))
                     {
                         list.Add(i);
                         if (firstFind)
@@ -698,7 +698,7 @@ namespace Rennetix.IOPackage
                 {
                     this.Position = position;
                     byte[] bytes = this.ReadBytes(data.Length / 2, this._isBigEndian);
-                    if (!(data != Functions.ByteArrayToHexString(bytes)))
+                    if (data == Functions.ByteArrayToHexString(bytes))
                     {
                         break;
                     }
@@ -967,9 +967,9 @@ namespace Rennetix.IOPackage
                 // Saves the position so the byte is read and the position restored. LastPosition
                 // ends one past the saved position.
                 long position = this.Position;
-                sbyte num2 = this._bReader.ReadSByte();
+                sbyte value = this._bReader.ReadSByte();
                 this.Position = position;
-                return num2;
+                return value;
             }
             catch (Exception exception)
             {
@@ -1200,9 +1200,9 @@ namespace Rennetix.IOPackage
             try
             {
                 long position = this.Position;
-                byte num2 = this._bReader.ReadByte();
+                byte value = this._bReader.ReadByte();
                 this.Position = position;
-                return num2;
+                return value;
             }
             catch (Exception exception)
             {
