@@ -105,38 +105,38 @@ namespace Rennetix.GPDPackage
 
         private byte[] UInt32ToBytes(uint value, bool Bigendian = false)
         {
-            byte[] b = BitConverter.GetBytes(value);
-            if(Bigendian) {Array.Reverse(b); }
-            return b;
+            byte[] bytes = BitConverter.GetBytes(value);
+            if(Bigendian) {Array.Reverse(bytes); }
+            return bytes;
         }
 
         private byte[] Int32ToBytes(int value, bool Bigendian = false)
         {
-            byte[] b = BitConverter.GetBytes(value);
-            if(Bigendian) {Array.Reverse(b); }
-            return b;
+            byte[] bytes = BitConverter.GetBytes(value);
+            if(Bigendian) {Array.Reverse(bytes); }
+            return bytes;
         }
 
         private byte[] UInt16ToBytes(ushort value, bool Bigendian = false)
         {
-            byte[] b = BitConverter.GetBytes(value);
-            if(Bigendian) {Array.Reverse(b); }
-            return b;
+            byte[] bytes = BitConverter.GetBytes(value);
+            if(Bigendian) {Array.Reverse(bytes); }
+            return bytes;
         }
 
         private byte[] UInt64ToBytes(ulong value, bool Bigendian = false)
         {
-            byte[] b = BitConverter.GetBytes(value);
-            if(Bigendian) {Array.Reverse(b); }
-            return b;
+            byte[] bytes = BitConverter.GetBytes(value);
+            if(Bigendian) {Array.Reverse(bytes); }
+            return bytes;
 
         }
 
         private byte[] Int64ToBytes(long value, bool Bigendian = false)
         {
-            byte[] b = BitConverter.GetBytes(value);
-            if(Bigendian) {Array.Reverse(b); }
-            return b;
+            byte[] bytes = BitConverter.GetBytes(value);
+            if(Bigendian) {Array.Reverse(bytes); }
+            return bytes;
 
         }
 
@@ -617,10 +617,10 @@ namespace Rennetix.GPDPackage
                     bw.Write(UInt64ToBytes(EntryList[i].ID, true));
                     bw.Write(UInt32ToBytes(Convert.ToUInt32(EntryList[i].Offset), true));
                     bw.Write(UInt32ToBytes(EntryList[i].Length, true));
-                    long dwont = bw.BaseStream.Position;
+                    long tablePosition = bw.BaseStream.Position;
                     bw.BaseStream.Position = (EntryList[i].Offset + (((_headers.EntryTableLength * 18) + (_headers.FreeSpaceTableLength * 8)) + 24));
                     bw.Write(GenerateNewEntry(i));
-                    bw.BaseStream.Position = dwont;
+                    bw.BaseStream.Position = tablePosition;
 
                 }
                 bw.BaseStream.Position = 24 + (_headers.EntryTableLength * 18);
@@ -628,10 +628,10 @@ namespace Rennetix.GPDPackage
                 {
                     bw.Write(UInt32ToBytes(Convert.ToUInt32(FreeSpaceEntryList[i].Offset), true));
                     bw.Write(UInt32ToBytes(FreeSpaceEntryList[i].Length, true));
-                    long T = bw.BaseStream.Position;
+                    long tablePosition = bw.BaseStream.Position;
                     bw.BaseStream.Position = (FreeSpaceEntryList[i].Offset) + ((((_headers.EntryTableLength * 18) + (_headers.FreeSpaceTableLength * 8)) + 24));
                     bw.Write(FreeSpaceEntryList[i].Data);
-                    bw.BaseStream.Position = T;
+                    bw.BaseStream.Position = tablePosition;
                 }
                 bw.Write(UInt32ToBytes((uint)_freespaceRecord.TotalLength, true));
                 bw.Write(UInt32ToBytes((uint)_freespaceRecord.NegativeTotalLength, true));
@@ -664,11 +664,11 @@ namespace Rennetix.GPDPackage
             BinaryReader br = new BinaryReader(new MemoryStream(file));
             {
                 this.Setnew();
-                byte[] array = new byte[] { 88, 68, 66, 70 };
+                byte[] expectedMagic = new byte[] { 88, 68, 66, 70 };
                 _headers.Magic = br.ReadBytes(4);
-                for(int i = 0; i <= array.Length - 1; i ++)
+                for(int i = 0; i <= expectedMagic.Length - 1; i ++)
                 {
-                    if(_headers.Magic[i] != array[i])
+                    if(_headers.Magic[i] != expectedMagic[i])
                     {
                         throw new InvalidDataException("Not a complete GPD file!");
                     }
@@ -681,14 +681,14 @@ namespace Rennetix.GPDPackage
                 for(long i = 0; i<= _headers.EntryCount - 1; i ++)
                 {
                     ushort xNameSpace = ToUint16(br.ReadBytes(2), true);
-                    var ui64 = ToUint64(br.ReadBytes(8), true);
-                    long s64 = ToUint32(br.ReadBytes(4), true);
-                    uint u32 = ToUint32(br.ReadBytes(4), true);
+                    var id = ToUint64(br.ReadBytes(8), true);
+                    long offset = ToUint32(br.ReadBytes(4), true);
+                    uint length = ToUint32(br.ReadBytes(4), true);
                     long lastoffset = br.BaseStream.Position;
-                    long entryoffset = s64 + (((_headers.EntryTableLength * 18) + (_headers.FreeSpaceTableLength * 8) + 24));
-                    byte[] data = ReadBlock(br, entryoffset, u32);
+                    long entryoffset = offset + (((_headers.EntryTableLength * 18) + (_headers.FreeSpaceTableLength * 8) + 24));
+                    byte[] data = ReadBlock(br, entryoffset, length);
                     br.BaseStream.Position = lastoffset;
-                    DataList._EntryList.Add(new Entries(xNameSpace, ui64, s64, u32, data));
+                    DataList._EntryList.Add(new Entries(xNameSpace, id, offset, length, data));
                     EntryList[(int)i].BlockOffset = entryoffset;
                     ReadNameSpace((int)i);
                 }
@@ -738,33 +738,33 @@ namespace Rennetix.GPDPackage
                         int gamerscore = ToInt32(br.ReadBytes(4), true);
                         uint Flags = ToUint32(br.ReadBytes(4), true);
                         long unix = (long)ToUint64(br.ReadBytes(8), true);
-                        int xxxx;
-                        xxxx = 0;
-                        long yf = br.BaseStream.Position;
+                        int stringLength;
+                        stringLength = 0;
+                        long stringStart = br.BaseStream.Position;
                         while(ToInt16(br.ReadBytes(2), false) != 0)
                         {
-                            xxxx = xxxx + 2;
+                            stringLength = stringLength + 2;
                         }
-                        br.BaseStream.Position = yf;
-                        string Name = new string(Encoding.BigEndianUnicode.GetChars(br.ReadBytes(xxxx)));
+                        br.BaseStream.Position = stringStart;
+                        string Name = new string(Encoding.BigEndianUnicode.GetChars(br.ReadBytes(stringLength)));
                         br.BaseStream.Position += 2;
-                        yf = br.BaseStream.Position;
-                        xxxx = 0;
+                        stringStart = br.BaseStream.Position;
+                        stringLength = 0;
                         while(ToInt16(br.ReadBytes(2), false) != 0)
                         {
-                            xxxx = xxxx + 2;
+                            stringLength = stringLength + 2;
                         }
-                        br.BaseStream.Position = yf;
-                        string locked = new string(Encoding.BigEndianUnicode.GetChars(br.ReadBytes(xxxx)));
+                        br.BaseStream.Position = stringStart;
+                        string locked = new string(Encoding.BigEndianUnicode.GetChars(br.ReadBytes(stringLength)));
                         br.BaseStream.Position += 2;
-                        yf = br.BaseStream.Position;
-                        xxxx = 0;
+                        stringStart = br.BaseStream.Position;
+                        stringLength = 0;
                         while(ToInt16(br.ReadBytes(2), false) != 0)
                         {
-                            xxxx = xxxx + 2;
+                            stringLength = stringLength + 2;
                         }
-                        br.BaseStream.Position = yf;
-                        string unlocked = new string(Encoding.BigEndianUnicode.GetChars(br.ReadBytes(xxxx)));
+                        br.BaseStream.Position = stringStart;
+                        string unlocked = new string(Encoding.BigEndianUnicode.GetChars(br.ReadBytes(stringLength)));
                         DataList._argievements.Add(new Achievements(EntryIndex, Magic, Achievementid, Imageid, Flags, gamerscore, unix, Name, locked, unlocked));
                     }
                 }
@@ -813,33 +813,33 @@ namespace Rennetix.GPDPackage
                     }
                     else if(DataList._EntryList[EntryIndex].ID == 1676165119)
                     {
-                        uint a1 = ToUint32(br.ReadBytes(4), true);
-                        uint a2 = ToUint32(br.ReadBytes(4), true);
-                        ulong a3 = ToUint64(br.ReadBytes(8), true);
-                        uint a4 = ToUint32(br.ReadBytes(4), true);
-                        uint a5 = ToUint32(br.ReadBytes(4), true);
+                        uint id = ToUint32(br.ReadBytes(4), true);
+                        uint value1 = ToUint32(br.ReadBytes(4), true);
+                        ulong value2 = ToUint64(br.ReadBytes(8), true);
+                        uint length = ToUint32(br.ReadBytes(4), true);
+                        uint value3 = ToUint32(br.ReadBytes(4), true);
                         long offset = DataList._EntryList[EntryIndex].Offset + 24;
-                        _titleSpecific1 = new TitleSpecifics1(EntryIndex, a1, a2, a3, a4, a5, offset);
+                        _titleSpecific1 = new TitleSpecifics1(EntryIndex, id, value1, value2, length, value3, offset);
                     }
                     else if(DataList._EntryList[EntryIndex].ID == 1676165118)
                     {
-                        uint a1 = ToUint32(br.ReadBytes(4), true);
-                        uint a2 = ToUint32(br.ReadBytes(4), true);
-                        ulong a3 = ToUint64(br.ReadBytes(8), true);
-                        uint a4 = ToUint32(br.ReadBytes(4), true);
-                        uint a5 = ToUint32(br.ReadBytes(4), true);
+                        uint id = ToUint32(br.ReadBytes(4), true);
+                        uint value1 = ToUint32(br.ReadBytes(4), true);
+                        ulong value2 = ToUint64(br.ReadBytes(8), true);
+                        uint length = ToUint32(br.ReadBytes(4), true);
+                        uint value3 = ToUint32(br.ReadBytes(4), true);
                         long offset = DataList._EntryList[EntryIndex].Offset + 24;
-                        _titleSpecific2 = new TitleSpecifics2(EntryIndex, a1, a2, a3, a4, a5, offset);
+                        _titleSpecific2 = new TitleSpecifics2(EntryIndex, id, value1, value2, length, value3, offset);
                     }
                     else if(DataList._EntryList[EntryIndex].ID == 1676165117)
                     {
-                        uint a1 = ToUint32(br.ReadBytes(4), true);
-                        uint a2 = ToUint32(br.ReadBytes(4), true);
-                        ulong a3 = ToUint64(br.ReadBytes(8), true);
-                        uint a4 = ToUint32(br.ReadBytes(4), true);
-                        uint a5 = ToUint32(br.ReadBytes(4), true);
+                        uint id = ToUint32(br.ReadBytes(4), true);
+                        uint value1 = ToUint32(br.ReadBytes(4), true);
+                        ulong value2 = ToUint64(br.ReadBytes(8), true);
+                        uint length = ToUint32(br.ReadBytes(4), true);
+                        uint value3 = ToUint32(br.ReadBytes(4), true);
                         long offset = DataList._EntryList[EntryIndex].Offset + 24;
-                        _titleSpecific3 = new TitleSpecifics3(EntryIndex, a1, a2, a3, a4, a5, offset);
+                        _titleSpecific3 = new TitleSpecifics3(EntryIndex, id, value1, value2, length, value3, offset);
                     }
                 }
                 else if(DataList._EntryList[EntryIndex].XNameSpace == 4)
@@ -867,13 +867,13 @@ namespace Rennetix.GPDPackage
                         _gameInfo.unknown1 = ToUint64(br.ReadBytes(8), true);
                         _gameInfo.Unknown2 = ToUint32(br.ReadBytes(4), true);
                         _gameInfo.LastPlayed = ToUint64(br.ReadBytes(8), true);
-                        long tffdg = br.BaseStream.Position;
+                        long titleNameStart = br.BaseStream.Position;
                         int length = 0;
                         while(ToUint16(br.ReadBytes(2), false) != 0)
                         {
                             length = length + 2;
                         }
-                        br.BaseStream.Position = tffdg;
+                        br.BaseStream.Position = titleNameStart;
                         _gameInfo.TitleName = new string(Encoding.BigEndianUnicode.GetChars(br.ReadBytes(length)));
 
 
@@ -981,33 +981,33 @@ namespace Rennetix.GPDPackage
                     }
                     else if(DataList._EntryList[EntryIndex].ID == 1676165119)
                     {
-                        byte[] n = ExtractSaveData(SaveData.TitleSpecific1);
+                        byte[] saveData = ExtractSaveData(SaveData.TitleSpecific1);
                         bw.Write(UInt32ToBytes(TitleSpecific1.ID, true));
                         bw.Write(UInt32ToBytes(TitleSpecific1.Value1, true));
                         bw.Write(UInt64ToBytes(TitleSpecific1.Value2, true));
-                        bw.Write(Int32ToBytes(n.Length, true));
+                        bw.Write(Int32ToBytes(saveData.Length, true));
                         bw.Write(UInt32ToBytes(TitleSpecific1.Value3, true));
-                        bw.Write(n);
+                        bw.Write(saveData);
                     }
                     else if(DataList._EntryList[EntryIndex].ID == 1676165118)
                     {
-                        byte[] n = ExtractSaveData(SaveData.TitleSpecific2);
+                        byte[] saveData = ExtractSaveData(SaveData.TitleSpecific2);
                         bw.Write(UInt32ToBytes(TitleSpecific2.ID, true));
                         bw.Write(UInt32ToBytes(TitleSpecific2.Value1, true));
                         bw.Write(UInt64ToBytes(TitleSpecific2.Value2, true));
-                        bw.Write(Int32ToBytes(n.Length, true));
+                        bw.Write(Int32ToBytes(saveData.Length, true));
                         bw.Write(UInt32ToBytes(TitleSpecific2.Value3, true));
-                        bw.Write(n);
+                        bw.Write(saveData);
                     }
                     else if(DataList._EntryList[EntryIndex].ID == 1676165117)
                     {
-                        byte[] n = ExtractSaveData(SaveData.TitleSpecific3);
+                        byte[] saveData = ExtractSaveData(SaveData.TitleSpecific3);
                         bw.Write(UInt32ToBytes(TitleSpecific3.ID, true));
                         bw.Write(UInt32ToBytes(TitleSpecific3.Value1, true));
                         bw.Write(UInt64ToBytes(TitleSpecific3.Value2, true));
-                        bw.Write(Int32ToBytes(n.Length, true));
+                        bw.Write(Int32ToBytes(saveData.Length, true));
                         bw.Write(UInt32ToBytes(TitleSpecific3.Value3, true));
-                        bw.Write(n);
+                        bw.Write(saveData);
                     }
                 }
                 else if(DataList._EntryList[EntryIndex].XNameSpace == 4)
