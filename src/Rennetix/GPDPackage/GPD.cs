@@ -147,7 +147,7 @@ namespace Rennetix.GPDPackage
             {
                 if(ArchievementsList[i].ImageID == id)
                 {
-                    return Convert.ToInt32(i);
+                    return i;
                 }
             }
             return 0;
@@ -198,17 +198,17 @@ namespace Rennetix.GPDPackage
             {
                 case SaveData.TitleSpecific1:
                     if(TitleSpecific1 == null) { return null; }
-                    Array.Resize(ref buf, Convert.ToInt32(EntryList[TitleSpecific1.EntryIndex].Data.Length - 24));
+                    Array.Resize(ref buf, EntryList[TitleSpecific1.EntryIndex].Data.Length - 24);
                     Array.Copy(EntryList[TitleSpecific1.EntryIndex].Data, 24, buf, 0, TitleSpecific1.Length);
                     return buf;
                 case SaveData.TitleSpecific2:
                     if(TitleSpecific2 == null) { return null;}
-                    Array.Resize(ref buf, Convert.ToInt32(EntryList[TitleSpecific2.EntryIndex].Data.Length - 24));
+                    Array.Resize(ref buf, EntryList[TitleSpecific2.EntryIndex].Data.Length - 24);
                     Array.Copy(EntryList[TitleSpecific2.EntryIndex].Data, 24, buf, 0, TitleSpecific2.Length);
                     return buf;
                 case SaveData.TitleSpecific3:
                     if(TitleSpecific3 == null) { return null; }
-                    Array.Resize(ref buf, Convert.ToInt32(EntryList[TitleSpecific3.EntryIndex].Data.Length - 24));
+                    Array.Resize(ref buf, EntryList[TitleSpecific3.EntryIndex].Data.Length - 24);
                     Array.Copy(EntryList[TitleSpecific3.EntryIndex].Data, 24, buf, 0, TitleSpecific3.Length);
                     return buf;
                 default:
@@ -388,7 +388,7 @@ namespace Rennetix.GPDPackage
             }
             else
             {
-                return Image.FromStream(new MemoryStream(EntryList[Convert.ToInt32(ArchievementsList[ImageIndex].ImageEntryIndex)].Data));
+                return Image.FromStream(new MemoryStream(EntryList[ArchievementsList[ImageIndex].ImageEntryIndex].Data));
             }
         }
 
@@ -540,7 +540,7 @@ namespace Rennetix.GPDPackage
                         bw.Write(UInt32ToBytes(TitleSpecific1.ID, true));
                         bw.Write(UInt32ToBytes(TitleSpecific1.Value1, true));
                         bw.Write(UInt64ToBytes(TitleSpecific1.Value2, true));
-                        bw.Write(Int32ToBytes((int)data.Length, true));
+                        bw.Write(Int32ToBytes(data.Length, true));
                         bw.Write(UInt32ToBytes(TitleSpecific1.Value3, true));
                         bw.Write(data);
                         ReplaceEntryData(TitleSpecific1.EntryIndex, ms.ToArray());
@@ -633,8 +633,8 @@ namespace Rennetix.GPDPackage
                     bw.Write(FreeSpaceEntryList[i].Data);
                     bw.BaseStream.Position = tablePosition;
                 }
-                bw.Write(UInt32ToBytes((uint)_freespaceRecord.TotalLength, true));
-                bw.Write(UInt32ToBytes((uint)_freespaceRecord.NegativeTotalLength, true));
+                bw.Write(UInt32ToBytes(_freespaceRecord.TotalLength, true));
+                bw.Write(UInt32ToBytes(_freespaceRecord.NegativeTotalLength, true));
                 bw.Flush();
                 bw.Close();
             }
@@ -925,18 +925,15 @@ namespace Rennetix.GPDPackage
                         bw.Write(UInt32ToBytes(ArchievementsList[AchievementIndex].Magic, true));
                         bw.Write(UInt32ToBytes(ArchievementsList[AchievementIndex].ID, true));
                         bw.Write(UInt32ToBytes(ArchievementsList[AchievementIndex].ImageID, true));
-                        bw.Write(Int32ToBytes(Convert.ToInt32(ArchievementsList[AchievementIndex].GameScore), true));
+                        bw.Write(Int32ToBytes(ArchievementsList[AchievementIndex].GameScore, true));
                         bw.Write(UInt32ToBytes(ArchievementsList[AchievementIndex].Flags, true));
                         bw.Write(UInt64ToBytes(Convert.ToUInt64(ArchievementsList[AchievementIndex].UnlockTime), true));
                         bw.Write(Encoding.BigEndianUnicode.GetBytes(ArchievementsList[AchievementIndex].Name));
-                        byte[] a = new byte[2];
-                        bw.Write(a);
+                        bw.Write(new byte[2]);
                         bw.Write(Encoding.BigEndianUnicode.GetBytes(ArchievementsList[AchievementIndex].LockedDescription));
-                        byte[] a1 = new byte[2];
-                        bw.Write(a1);
+                        bw.Write(new byte[2]);
                         bw.Write(Encoding.BigEndianUnicode.GetBytes(ArchievementsList[AchievementIndex].UnlockedDescription));
-                        byte[] a2 = new byte[2];
-                        bw.Write(a2);
+                        bw.Write(new byte[2]);
                     }
                 }
                 else if(DataList._EntryList[EntryIndex].XNameSpace == 2)
