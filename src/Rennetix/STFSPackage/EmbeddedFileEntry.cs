@@ -15,7 +15,7 @@ namespace Rennetix.STFSPackage
         private readonly int _created;
         private readonly long _embeddedFileInfoOffset;
         private byte _flag;
-        private readonly int _itAccessed;
+        private readonly int _accessed;
         private readonly string _name;
         private readonly uint _amountOfDataBlocks;
         private readonly ushort _entryId;
@@ -33,7 +33,7 @@ namespace Rennetix.STFSPackage
             _parentEntryId = 0xFFFF;
             _currentStfs = embeddedFileEntry.CurrentStfs;
             _name = embeddedFileEntry._name;
-            _itAccessed = embeddedFileEntry._itAccessed;
+            _accessed = embeddedFileEntry._accessed;
             _created = embeddedFileEntry._created;
             _amountOfDataBlocks = embeddedFileEntry._amountOfDataBlocks;
             _embeddedFileInfoOffset = embeddedFileEntry._embeddedFileInfoOffset;
@@ -59,11 +59,10 @@ namespace Rennetix.STFSPackage
 
             try
             {
-                var th = new RWStream(bufferOfEmbeddedFileInfo, true, true);
+                var embeddedFileInfoIo = new RWStream(bufferOfEmbeddedFileInfo, true, true);
                 // The flag byte sits at 0x28 and is read first because its low bits give the name
                 // length.
-                th.Position = 0x28;
-                var embeddedFileInfoIo = th;
+                embeddedFileInfoIo.Position = 0x28;
                 _entryId = id;
                 _currentStfs = stfsPackage;
 
@@ -113,7 +112,7 @@ namespace Rennetix.STFSPackage
                     _amountOfDataBlocks = (uint) ((_sizeOfFileInByte - 1)/0x1000 + 1);
 
                     _created = embeddedFileInfoIo.ReadInt32();
-                    _itAccessed = embeddedFileInfoIo.ReadInt32();
+                    _accessed = embeddedFileInfoIo.ReadInt32();
                     _embeddedFileInfoOffset = fileInfoOffset;
 
                     BlockRecord[] blocksUsed;
@@ -164,7 +163,7 @@ namespace Rennetix.STFSPackage
             _flag = (byte)(folderFlag | _name.Length);
 
             _created = Functions.Functions.DateTimeToFatTimeInt(DateTime.Now);
-            _itAccessed = _created;
+            _accessed = _created;
 
             if (isFolder)
             {
@@ -187,7 +186,7 @@ namespace Rennetix.STFSPackage
         public DateTime Accessed
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return Functions.Functions.IntToFatTimeDateTime(_itAccessed); }
+            get { return Functions.Functions.IntToFatTimeDateTime(_accessed); }
         }
 
         public DateTime Created
@@ -352,23 +351,23 @@ namespace Rennetix.STFSPackage
             }
             try
             {
-                var inUse = Functions.Functions.BlockCountFile(temporaryIo);
+                var blocksNeeded = Functions.Functions.BlockCountFile(temporaryIo);
                 var currentBlocks = new List<BlockRecord>(_blocks);
                 var orphanBlocks = new List<BlockRecord>();
                 // Blocks beyond the count the new content needs are moved out, and the rest are
                 // reused in order. RemoveAt shifts the list, so index-- revisits the same slot.
                 // For example, 5 current blocks and 3 needed leaves blocks 0–2 and moves out 3 and
                 // 4.
-                for (var index = (int) inUse; index < currentBlocks.Count; index++)
+                for (var index = (int) blocksNeeded; index < currentBlocks.Count; index++)
                 {
                     orphanBlocks.Add(currentBlocks[index]);
                     currentBlocks.RemoveAt(index--);
                 }
 
-                var writeEmbeddedFileTask = CurrentStfs.WriteEmbeddedFile(ref temporaryIo, currentBlocks.ToArray());
+                var written = CurrentStfs.WriteEmbeddedFile(ref temporaryIo, currentBlocks.ToArray());
                 // The non-short-circuit & makes ClearBlocks always run, so the next Replace reads
                 // the chain again.
-                return writeEmbeddedFileTask & ClearBlocks();
+                return written & ClearBlocks();
             }
             catch
             {
