@@ -83,8 +83,8 @@ namespace Rennetix.Functions
             // count at 336, so each text slot is 128 bytes wide. A name longer than 80 ASCII bytes
             // has its tail overwritten by the offset text. The buffer cannot grow, so writing past
             // 656 bytes throws.
-            var name2 = new byte[656];
-            using (var w = new BinaryWriter(new MemoryStream(name2)))
+            var entry = new byte[656];
+            using (var w = new BinaryWriter(new MemoryStream(entry)))
             {
                 w.Write(Encoding.ASCII.GetBytes(name));
                 w.BaseStream.Position = 80;
@@ -101,7 +101,7 @@ namespace Rennetix.Functions
                 w.Flush();
                 w.Close();
             }
-            return name2;
+            return entry;
         }
 
         public void Write(string name, uint offset, uint length, uint count = 1)
@@ -134,7 +134,7 @@ namespace Rennetix.Functions
             _stream.Write(fData, 0, fData.Length);
 
             // increment the bookmark count
-            _count = Convert.ToUInt32(_count + 1);
+            _count = _count + 1;
 
             bof = null;
             bol = null;
