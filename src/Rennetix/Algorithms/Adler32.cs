@@ -25,9 +25,9 @@ namespace Rennetix.Algorithms
             }
             // s2 goes in the high half and s1 in the low half. On a little-endian host the reverse
             // yields big-endian bytes, e.g. 0x00000001 becomes 00 00 00 01.
-            var array = BitConverter.GetBytes(Convert.ToUInt32((s2 << 16) | s1));
-            Array.Reverse(array);
-            return array;
+            var checksum = BitConverter.GetBytes((s2 << 16) | s1);
+            Array.Reverse(checksum);
+            return checksum;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -62,8 +62,7 @@ namespace Rennetix.Algorithms
         {
             // This moves the caller's stream position, which is left just past the range.
             stream.Position = offset;
-            var result = stream.ReadBytes(count);
-            return Compute(result);
+            return Compute(stream.ReadBytes(count));
         }
     }
 }

@@ -75,7 +75,7 @@ namespace Rennetix.Encryptions
                 // Each key-scheduling step sets outIndex to (outIndex + Table[key] + key byte) mod
                 // 256. A key shorter than 256 bytes repeats; with a 5-byte key, step 7 uses key
                 // byte 7 % 5 = 2.
-                outIndex = Convert.ToUInt32((outIndex + this.Table[key] + this.xKey[key % this.xKey.Length]) % 256u);
+                outIndex = (outIndex + this.Table[key] + this.xKey[key % this.xKey.Length]) % 256u;
                 temp = this.Table[Convert.ToInt32(outIndex)];
                 this.Table[Convert.ToInt32(outIndex)] = this.Table[key];
                 this.Table[key] = temp;
