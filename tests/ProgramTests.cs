@@ -7,7 +7,7 @@ using System.Runtime.ExceptionServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using playfulness;
+using tormetro_world_cup_hash_fixer;
 using Xunit;
 
 // WinForms and GDI+ under Mono crash when two test classes drive windows at once: run one at a time.
@@ -50,11 +50,11 @@ namespace Tests
             }
         }
 
-        private static void WithForm(Action<dithyrambic> body)
+        private static void WithForm(Action<MainForm> body)
         {
             OnUiThread(() =>
             {
-                using (var form = new dithyrambic())
+                using (var form = new MainForm())
                 {
                     form.Show();
                     Application.DoEvents();
@@ -163,7 +163,7 @@ namespace Tests
                 timer.Tick += (sender, e) =>
                 {
                     timer.Stop();
-                    Form form = Application.OpenForms.OfType<dithyrambic>().Single();
+                    Form form = Application.OpenForms.OfType<MainForm>().Single();
                     seen.Add(form.Text);
                     seen.Add(form.FormBorderStyle.ToString());
                     seen.Add(Find<mainlines.antennas>(form, "Classic1").Dock.ToString());
@@ -173,7 +173,7 @@ namespace Tests
                     form.Close();
                 };
                 timer.Start();
-                typeof(dithyrambic).Assembly.EntryPoint.Invoke(null, new object[] { new string[0] });
+                typeof(MainForm).Assembly.EntryPoint.Invoke(null, new object[] { new string[0] });
             });
             Assert.Equal(new[] { "TORMETRO 2014 BATCH Offline Hash Fixer", "None", "Fill", "Save File", "FIX", "-", "r", "New Hash:0000", "True" }, seen);
         }
@@ -196,7 +196,7 @@ namespace Tests
             // and its button's Click is raised directly.
             OnUiThread(() =>
             {
-                using (var form = new dithyrambic())
+                using (var form = new MainForm())
                 {
                     typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic)
                         .Invoke(Find<mice.nuclide>(form, "ClassicButton2"), new object[] { EventArgs.Empty });
@@ -263,8 +263,8 @@ namespace Tests
             byte[] before = System.IO.File.ReadAllBytes(path);
             // The backup goes beside the start-up folder (here the test host's), named with the
             // hidden strings as they stand; an older one there makes FIX ask Yes/No.
-            string folder = Application.StartupPath + dithyrambic.chilled();
-            string backup = folder + dithyrambic.whist() + System.IO.Path.GetFileName(path);
+            string folder = Application.StartupPath + MainForm.chilled();
+            string backup = folder + MainForm.whist() + System.IO.Path.GetFileName(path);
             System.IO.Directory.CreateDirectory(folder);
             System.IO.File.WriteAllText(backup, "an older backup");
             try
@@ -308,8 +308,8 @@ namespace Tests
         public void NoKeepsTheOlderBackup()
         {
             string path = PackageWith(new byte[40]);
-            string folder = Application.StartupPath + dithyrambic.chilled();
-            string backup = folder + dithyrambic.whist() + System.IO.Path.GetFileName(path);
+            string folder = Application.StartupPath + MainForm.chilled();
+            string backup = folder + MainForm.whist() + System.IO.Path.GetFileName(path);
             System.IO.Directory.CreateDirectory(folder);
             System.IO.File.WriteAllText(backup, "an older backup");
             try

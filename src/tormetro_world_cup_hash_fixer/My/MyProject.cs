@@ -34,7 +34,7 @@ namespace tormetro_world_cup_hash_fixer.My
 
         protected override void OnCreateMainForm()
         {
-            MainForm = new playfulness.dithyrambic();
+            MainForm = new MainForm();
         }
 
         [STAThread]

@@ -1,4 +1,4 @@
-namespace playfulness
+namespace tormetro_world_cup_hash_fixer
 {
 	using System;
 	using System.Collections.Generic;
@@ -21,7 +21,7 @@ namespace playfulness
 
 	/// <summary>A fix for TORMETRO World Cup BATCH saves, Offline only.</summary>
 	[DesignerGenerated]
-	public class dithyrambic : Form
+	public class MainForm : Form
 	{
 		[AccessedThroughProperty("Classic1")]
 		private antennas _Classic1;
@@ -71,13 +71,13 @@ namespace playfulness
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		[DebuggerNonUserCode]
-		static dithyrambic()
+		static MainForm()
 		{
 			__ENCList = new List<WeakReference>();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public dithyrambic()
+		public MainForm()
 		{
 			__ENCAddToList(this);
 			state = null;
@@ -259,7 +259,7 @@ namespace playfulness
 			ClientSize = new Size(351, 203);
 			Controls.Add(Classic1);
 			FormBorderStyle = FormBorderStyle.None;
-			Name = "dithyrambic";
+			Name = "MainForm";
 			Text = "TORMETRO 2014 BATCH Offline Hash Fixer";
 			TransparencyKey = Color.Fuchsia;
 			Classic1.ResumeLayout(performLayout: false);
