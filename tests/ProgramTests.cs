@@ -352,7 +352,7 @@ namespace Tests
                 // Colours the palette lacks come from the built-in one, as does an empty palette.
                 skin.NoRounding = true;
                 Assert.Equal(Color.FromArgb(64, 64, 64).ToArgb(), Pixel(skin, 0, 0));
-                skin.Colors = new interwoven.sturdy[0];
+                skin.Colors = new ThemeColor[0];
                 Assert.Equal(Color.FromArgb(10, 36, 106).ToArgb(), Pixel(skin, 20, 2));
 
                 var button = new mice.nuclide { Size = new Size(40, 20), Customization = "Face=FF112233;Pressed=FF445566" };

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.Linq;
-using interwoven;
+using tormetro_world_cup_hash_fixer;
 
 namespace mainlines
 {
@@ -13,21 +13,21 @@ namespace mainlines
         /// <summary>
         /// The palette as text: "Name=AARRGGBB" entries joined by ';'.
         /// </summary>
-        internal static string ToText(sturdy[] palette)
+        internal static string ToText(ThemeColor[] palette)
         {
             return string.Join(";", palette.Select(c => c.Name + "=" + c.Value.ToArgb().ToString("X8")));
         }
 
-        internal static sturdy[] FromText(string text)
+        internal static ThemeColor[] FromText(string text)
         {
             return text.Split(';').Select(entry => entry.Split('='))
-                .Select(parts => new sturdy(parts[0], Color.FromArgb(Convert.ToInt32(parts[1], 16)))).ToArray();
+                .Select(parts => new ThemeColor(parts[0], Color.FromArgb(Convert.ToInt32(parts[1], 16)))).ToArray();
         }
 
         /// <summary>
         /// The palette's colour of that name, or the built-in one when the palette lacks it.
         /// </summary>
-        internal static sturdy Pick(sturdy[] palette, sturdy[] builtIn, string name)
+        internal static ThemeColor Pick(ThemeColor[] palette, ThemeColor[] builtIn, string name)
         {
             return palette.FirstOrDefault(c => c.Name == name) ?? builtIn.First(c => c.Name == name);
         }

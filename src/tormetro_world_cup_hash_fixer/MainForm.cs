@@ -154,7 +154,7 @@ namespace tormetro_world_cup_hash_fixer
 			SuspendLayout();
 			OpenFileDialog1.FileName = "OpenFileDialog1";
 			Classic1.BorderStyle = FormBorderStyle.None;
-			Classic1.Colors = new interwoven.sturdy[0];
+			Classic1.Colors = new ThemeColor[0];
 			Classic1.Controls.Add(Label2);
 			Classic1.Controls.Add(PictureBox2);
 			Classic1.Controls.Add(ClassicButton4);
@@ -193,7 +193,7 @@ namespace tormetro_world_cup_hash_fixer
 			PictureBox2.SizeMode = PictureBoxSizeMode.StretchImage;
 			PictureBox2.TabIndex = 6;
 			PictureBox2.TabStop = false;
-			ClassicButton4.Colors = new interwoven.sturdy[0];
+			ClassicButton4.Colors = new ThemeColor[0];
 			ClassicButton4.Customization = "";
 			ClassicButton4.Font = new Font("Marlett", 7f);
 			ClassicButton4.Image = null;
@@ -204,7 +204,7 @@ namespace tormetro_world_cup_hash_fixer
 			ClassicButton4.TabIndex = 5;
 			ClassicButton4.Text = "FIX";
 			ClassicButton4.Transparent = false;
-			ClassicButton3.Colors = new interwoven.sturdy[0];
+			ClassicButton3.Colors = new ThemeColor[0];
 			ClassicButton3.Customization = "";
 			ClassicButton3.Font = new Font("Marlett", 7f);
 			ClassicButton3.Image = null;
@@ -215,7 +215,7 @@ namespace tormetro_world_cup_hash_fixer
 			ClassicButton3.TabIndex = 4;
 			ClassicButton3.Text = "r";
 			ClassicButton3.Transparent = false;
-			ClassicButton2.Colors = new interwoven.sturdy[0];
+			ClassicButton2.Colors = new ThemeColor[0];
 			ClassicButton2.Customization = "";
 			ClassicButton2.Font = new Font("Marlett", 7f);
 			ClassicButton2.Image = null;
@@ -243,7 +243,7 @@ namespace tormetro_world_cup_hash_fixer
 			Label1.Size = new Size(87, 12);
 			Label1.TabIndex = 1;
 			Label1.Text = "New Hash:0000";
-			ClassicButton1.Colors = new interwoven.sturdy[0];
+			ClassicButton1.Colors = new ThemeColor[0];
 			ClassicButton1.Customization = "";
 			ClassicButton1.Font = new Font("Marlett", 7f);
 			ClassicButton1.Image = null;

@@ -3,12 +3,12 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Drawing;
 
-namespace interwoven
+namespace tormetro_world_cup_hash_fixer
 {
     /// <summary>
     /// A colour with a display name plus a ready-made Pen and Brush for drawing it.
     /// </summary>
-    public class sturdy
+    public class ThemeColor
     {
         private string _Name;
         private Color _Value;
@@ -80,7 +80,7 @@ namespace interwoven
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public sturdy(string name, Color value) : base()
+        public ThemeColor(string name, Color value) : base()
         {
             _Name = name;
             _Value = value;
