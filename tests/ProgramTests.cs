@@ -166,7 +166,7 @@ namespace Tests
                     Form form = Application.OpenForms.OfType<MainForm>().Single();
                     seen.Add(form.Text);
                     seen.Add(form.FormBorderStyle.ToString());
-                    seen.Add(Find<mainlines.antennas>(form, "Classic1").Dock.ToString());
+                    seen.Add(Find<ClassicTheme>(form, "Classic1").Dock.ToString());
                     seen.AddRange(new[] { "ClassicButton1", "ClassicButton4", "ClassicButton2", "ClassicButton3" }.Select(n => Find<mice.nuclide>(form, n).Text));
                     seen.Add(Find<Label>(form, "Label1").Text);
                     seen.Add((Find<PictureBox>(form, "PictureBox1").Image != null && Find<PictureBox>(form, "PictureBox2").Image != null).ToString());
@@ -222,7 +222,7 @@ namespace Tests
             WithForm(form =>
             {
                 form.Opacity = 0.3;
-                Press(Find<mainlines.antennas>(form, "Classic1"));
+                Press(Find<ClassicTheme>(form, "Classic1"));
                 Assert.Equal(1.0, form.Opacity);
             });
         }
@@ -232,7 +232,7 @@ namespace Tests
         {
             WithForm(form =>
             {
-                var skin = Find<mainlines.antennas>(form, "Classic1");
+                var skin = Find<ClassicTheme>(form, "Classic1");
                 Point start = form.Location;
                 Mouse(skin, 0x201, 50, 10, true);
                 Mouse(skin, 0x200, 80, 30, true);
@@ -343,7 +343,7 @@ namespace Tests
         {
             OnUiThread(() =>
             {
-                var skin = new mainlines.antennas { Size = new Size(60, 40), Customization = "Title=FF102030;Back=FF405060" };
+                var skin = new ClassicTheme { Size = new Size(60, 40), Customization = "Title=FF102030;Back=FF405060" };
                 skin.Customization = "";
                 Assert.Equal("Title=FF102030;Back=FF405060", skin.Customization);
                 Assert.Equal(unchecked((int)0xFF102030), Pixel(skin, 20, 2));

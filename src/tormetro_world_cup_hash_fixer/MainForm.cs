@@ -13,7 +13,6 @@ namespace tormetro_world_cup_hash_fixer
 	using System.Windows.Forms;
 	using tormetro_world_cup_hash_fixer.My.Resources;
 	using Rennetix.STFSPackage;
-	using mainlines;
 	using mice;
 	using Microsoft.VisualBasic;
 	using Microsoft.VisualBasic.CompilerServices;
@@ -24,7 +23,7 @@ namespace tormetro_world_cup_hash_fixer
 	public class MainForm : Form
 	{
 		[AccessedThroughProperty("Classic1")]
-		private antennas _Classic1;
+		private ClassicTheme _Classic1;
 
 		[AccessedThroughProperty("ClassicButton1")]
 		private nuclide _ClassicButton1;
@@ -139,7 +138,7 @@ namespace tormetro_world_cup_hash_fixer
 		private void InitializeComponent()
 		{
 			OpenFileDialog1 = new OpenFileDialog();
-			Classic1 = new antennas();
+			Classic1 = new ClassicTheme();
 			Label2 = new Label();
 			PictureBox2 = new PictureBox();
 			ClassicButton4 = new nuclide();
@@ -269,7 +268,7 @@ namespace tormetro_world_cup_hash_fixer
 			ResumeLayout(performLayout: false);
 		}
 
-		internal virtual antennas Classic1
+		internal virtual ClassicTheme Classic1
 		{
 			[DebuggerNonUserCode]
 			[MethodImpl(MethodImplOptions.NoInlining)]

@@ -1,14 +1,13 @@
 using System;
 using System.Drawing;
 using System.Linq;
-using tormetro_world_cup_hash_fixer;
 
-namespace mainlines
+namespace tormetro_world_cup_hash_fixer
 {
     /// <summary>
     /// What the skin and its buttons share: the palette as text, colour lookup and cut corners.
     /// </summary>
-    internal static class theme
+    internal static class Theme
     {
         /// <summary>
         /// The palette as text: "Name=AARRGGBB" entries joined by ';'.
