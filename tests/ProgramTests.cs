@@ -167,7 +167,7 @@ namespace Tests
                     seen.Add(form.Text);
                     seen.Add(form.FormBorderStyle.ToString());
                     seen.Add(Find<ClassicTheme>(form, "Classic1").Dock.ToString());
-                    seen.AddRange(new[] { "ClassicButton1", "ClassicButton4", "ClassicButton2", "ClassicButton3" }.Select(n => Find<mice.nuclide>(form, n).Text));
+                    seen.AddRange(new[] { "ClassicButton1", "ClassicButton4", "ClassicButton2", "ClassicButton3" }.Select(n => Find<ClassicButton>(form, n).Text));
                     seen.Add(Find<Label>(form, "Label1").Text);
                     seen.Add((Find<PictureBox>(form, "PictureBox1").Image != null && Find<PictureBox>(form, "PictureBox2").Image != null).ToString());
                     form.Close();
@@ -183,7 +183,7 @@ namespace Tests
         {
             WithForm(form =>
             {
-                Press(Find<mice.nuclide>(form, "ClassicButton4"));
+                Press(Find<ClassicButton>(form, "ClassicButton4"));
                 Assert.Equal("New Hash:0000", Find<Label>(form, "Label1").Text);
                 Assert.Single(Application.OpenForms.Cast<Form>());
             });
@@ -199,7 +199,7 @@ namespace Tests
                 using (var form = new MainForm())
                 {
                     typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic)
-                        .Invoke(Find<mice.nuclide>(form, "ClassicButton2"), new object[] { EventArgs.Empty });
+                        .Invoke(Find<ClassicButton>(form, "ClassicButton2"), new object[] { EventArgs.Empty });
                     Assert.Equal(FormWindowState.Minimized, form.WindowState);
                 }
             });
@@ -210,7 +210,7 @@ namespace Tests
         {
             WithForm(form =>
             {
-                Press(Find<mice.nuclide>(form, "ClassicButton3"));
+                Press(Find<ClassicButton>(form, "ClassicButton3"));
                 Assert.True(form.IsDisposed);
                 Assert.Equal(0.0, form.Opacity);
             });
@@ -275,18 +275,18 @@ namespace Tests
                 {
                     Label hash = Find<Label>(form, "Label1");
                     Answer(path);
-                    Press(Find<mice.nuclide>(form, "ClassicButton1"));
+                    Press(Find<ClassicButton>(form, "ClassicButton1"));
                     Until(() => hash.Text.EndsWith("0A0B0C0D"));
                     Assert.EndsWith("0A0B0C0D", hash.Text);
                     Assert.Equal(path, Find<Label>(form, "Label2").Text);
 
                     captions = Answer("Yes", "OK");
-                    Press(Find<mice.nuclide>(form, "ClassicButton4"));
+                    Press(Find<ClassicButton>(form, "ClassicButton4"));
                     Assert.Equal(BitConverter.ToString(crc), hash.Text);
 
                     // Opened again, the package shows the hash FIX wrote.
                     Answer(path);
-                    Press(Find<mice.nuclide>(form, "ClassicButton1"));
+                    Press(Find<ClassicButton>(form, "ClassicButton1"));
                     Until(() => hash.Text.EndsWith(BitConverter.ToString(crc).Replace("-", "")));
                     Assert.EndsWith(BitConverter.ToString(crc).Replace("-", ""), hash.Text);
                 });
@@ -355,7 +355,7 @@ namespace Tests
                 skin.Colors = new ThemeColor[0];
                 Assert.Equal(Color.FromArgb(10, 36, 106).ToArgb(), Pixel(skin, 20, 2));
 
-                var button = new mice.nuclide { Size = new Size(40, 20), Customization = "Face=FF112233;Pressed=FF445566" };
+                var button = new ClassicButton { Size = new Size(40, 20), Customization = "Face=FF112233;Pressed=FF445566" };
                 Assert.Equal(unchecked((int)0xFF112233), Pixel(button, 10, 10));
                 Mouse(button, 0x201, 5, 5, true);
                 Assert.Equal(unchecked((int)0xFF445566), Pixel(button, 10, 10));

@@ -13,7 +13,6 @@ namespace tormetro_world_cup_hash_fixer
 	using System.Windows.Forms;
 	using tormetro_world_cup_hash_fixer.My.Resources;
 	using Rennetix.STFSPackage;
-	using mice;
 	using Microsoft.VisualBasic;
 	using Microsoft.VisualBasic.CompilerServices;
 	using PackageIO;
@@ -26,7 +25,7 @@ namespace tormetro_world_cup_hash_fixer
 		private ClassicTheme _Classic1;
 
 		[AccessedThroughProperty("ClassicButton1")]
-		private nuclide _ClassicButton1;
+		private ClassicButton _ClassicButton1;
 
 		[AccessedThroughProperty("OpenFileDialog1")]
 		private OpenFileDialog _OpenFileDialog1;
@@ -38,13 +37,13 @@ namespace tormetro_world_cup_hash_fixer
 		private Label _Label1;
 
 		[AccessedThroughProperty("ClassicButton3")]
-		private nuclide _ClassicButton3;
+		private ClassicButton _ClassicButton3;
 
 		[AccessedThroughProperty("ClassicButton2")]
-		private nuclide _ClassicButton2;
+		private ClassicButton _ClassicButton2;
 
 		[AccessedThroughProperty("ClassicButton4")]
-		private nuclide _ClassicButton4;
+		private ClassicButton _ClassicButton4;
 
 		[AccessedThroughProperty("PictureBox2")]
 		private PictureBox _PictureBox2;
@@ -141,12 +140,12 @@ namespace tormetro_world_cup_hash_fixer
 			Classic1 = new ClassicTheme();
 			Label2 = new Label();
 			PictureBox2 = new PictureBox();
-			ClassicButton4 = new nuclide();
-			ClassicButton3 = new nuclide();
-			ClassicButton2 = new nuclide();
+			ClassicButton4 = new ClassicButton();
+			ClassicButton3 = new ClassicButton();
+			ClassicButton2 = new ClassicButton();
 			PictureBox1 = new PictureBox();
 			Label1 = new Label();
-			ClassicButton1 = new nuclide();
+			ClassicButton1 = new ClassicButton();
 			Classic1.SuspendLayout();
 			((ISupportInitialize)PictureBox2).BeginInit();
 			((ISupportInitialize)PictureBox1).BeginInit();
@@ -296,7 +295,7 @@ namespace tormetro_world_cup_hash_fixer
 			}
 		}
 
-		internal virtual nuclide ClassicButton1
+		internal virtual ClassicButton ClassicButton1
 		{
 			[DebuggerNonUserCode]
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -369,7 +368,7 @@ namespace tormetro_world_cup_hash_fixer
 			}
 		}
 
-		internal virtual nuclide ClassicButton3
+		internal virtual ClassicButton ClassicButton3
 		{
 			[DebuggerNonUserCode]
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -394,7 +393,7 @@ namespace tormetro_world_cup_hash_fixer
 			}
 		}
 
-		internal virtual nuclide ClassicButton2
+		internal virtual ClassicButton ClassicButton2
 		{
 			[DebuggerNonUserCode]
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -419,7 +418,7 @@ namespace tormetro_world_cup_hash_fixer
 			}
 		}
 
-		internal virtual nuclide ClassicButton4
+		internal virtual ClassicButton ClassicButton4
 		{
 			[DebuggerNonUserCode]
 			[MethodImpl(MethodImplOptions.NoInlining)]
