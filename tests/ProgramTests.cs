@@ -263,8 +263,8 @@ namespace Tests
             byte[] before = System.IO.File.ReadAllBytes(path);
             // The backup goes beside the start-up folder (here the test host's), named with the
             // hidden strings as they stand; an older one there makes FIX ask Yes/No.
-            string folder = Application.StartupPath + MainForm.chilled();
-            string backup = folder + MainForm.whist() + System.IO.Path.GetFileName(path);
+            string folder = Application.StartupPath + MainForm.BackupFolderName();
+            string backup = folder + MainForm.BackupFilePrefix() + System.IO.Path.GetFileName(path);
             System.IO.Directory.CreateDirectory(folder);
             System.IO.File.WriteAllText(backup, "an older backup");
             try
@@ -308,8 +308,8 @@ namespace Tests
         public void NoKeepsTheOlderBackup()
         {
             string path = PackageWith(new byte[40]);
-            string folder = Application.StartupPath + MainForm.chilled();
-            string backup = folder + MainForm.whist() + System.IO.Path.GetFileName(path);
+            string folder = Application.StartupPath + MainForm.BackupFolderName();
+            string backup = folder + MainForm.BackupFilePrefix() + System.IO.Path.GetFileName(path);
             System.IO.Directory.CreateDirectory(folder);
             System.IO.File.WriteAllText(backup, "an older backup");
             try
@@ -317,7 +317,7 @@ namespace Tests
                 WithForm(form =>
                 {
                     Answer("No");
-                    Assert.False(form.festiveness(path));
+                    Assert.False(form.BackupPackage(path));
                 });
                 Assert.Equal("an older backup", System.IO.File.ReadAllText(backup));
             }

@@ -533,13 +533,13 @@ namespace tormetro_world_cup_hash_fixer
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public bool festiveness(string Filepath)
+		public bool BackupPackage(string Filepath)
 		{
 			bool result;
 			// Backups go in a folder under the program's start-up folder, keyed only by file name.
 			// Saves with the same name from different folders share one backup.
-			string text = Application.StartupPath + chilled();
-			string text2 = text + whist() + new FileInfo(Filepath).Name;
+			string text = Application.StartupPath + BackupFolderName();
+			string text2 = text + BackupFilePrefix() + new FileInfo(Filepath).Name;
 			if (!Directory.Exists(text))
 			{
 				Directory.CreateDirectory(text);
@@ -548,7 +548,7 @@ namespace tormetro_world_cup_hash_fixer
 			// overwrite throws if the target exists, so the old file is deleted first.
 			if (File.Exists(text2))
 			{
-				if (MessageBox.Show(blackmailers(), aborigine(), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+				if (MessageBox.Show(ReplaceBackupQuestion(), ReplaceBackupCaption(), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
 				{
 					File.Delete(text2);
 					File.Copy(Filepath, text2);
@@ -572,9 +572,9 @@ namespace tormetro_world_cup_hash_fixer
 		private void ClassicButton1_Click(object sender, EventArgs e)
 		{
 			OpenFileDialog openFileDialog = new OpenFileDialog();
-			openFileDialog.Title = weeknight();
-			openFileDialog.FileName = filled();
-			openFileDialog.Filter = garishly();
+			openFileDialog.Title = OpenDialogTitle();
+			openFileDialog.FileName = OpenDialogFileName();
+			openFileDialog.Filter = OpenDialogFilter();
 			if (openFileDialog.ShowDialog() == DialogResult.OK)
 			{
 				FilePath = openFileDialog.FileName;
@@ -587,13 +587,13 @@ namespace tormetro_world_cup_hash_fixer
 				stfs.Close();
 				FadeIn();
 				Label2.Text = openFileDialog.FileName;
-				readerThread = new Thread(talks);
+				readerThread = new Thread(ShowStoredHash);
 				readerThread.Start();
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public void talks()
+		public void ShowStoredHash()
 		{
 			// Label1 is set from this worker thread, which needs this check turned off. The
 			// setting applies to every control in the process, not only this form.
@@ -604,7 +604,7 @@ namespace tormetro_world_cup_hash_fixer
 				// Offset 16 is where FixHash writes the checksum, so this shows the value
 				// currently stored in the save.
 				reader.Position = 16L;
-				Label1.Text = equalised() + reader.ReadHex(4);
+				Label1.Text = HashLabelPrefix() + reader.ReadHex(4);
 			}
 			catch (Exception ex)
 			{
@@ -661,10 +661,10 @@ namespace tormetro_world_cup_hash_fixer
 			Writer writer = new Writer(saveData, PackageIO.Endian.Big, 0L);
 			// The backup is taken before the checksum is changed and before the package is
 			// rewritten. It therefore holds the file as it was when FIX was pressed.
-			festiveness(FilePath);
+			BackupPackage(FilePath);
 			FixHash();
 			writer.Close(true, false);
-			MessageBox.Show(string.Format(abstemiously()), string.Format("Info"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+			MessageBox.Show(string.Format(FixDoneMessage()), string.Format("Info"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 			// The package is reopened from the same path, and the first embedded file, the one
 			// extracted on open, is the one replaced with saveData.
 			Stfs stfs = new Stfs(FilePath, Rennetix.STFSPackage.Endian.Big);
@@ -677,11 +677,11 @@ namespace tormetro_world_cup_hash_fixer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void PictureBox2_Click(object sender, EventArgs e)
 		{
-			System.Diagnostics.Process.Start(trims());
+			System.Diagnostics.Process.Start(WebsiteAddress());
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string appendixes(string str)
+		public static string DecodeBase64(string str)
 		{
 			// The input must be valid Base64 or this throws. The decoded bytes are read as ASCII.
 			string @string = Encoding.ASCII.GetString(Convert.FromBase64String(str));
@@ -689,61 +689,61 @@ namespace tormetro_world_cup_hash_fixer
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string chilled()
+		public static string BackupFolderName()
 		{
 			return seclusion.disjunctions.appendixes("Bm0KUVl0");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string whist()
+		public static string BackupFilePrefix()
 		{
 			return seclusion.disjunctions.appendixes("C25pZnR3");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string blackmailers()
+		public static string ReplaceBackupQuestion()
 		{
 			return seclusion.disjunctions.appendixes("TnggW1EGF+6YiGXrl7yElj7sgZ50ISQLJjZyZxY1Ck5djRDyyxbb0gcgMg5IMMvPOCMLDsjI5K+10tGt54U=");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string aborigine()
+		public static string ReplaceBackupCaption()
 		{
 			return seclusion.disjunctions.appendixes("YlQGBh8dBGEAbBUYHh5XDx1Tbj4HAQU3ProqDmUNSXsYNhgPDBEGLx4sNzUbEiwPLQxw");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string weeknight()
+		public static string OpenDialogTitle()
 		{
 			return seclusion.disjunctions.appendixes("SRo9IRx5IwwjCgtgAwpbEw5RPmBxQF9bR203KA==");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string filled()
+		public static string OpenDialogFileName()
 		{
 			return seclusion.disjunctions.appendixes("");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string garishly()
+		public static string OpenDialogFilter()
 		{
 			return seclusion.disjunctions.appendixes("");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string equalised()
+		public static string HashLabelPrefix()
 		{
 			return seclusion.disjunctions.appendixes("BFQgVDJ4O18VVLHkIjiP+EYgaBX5PiTkfrTf3x45Ck4=");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string abstemiously()
+		public static string FixDoneMessage()
 		{
 			return seclusion.disjunctions.appendixes("BhQLFFokX1QoBAUWISceNQIRCSM6IFlXMB1jETVfWRktRjF9S0AINEYvfSw2KiUhGCJ9MQEJI0h+Bh4YBggsBwQ2UAY2ChY9HzEiKi04QS8XVAk3DWAeJAINDgsiDwJVNwxXCw==");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string trims()
+		public static string WebsiteAddress()
 		{
 			return seclusion.disjunctions.appendixes("fTE9MBN7aTo7DjYjKQ03AAFuKCEbHghcK3cAMD1VKzYxahJkGzIUHCsHCxoqPQg8JAEILldIOik0cSAjFxgfLyAsJAABVTUbFDR0JFs7RDUtFzEwHCw9PkwsFQRfPkA=");
 		}
