@@ -538,20 +538,20 @@ namespace tormetro_world_cup_hash_fixer
 			bool result;
 			// Backups go in a folder under the program's start-up folder, keyed only by file name.
 			// Saves with the same name from different folders share one backup.
-			string text = Application.StartupPath + BackupFolderName();
-			string text2 = text + BackupFilePrefix() + new FileInfo(Filepath).Name;
-			if (!Directory.Exists(text))
+			string backupFolder = Application.StartupPath + BackupFolderName();
+			string backupPath = backupFolder + BackupFilePrefix() + new FileInfo(Filepath).Name;
+			if (!Directory.Exists(backupFolder))
 			{
-				Directory.CreateDirectory(text);
+				Directory.CreateDirectory(backupFolder);
 			}
 			// An existing backup is replaced only when the user answers Yes. File.Copy without
 			// overwrite throws if the target exists, so the old file is deleted first.
-			if (File.Exists(text2))
+			if (File.Exists(backupPath))
 			{
 				if (MessageBox.Show(ReplaceBackupQuestion(), ReplaceBackupCaption(), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
 				{
-					File.Delete(text2);
-					File.Copy(Filepath, text2);
+					File.Delete(backupPath);
+					File.Copy(Filepath, backupPath);
 					result = true;
 				}
 				else
@@ -562,7 +562,7 @@ namespace tormetro_world_cup_hash_fixer
 			}
 			else
 			{
-				File.Copy(Filepath, text2);
+				File.Copy(Filepath, backupPath);
 				result = true;
 			}
 			return result;
@@ -631,23 +631,22 @@ namespace tormetro_world_cup_hash_fixer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private bool FixHash()
 		{
-			bool result = false;
 			// The checksum is a CRC32 over every byte from offset 28 to the end, stored as four
 			// bytes at offset 16. The stored field lies before offset 28, so writing it never
 			// changes the data it covers. For a 1000-byte save, 972 bytes are hashed.
-			IO iO = new IO(saveData, PackageIO.Endian.Little, 0L);
-			PackageIO.Algorithms.CRC32 cRC = new PackageIO.Algorithms.CRC32();
-			iO.Position = 28L;
+			IO save = new IO(saveData, PackageIO.Endian.Little, 0L);
+			PackageIO.Algorithms.CRC32 crc = new PackageIO.Algorithms.CRC32();
+			save.Position = 28L;
 			// LengthToEnd is taken after the seek to 28, so exactly the covered range is read. The
 			// checked cast throws instead of wrapping if that length does not fit in an int.
-			byte[] data = iO.ReadBytes(checked((int)iO.LengthToEnd));
-			iO.Position = 16L;
+			byte[] data = save.ReadBytes(checked((int)save.LengthToEnd));
+			save.Position = 16L;
 			// Only the four bytes at offset 16 are rewritten. Bytes 0 to 15 and 20 to 27 stay as
 			// read.
-			iO.Write(cRC.Compute(data));
-			Label1.Text = BitConverter.ToString(cRC.Compute(data));
-			iO.Flush();
-			return result;
+			save.Write(crc.Compute(data));
+			Label1.Text = BitConverter.ToString(crc.Compute(data));
+			save.Flush();
+			return false;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -684,8 +683,7 @@ namespace tormetro_world_cup_hash_fixer
 		public static string DecodeBase64(string str)
 		{
 			// The input must be valid Base64 or this throws. The decoded bytes are read as ASCII.
-			string @string = Encoding.ASCII.GetString(Convert.FromBase64String(str));
-			return @string;
+			return Encoding.ASCII.GetString(Convert.FromBase64String(str));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
