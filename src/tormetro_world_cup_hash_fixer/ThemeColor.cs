@@ -20,8 +20,7 @@ namespace tormetro_world_cup_hash_fixer
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                var ret = _Name;
-                return ret;
+                return _Name;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -36,8 +35,7 @@ namespace tormetro_world_cup_hash_fixer
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                var ret = _Value;
-                return ret;
+                return _Value;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -52,8 +50,7 @@ namespace tormetro_world_cup_hash_fixer
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                var ret = _Pen;
-                return ret;
+                return _Pen;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -68,8 +65,7 @@ namespace tormetro_world_cup_hash_fixer
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                var ret = _Brush;
-                return ret;
+                return _Brush;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -94,10 +90,7 @@ namespace tormetro_world_cup_hash_fixer
         public static string DecodeBase64(string str)
         {
             // Throws FormatException on invalid Base64, and non-ASCII bytes come back as '?'.
-            var ret = System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
-            {
-                return ret;
-            }
+            return System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
         }
 
 
