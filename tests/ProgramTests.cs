@@ -7,7 +7,7 @@ using System.Runtime.ExceptionServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using playfulness;
+using tormetro_world_cup_hash_fixer;
 using Xunit;
 
 // WinForms and GDI+ under Mono crash when two test classes drive windows at once: run one at a time.
@@ -50,11 +50,11 @@ namespace Tests
             }
         }
 
-        private static void WithForm(Action<dithyrambic> body)
+        private static void WithForm(Action<MainForm> body)
         {
             OnUiThread(() =>
             {
-                using (var form = new dithyrambic())
+                using (var form = new MainForm())
                 {
                     form.Show();
                     Application.DoEvents();
@@ -163,17 +163,17 @@ namespace Tests
                 timer.Tick += (sender, e) =>
                 {
                     timer.Stop();
-                    Form form = Application.OpenForms.OfType<dithyrambic>().Single();
+                    Form form = Application.OpenForms.OfType<MainForm>().Single();
                     seen.Add(form.Text);
                     seen.Add(form.FormBorderStyle.ToString());
-                    seen.Add(Find<mainlines.antennas>(form, "Classic1").Dock.ToString());
-                    seen.AddRange(new[] { "ClassicButton1", "ClassicButton4", "ClassicButton2", "ClassicButton3" }.Select(n => Find<mice.nuclide>(form, n).Text));
+                    seen.Add(Find<ClassicTheme>(form, "Classic1").Dock.ToString());
+                    seen.AddRange(new[] { "ClassicButton1", "ClassicButton4", "ClassicButton2", "ClassicButton3" }.Select(n => Find<ClassicButton>(form, n).Text));
                     seen.Add(Find<Label>(form, "Label1").Text);
                     seen.Add((Find<PictureBox>(form, "PictureBox1").Image != null && Find<PictureBox>(form, "PictureBox2").Image != null).ToString());
                     form.Close();
                 };
                 timer.Start();
-                typeof(dithyrambic).Assembly.EntryPoint.Invoke(null, new object[] { new string[0] });
+                typeof(MainForm).Assembly.EntryPoint.Invoke(null, new object[] { new string[0] });
             });
             Assert.Equal(new[] { "TORMETRO 2014 BATCH Offline Hash Fixer", "None", "Fill", "Save File", "FIX", "-", "r", "New Hash:0000", "True" }, seen);
         }
@@ -183,7 +183,7 @@ namespace Tests
         {
             WithForm(form =>
             {
-                Press(Find<mice.nuclide>(form, "ClassicButton4"));
+                Press(Find<ClassicButton>(form, "ClassicButton4"));
                 Assert.Equal("New Hash:0000", Find<Label>(form, "Label1").Text);
                 Assert.Single(Application.OpenForms.Cast<Form>());
             });
@@ -196,10 +196,10 @@ namespace Tests
             // and its button's Click is raised directly.
             OnUiThread(() =>
             {
-                using (var form = new dithyrambic())
+                using (var form = new MainForm())
                 {
                     typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic)
-                        .Invoke(Find<mice.nuclide>(form, "ClassicButton2"), new object[] { EventArgs.Empty });
+                        .Invoke(Find<ClassicButton>(form, "ClassicButton2"), new object[] { EventArgs.Empty });
                     Assert.Equal(FormWindowState.Minimized, form.WindowState);
                 }
             });
@@ -210,7 +210,7 @@ namespace Tests
         {
             WithForm(form =>
             {
-                Press(Find<mice.nuclide>(form, "ClassicButton3"));
+                Press(Find<ClassicButton>(form, "ClassicButton3"));
                 Assert.True(form.IsDisposed);
                 Assert.Equal(0.0, form.Opacity);
             });
@@ -222,7 +222,7 @@ namespace Tests
             WithForm(form =>
             {
                 form.Opacity = 0.3;
-                Press(Find<mainlines.antennas>(form, "Classic1"));
+                Press(Find<ClassicTheme>(form, "Classic1"));
                 Assert.Equal(1.0, form.Opacity);
             });
         }
@@ -232,7 +232,7 @@ namespace Tests
         {
             WithForm(form =>
             {
-                var skin = Find<mainlines.antennas>(form, "Classic1");
+                var skin = Find<ClassicTheme>(form, "Classic1");
                 Point start = form.Location;
                 Mouse(skin, 0x201, 50, 10, true);
                 Mouse(skin, 0x200, 80, 30, true);
@@ -263,8 +263,8 @@ namespace Tests
             byte[] before = System.IO.File.ReadAllBytes(path);
             // The backup goes beside the start-up folder (here the test host's), named with the
             // hidden strings as they stand; an older one there makes FIX ask Yes/No.
-            string folder = Application.StartupPath + dithyrambic.chilled();
-            string backup = folder + dithyrambic.whist() + System.IO.Path.GetFileName(path);
+            string folder = Application.StartupPath + MainForm.BackupFolderName();
+            string backup = folder + MainForm.BackupFilePrefix() + System.IO.Path.GetFileName(path);
             System.IO.Directory.CreateDirectory(folder);
             System.IO.File.WriteAllText(backup, "an older backup");
             try
@@ -275,18 +275,18 @@ namespace Tests
                 {
                     Label hash = Find<Label>(form, "Label1");
                     Answer(path);
-                    Press(Find<mice.nuclide>(form, "ClassicButton1"));
+                    Press(Find<ClassicButton>(form, "ClassicButton1"));
                     Until(() => hash.Text.EndsWith("0A0B0C0D"));
                     Assert.EndsWith("0A0B0C0D", hash.Text);
                     Assert.Equal(path, Find<Label>(form, "Label2").Text);
 
                     captions = Answer("Yes", "OK");
-                    Press(Find<mice.nuclide>(form, "ClassicButton4"));
+                    Press(Find<ClassicButton>(form, "ClassicButton4"));
                     Assert.Equal(BitConverter.ToString(crc), hash.Text);
 
                     // Opened again, the package shows the hash FIX wrote.
                     Answer(path);
-                    Press(Find<mice.nuclide>(form, "ClassicButton1"));
+                    Press(Find<ClassicButton>(form, "ClassicButton1"));
                     Until(() => hash.Text.EndsWith(BitConverter.ToString(crc).Replace("-", "")));
                     Assert.EndsWith(BitConverter.ToString(crc).Replace("-", ""), hash.Text);
                 });
@@ -308,8 +308,8 @@ namespace Tests
         public void NoKeepsTheOlderBackup()
         {
             string path = PackageWith(new byte[40]);
-            string folder = Application.StartupPath + dithyrambic.chilled();
-            string backup = folder + dithyrambic.whist() + System.IO.Path.GetFileName(path);
+            string folder = Application.StartupPath + MainForm.BackupFolderName();
+            string backup = folder + MainForm.BackupFilePrefix() + System.IO.Path.GetFileName(path);
             System.IO.Directory.CreateDirectory(folder);
             System.IO.File.WriteAllText(backup, "an older backup");
             try
@@ -317,7 +317,7 @@ namespace Tests
                 WithForm(form =>
                 {
                     Answer("No");
-                    Assert.False(form.festiveness(path));
+                    Assert.False(form.BackupPackage(path));
                 });
                 Assert.Equal("an older backup", System.IO.File.ReadAllText(backup));
             }
@@ -343,7 +343,7 @@ namespace Tests
         {
             OnUiThread(() =>
             {
-                var skin = new mainlines.antennas { Size = new Size(60, 40), Customization = "Title=FF102030;Back=FF405060" };
+                var skin = new ClassicTheme { Size = new Size(60, 40), Customization = "Title=FF102030;Back=FF405060" };
                 skin.Customization = "";
                 Assert.Equal("Title=FF102030;Back=FF405060", skin.Customization);
                 Assert.Equal(unchecked((int)0xFF102030), Pixel(skin, 20, 2));
@@ -352,10 +352,10 @@ namespace Tests
                 // Colours the palette lacks come from the built-in one, as does an empty palette.
                 skin.NoRounding = true;
                 Assert.Equal(Color.FromArgb(64, 64, 64).ToArgb(), Pixel(skin, 0, 0));
-                skin.Colors = new interwoven.sturdy[0];
+                skin.Colors = new ThemeColor[0];
                 Assert.Equal(Color.FromArgb(10, 36, 106).ToArgb(), Pixel(skin, 20, 2));
 
-                var button = new mice.nuclide { Size = new Size(40, 20), Customization = "Face=FF112233;Pressed=FF445566" };
+                var button = new ClassicButton { Size = new Size(40, 20), Customization = "Face=FF112233;Pressed=FF445566" };
                 Assert.Equal(unchecked((int)0xFF112233), Pixel(button, 10, 10));
                 Mouse(button, 0x201, 5, 5, true);
                 Assert.Equal(unchecked((int)0xFF445566), Pixel(button, 10, 10));

@@ -1,4 +1,4 @@
-namespace playfulness
+namespace tormetro_world_cup_hash_fixer
 {
 	using System;
 	using System.Collections.Generic;
@@ -13,21 +13,19 @@ namespace playfulness
 	using System.Windows.Forms;
 	using tormetro_world_cup_hash_fixer.My.Resources;
 	using Rennetix.STFSPackage;
-	using mainlines;
-	using mice;
 	using Microsoft.VisualBasic;
 	using Microsoft.VisualBasic.CompilerServices;
 	using PackageIO;
 
 	/// <summary>A fix for TORMETRO World Cup BATCH saves, Offline only.</summary>
 	[DesignerGenerated]
-	public class dithyrambic : Form
+	public class MainForm : Form
 	{
 		[AccessedThroughProperty("Classic1")]
-		private antennas _Classic1;
+		private ClassicTheme _Classic1;
 
 		[AccessedThroughProperty("ClassicButton1")]
-		private nuclide _ClassicButton1;
+		private ClassicButton _ClassicButton1;
 
 		[AccessedThroughProperty("OpenFileDialog1")]
 		private OpenFileDialog _OpenFileDialog1;
@@ -39,13 +37,13 @@ namespace playfulness
 		private Label _Label1;
 
 		[AccessedThroughProperty("ClassicButton3")]
-		private nuclide _ClassicButton3;
+		private ClassicButton _ClassicButton3;
 
 		[AccessedThroughProperty("ClassicButton2")]
-		private nuclide _ClassicButton2;
+		private ClassicButton _ClassicButton2;
 
 		[AccessedThroughProperty("ClassicButton4")]
-		private nuclide _ClassicButton4;
+		private ClassicButton _ClassicButton4;
 
 		[AccessedThroughProperty("PictureBox2")]
 		private PictureBox _PictureBox2;
@@ -71,13 +69,13 @@ namespace playfulness
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		[DebuggerNonUserCode]
-		static dithyrambic()
+		static MainForm()
 		{
 			__ENCList = new List<WeakReference>();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public dithyrambic()
+		public MainForm()
 		{
 			__ENCAddToList(this);
 			state = null;
@@ -139,22 +137,22 @@ namespace playfulness
 		private void InitializeComponent()
 		{
 			OpenFileDialog1 = new OpenFileDialog();
-			Classic1 = new antennas();
+			Classic1 = new ClassicTheme();
 			Label2 = new Label();
 			PictureBox2 = new PictureBox();
-			ClassicButton4 = new nuclide();
-			ClassicButton3 = new nuclide();
-			ClassicButton2 = new nuclide();
+			ClassicButton4 = new ClassicButton();
+			ClassicButton3 = new ClassicButton();
+			ClassicButton2 = new ClassicButton();
 			PictureBox1 = new PictureBox();
 			Label1 = new Label();
-			ClassicButton1 = new nuclide();
+			ClassicButton1 = new ClassicButton();
 			Classic1.SuspendLayout();
 			((ISupportInitialize)PictureBox2).BeginInit();
 			((ISupportInitialize)PictureBox1).BeginInit();
 			SuspendLayout();
 			OpenFileDialog1.FileName = "OpenFileDialog1";
 			Classic1.BorderStyle = FormBorderStyle.None;
-			Classic1.Colors = new interwoven.sturdy[0];
+			Classic1.Colors = new ThemeColor[0];
 			Classic1.Controls.Add(Label2);
 			Classic1.Controls.Add(PictureBox2);
 			Classic1.Controls.Add(ClassicButton4);
@@ -193,7 +191,7 @@ namespace playfulness
 			PictureBox2.SizeMode = PictureBoxSizeMode.StretchImage;
 			PictureBox2.TabIndex = 6;
 			PictureBox2.TabStop = false;
-			ClassicButton4.Colors = new interwoven.sturdy[0];
+			ClassicButton4.Colors = new ThemeColor[0];
 			ClassicButton4.Customization = "";
 			ClassicButton4.Font = new Font("Marlett", 7f);
 			ClassicButton4.Image = null;
@@ -204,7 +202,7 @@ namespace playfulness
 			ClassicButton4.TabIndex = 5;
 			ClassicButton4.Text = "FIX";
 			ClassicButton4.Transparent = false;
-			ClassicButton3.Colors = new interwoven.sturdy[0];
+			ClassicButton3.Colors = new ThemeColor[0];
 			ClassicButton3.Customization = "";
 			ClassicButton3.Font = new Font("Marlett", 7f);
 			ClassicButton3.Image = null;
@@ -215,7 +213,7 @@ namespace playfulness
 			ClassicButton3.TabIndex = 4;
 			ClassicButton3.Text = "r";
 			ClassicButton3.Transparent = false;
-			ClassicButton2.Colors = new interwoven.sturdy[0];
+			ClassicButton2.Colors = new ThemeColor[0];
 			ClassicButton2.Customization = "";
 			ClassicButton2.Font = new Font("Marlett", 7f);
 			ClassicButton2.Image = null;
@@ -243,7 +241,7 @@ namespace playfulness
 			Label1.Size = new Size(87, 12);
 			Label1.TabIndex = 1;
 			Label1.Text = "New Hash:0000";
-			ClassicButton1.Colors = new interwoven.sturdy[0];
+			ClassicButton1.Colors = new ThemeColor[0];
 			ClassicButton1.Customization = "";
 			ClassicButton1.Font = new Font("Marlett", 7f);
 			ClassicButton1.Image = null;
@@ -259,7 +257,7 @@ namespace playfulness
 			ClientSize = new Size(351, 203);
 			Controls.Add(Classic1);
 			FormBorderStyle = FormBorderStyle.None;
-			Name = "dithyrambic";
+			Name = "MainForm";
 			Text = "TORMETRO 2014 BATCH Offline Hash Fixer";
 			TransparencyKey = Color.Fuchsia;
 			Classic1.ResumeLayout(performLayout: false);
@@ -269,7 +267,7 @@ namespace playfulness
 			ResumeLayout(performLayout: false);
 		}
 
-		internal virtual antennas Classic1
+		internal virtual ClassicTheme Classic1
 		{
 			[DebuggerNonUserCode]
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -297,7 +295,7 @@ namespace playfulness
 			}
 		}
 
-		internal virtual nuclide ClassicButton1
+		internal virtual ClassicButton ClassicButton1
 		{
 			[DebuggerNonUserCode]
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -370,7 +368,7 @@ namespace playfulness
 			}
 		}
 
-		internal virtual nuclide ClassicButton3
+		internal virtual ClassicButton ClassicButton3
 		{
 			[DebuggerNonUserCode]
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -395,7 +393,7 @@ namespace playfulness
 			}
 		}
 
-		internal virtual nuclide ClassicButton2
+		internal virtual ClassicButton ClassicButton2
 		{
 			[DebuggerNonUserCode]
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -420,7 +418,7 @@ namespace playfulness
 			}
 		}
 
-		internal virtual nuclide ClassicButton4
+		internal virtual ClassicButton ClassicButton4
 		{
 			[DebuggerNonUserCode]
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -535,25 +533,25 @@ namespace playfulness
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public bool festiveness(string Filepath)
+		public bool BackupPackage(string Filepath)
 		{
 			bool result;
 			// Backups go in a folder under the program's start-up folder, keyed only by file name.
 			// Saves with the same name from different folders share one backup.
-			string text = Application.StartupPath + chilled();
-			string text2 = text + whist() + new FileInfo(Filepath).Name;
-			if (!Directory.Exists(text))
+			string backupFolder = Application.StartupPath + BackupFolderName();
+			string backupPath = backupFolder + BackupFilePrefix() + new FileInfo(Filepath).Name;
+			if (!Directory.Exists(backupFolder))
 			{
-				Directory.CreateDirectory(text);
+				Directory.CreateDirectory(backupFolder);
 			}
 			// An existing backup is replaced only when the user answers Yes. File.Copy without
 			// overwrite throws if the target exists, so the old file is deleted first.
-			if (File.Exists(text2))
+			if (File.Exists(backupPath))
 			{
-				if (MessageBox.Show(blackmailers(), aborigine(), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+				if (MessageBox.Show(ReplaceBackupQuestion(), ReplaceBackupCaption(), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
 				{
-					File.Delete(text2);
-					File.Copy(Filepath, text2);
+					File.Delete(backupPath);
+					File.Copy(Filepath, backupPath);
 					result = true;
 				}
 				else
@@ -564,7 +562,7 @@ namespace playfulness
 			}
 			else
 			{
-				File.Copy(Filepath, text2);
+				File.Copy(Filepath, backupPath);
 				result = true;
 			}
 			return result;
@@ -574,9 +572,9 @@ namespace playfulness
 		private void ClassicButton1_Click(object sender, EventArgs e)
 		{
 			OpenFileDialog openFileDialog = new OpenFileDialog();
-			openFileDialog.Title = weeknight();
-			openFileDialog.FileName = filled();
-			openFileDialog.Filter = garishly();
+			openFileDialog.Title = OpenDialogTitle();
+			openFileDialog.FileName = OpenDialogFileName();
+			openFileDialog.Filter = OpenDialogFilter();
 			if (openFileDialog.ShowDialog() == DialogResult.OK)
 			{
 				FilePath = openFileDialog.FileName;
@@ -589,13 +587,13 @@ namespace playfulness
 				stfs.Close();
 				FadeIn();
 				Label2.Text = openFileDialog.FileName;
-				readerThread = new Thread(talks);
+				readerThread = new Thread(ShowStoredHash);
 				readerThread.Start();
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public void talks()
+		public void ShowStoredHash()
 		{
 			// Label1 is set from this worker thread, which needs this check turned off. The
 			// setting applies to every control in the process, not only this form.
@@ -606,7 +604,7 @@ namespace playfulness
 				// Offset 16 is where FixHash writes the checksum, so this shows the value
 				// currently stored in the save.
 				reader.Position = 16L;
-				Label1.Text = equalised() + reader.ReadHex(4);
+				Label1.Text = HashLabelPrefix() + reader.ReadHex(4);
 			}
 			catch (Exception ex)
 			{
@@ -633,23 +631,22 @@ namespace playfulness
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private bool FixHash()
 		{
-			bool result = false;
 			// The checksum is a CRC32 over every byte from offset 28 to the end, stored as four
 			// bytes at offset 16. The stored field lies before offset 28, so writing it never
 			// changes the data it covers. For a 1000-byte save, 972 bytes are hashed.
-			IO iO = new IO(saveData, PackageIO.Endian.Little, 0L);
-			PackageIO.Algorithms.CRC32 cRC = new PackageIO.Algorithms.CRC32();
-			iO.Position = 28L;
+			IO save = new IO(saveData, PackageIO.Endian.Little, 0L);
+			PackageIO.Algorithms.CRC32 crc = new PackageIO.Algorithms.CRC32();
+			save.Position = 28L;
 			// LengthToEnd is taken after the seek to 28, so exactly the covered range is read. The
 			// checked cast throws instead of wrapping if that length does not fit in an int.
-			byte[] data = iO.ReadBytes(checked((int)iO.LengthToEnd));
-			iO.Position = 16L;
+			byte[] data = save.ReadBytes(checked((int)save.LengthToEnd));
+			save.Position = 16L;
 			// Only the four bytes at offset 16 are rewritten. Bytes 0 to 15 and 20 to 27 stay as
 			// read.
-			iO.Write(cRC.Compute(data));
-			Label1.Text = BitConverter.ToString(cRC.Compute(data));
-			iO.Flush();
-			return result;
+			save.Write(crc.Compute(data));
+			Label1.Text = BitConverter.ToString(crc.Compute(data));
+			save.Flush();
+			return false;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -663,10 +660,10 @@ namespace playfulness
 			Writer writer = new Writer(saveData, PackageIO.Endian.Big, 0L);
 			// The backup is taken before the checksum is changed and before the package is
 			// rewritten. It therefore holds the file as it was when FIX was pressed.
-			festiveness(FilePath);
+			BackupPackage(FilePath);
 			FixHash();
 			writer.Close(true, false);
-			MessageBox.Show(string.Format(abstemiously()), string.Format("Info"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+			MessageBox.Show(string.Format(FixDoneMessage()), string.Format("Info"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 			// The package is reopened from the same path, and the first embedded file, the one
 			// extracted on open, is the one replaced with saveData.
 			Stfs stfs = new Stfs(FilePath, Rennetix.STFSPackage.Endian.Big);
@@ -679,73 +676,72 @@ namespace playfulness
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void PictureBox2_Click(object sender, EventArgs e)
 		{
-			System.Diagnostics.Process.Start(trims());
+			System.Diagnostics.Process.Start(WebsiteAddress());
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string appendixes(string str)
+		public static string DecodeBase64(string str)
 		{
 			// The input must be valid Base64 or this throws. The decoded bytes are read as ASCII.
-			string @string = Encoding.ASCII.GetString(Convert.FromBase64String(str));
-			return @string;
+			return Encoding.ASCII.GetString(Convert.FromBase64String(str));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string chilled()
+		public static string BackupFolderName()
 		{
 			return seclusion.disjunctions.appendixes("Bm0KUVl0");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string whist()
+		public static string BackupFilePrefix()
 		{
 			return seclusion.disjunctions.appendixes("C25pZnR3");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string blackmailers()
+		public static string ReplaceBackupQuestion()
 		{
 			return seclusion.disjunctions.appendixes("TnggW1EGF+6YiGXrl7yElj7sgZ50ISQLJjZyZxY1Ck5djRDyyxbb0gcgMg5IMMvPOCMLDsjI5K+10tGt54U=");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string aborigine()
+		public static string ReplaceBackupCaption()
 		{
 			return seclusion.disjunctions.appendixes("YlQGBh8dBGEAbBUYHh5XDx1Tbj4HAQU3ProqDmUNSXsYNhgPDBEGLx4sNzUbEiwPLQxw");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string weeknight()
+		public static string OpenDialogTitle()
 		{
 			return seclusion.disjunctions.appendixes("SRo9IRx5IwwjCgtgAwpbEw5RPmBxQF9bR203KA==");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string filled()
+		public static string OpenDialogFileName()
 		{
 			return seclusion.disjunctions.appendixes("");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string garishly()
+		public static string OpenDialogFilter()
 		{
 			return seclusion.disjunctions.appendixes("");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string equalised()
+		public static string HashLabelPrefix()
 		{
 			return seclusion.disjunctions.appendixes("BFQgVDJ4O18VVLHkIjiP+EYgaBX5PiTkfrTf3x45Ck4=");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string abstemiously()
+		public static string FixDoneMessage()
 		{
 			return seclusion.disjunctions.appendixes("BhQLFFokX1QoBAUWISceNQIRCSM6IFlXMB1jETVfWRktRjF9S0AINEYvfSw2KiUhGCJ9MQEJI0h+Bh4YBggsBwQ2UAY2ChY9HzEiKi04QS8XVAk3DWAeJAINDgsiDwJVNwxXCw==");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string trims()
+		public static string WebsiteAddress()
 		{
 			return seclusion.disjunctions.appendixes("fTE9MBN7aTo7DjYjKQ03AAFuKCEbHghcK3cAMD1VKzYxahJkGzIUHCsHCxoqPQg8JAEILldIOik0cSAjFxgfLyAsJAABVTUbFDR0JFs7RDUtFzEwHCw9PkwsFQRfPkA=");
 		}
