@@ -85,9 +85,9 @@ namespace Tests
             { var c = new Mpeg2Crc.Crc32Mpeg2(); yield return J("0376E6E7", c.Compute, c.ComputeBytes, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new Mpeg2Crc.Crc32Mpeg2(); yield return J("0376E6E7", c.ComputeHash, c.ComputeHash, c.ComputeHash, c.ComputeHash, c.ComputeFileHash, c.ComputeFileHash); }
             { var c = new PosixCrc.Crc32Posix(); yield return J("377A6011", c.Compute, c.ComputeBytes, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new apparitions.Crc16Kermit(); yield return J("8921", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new hums.Crc16Ibm(); yield return J("FEE8", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new truthfully.Crc16Ccitt(); yield return J("31C3", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new KermitCrc.Crc16Kermit(); yield return J("8921", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new IbmCrc.Crc16Ibm(); yield return J("FEE8", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new CcittCrc.Crc16Ccitt(); yield return J("31C3", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new sacrilegious.Checksum16(); yield return J("01DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
             { var c = new addiction.Checksum24(); yield return J("0001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
             { var c = new wrestles.Checksum40(); yield return J("00000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
@@ -213,8 +213,8 @@ namespace Tests
         [Theory]
         [InlineData("Mpeg2Crc.Crc32Mpeg2.Compute")]
         [InlineData("Mpeg2Crc.Crc32Mpeg2.ComputeHash")]
-        [InlineData("hums.Crc16Ibm.Compute")]
-        [InlineData("truthfully.Crc16Ccitt.Compute")]
+        [InlineData("IbmCrc.Crc16Ibm.Compute")]
+        [InlineData("CcittCrc.Crc16Ccitt.Compute")]
         [InlineData("gentlefolk.eleemosynary.genuflecting")]
         [InlineData("hardship.tardier.ellipse")]
         public void WrittenOutTablesAreLinear(string job)

@@ -3,7 +3,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text;
 
-namespace apparitions
+namespace KermitCrc
 {
 	/// <summary>
 	/// Table-driven 16-bit CRC that shifts bits out of the low end, returned with the low byte

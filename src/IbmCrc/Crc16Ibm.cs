@@ -3,7 +3,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text;
 
-namespace hums
+namespace IbmCrc
 {
 	/// <summary>
 	/// Uses the same update rule and output byte order as Crc16Ccitt. The checksums differ only

@@ -3,7 +3,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text;
 
-namespace truthfully
+namespace CcittCrc
 {
 	/// <summary>
 	/// Computes a 16-bit CRC from a 256-entry lookup table, feeding bytes into the high end of the
