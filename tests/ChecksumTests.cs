@@ -105,14 +105,14 @@ namespace Tests
             { var c = new kinglier.glebe(); yield return K(c, k => new HMACSHA1(k), J(null, c.ensure, c.coeternally, c.prospered, c.matriarch, c.regenerated, c.gamecock)); }
             { var c = new overstay.labile(); yield return K(c, k => new HMACSHA512(k), J(null, c.unofficial, c.clomped, c.leaguers, c.brambles, c.reproaching, c.emendate)); }
             { var c = new nonentity.burlesqued(); yield return K(c, k => new MACTripleDES(k), J(null, c.deflagration, c.vermiculite, c.plotter, c.begs, c.cumulatively, c.averseness)); }
-            { var c = new gentlefolk.eleemosynary(); yield return J("0C73", c.genuflecting, c.bengaline, c.evolvable, c.swingier, c.flags, c.transport); }
+            { var c = new Lsb1021Crc.Crc16Lsb1021(); yield return J("0C73", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new hardship.tardier(); yield return J("906E", c.ellipse, c.doctrines, c.storages, c.convocational, c.axons, c.compassionless); }
             { var c = new howling.okapi(); yield return J("21CF02", c.impaction, c.reflationary, c.penal, c.stabilisers, c.built, c.abortionist); }
             { var c = new hypocrites.rarefy(); yield return J("56A6", c.inwardness, c.rheostats, c.fane, c.observance, c.creases, c.spiriting); }
-            { var c = new importations.export(); yield return J("29B1", c.resells, c.haemolysis, c.domicile, c.dives, c.displaying, c.fluorination); }
-            { var c = new inhumanness.grilse(); yield return J("E5CC", c.fitly, c.thrusting, c.engulfment, c.feminisation, c.galloped, c.whiteners); }
-            { var c = new oratorys.paranoiac(); yield return J("BB3D", c.kindliness, c.consecrations, c.lacier, c.locals, c.compounds, c.defenestrating); }
-            { var c = new redolently.assails(); yield return J("31C3", c.willies, c.reincarnate, c.beliefs, c.evanescent, c.parachutist, c.autotoxaemia); }
+            { var c = new CcittFalseCrc.Crc16CcittFalse(); yield return J("29B1", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new AugCcittCrc.Crc16AugCcitt(); yield return J("E5CC", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new ArcCrc.Crc16Arc(); yield return J("BB3D", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new XmodemCrc.Crc16Xmodem(); yield return J("31C3", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new reapplied.stabber(); yield return J("4B37", c.encrustation, c.unmixed, c.perverted, c.nooks, c.spreadsheet, c.relaxedness); }
             { var c = new theistic.countryman(); yield return J("CBF43926", c.unrecoverable, c.snaps, c.traffickers, c.tiptoed, c.blear, c.falsies); }
             { var c = new inviolately.ebulliently(); yield return J("90A4224B", c.pieta, c.preordainment, c.integrated, c.overdoses, c.footlessly, c.oppositions); }
@@ -215,7 +215,7 @@ namespace Tests
         [InlineData("Mpeg2Crc.Crc32Mpeg2.ComputeHash")]
         [InlineData("IbmCrc.Crc16Ibm.Compute")]
         [InlineData("CcittCrc.Crc16Ccitt.Compute")]
-        [InlineData("gentlefolk.eleemosynary.genuflecting")]
+        [InlineData("Lsb1021Crc.Crc16Lsb1021.Compute")]
         [InlineData("hardship.tardier.ellipse")]
         public void WrittenOutTablesAreLinear(string job)
         {

@@ -4,22 +4,21 @@ using System.Text;
 using System.IO;
 using System.Runtime.CompilerServices;
 using tormetro_world_cup_hash_fixer.My;
-namespace inhumanness {
+namespace CcittFalseCrc {
     /// <summary>
-    /// Same table and update as the zero-start 0x1021 variant, but the running value starts at
-    /// 0x1D0F. The same bytes therefore give a different checksum.
+    /// 16-bit CRC processed high bit first: polynomial 0x1021, start value 0xFFFF.
     /// </summary>
-    public class grilse {
+    public class Crc16CcittFalse {
         private ushort[] CRC_Table;
         private ushort CRC_Polynomial;
         private ushort CRC_InitialValue;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public grilse() {
+        public Crc16CcittFalse() {
             CRC_Table = new ushort[(0xFF + 1)];
             CRC_Polynomial = 0x1021;
-            // The table doesn't depend on the start value; only the update loop uses it.
-            CRC_InitialValue = 0x1D0F;
+            // The table doesn't depend on this start value; only the update loop uses it.
+            CRC_InitialValue = 0xFFFF;
             for (int i = 0; i <= 0xFF; i++) {
                 ushort dwCrc = 0;
                 ushort w5 = Convert.ToUInt16(i << 8);
@@ -35,93 +34,88 @@ namespace inhumanness {
                 CRC_Table[i] = dwCrc;
             }
         }
-
         [MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] fitly(byte[] bytes) {
+        public byte[] Compute(byte[] bytes) {
             ushort dwCrc = CRC_InitialValue;
             foreach (byte b in bytes) {
                 var wCrc = Convert.ToUInt16(0xFF & b);
                 var nIndex = Convert.ToUInt16((dwCrc >> 8) ^ wCrc);
-                // The shifted ushort and the byte are both at most 0xFF, so the index stays within
-                // 0..0xFF.
+                // (0xFFFF << 8) truncates to 0xFF00 after the cast.
                 dwCrc = (ushort)((dwCrc << 8) ^ CRC_Table[nIndex]);
             }
-
-			// Empty input returns the start value unchanged: { 0x1D, 0x0F } on a little-endian
-			// machine.
-			bytes = BitConverter.GetBytes(dwCrc);
+            // For input { 0x00 } the index is 0xFF and table[0xFF] is 0x1EF0. The result is 0xFF00
+            // ^ 0x1EF0 = 0xE1F0, giving { 0xE1, 0xF0 }. Empty input gives { 0xFF, 0xFF }.
+            bytes = BitConverter.GetBytes(dwCrc);
             Array.Reverse(bytes);
 			return bytes;
         }
-		
         [MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] thrusting(byte[] Bytes, long Offset, int Length)
+        public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
 		{
 			byte[] output1;
 
 			MemoryStream MStream = new MemoryStream(Bytes);
 			BinaryReader BReader = new BinaryReader(MStream);
-			// An Offset past the end gives an empty read, so the result is the bare start value {
-			// 0x1D, 0x0F }.
+			// A negative Offset throws; an Offset past the end gives { 0xFF, 0xFF }.
 			BReader.BaseStream.Position = Offset;
 
 			output1 = BReader.ReadBytes(Length);
 			BReader.Close();
 			MStream.Close();
 
-			byte[] output = fitly(output1);
+			byte[] output = Compute(output1);
 			return output;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] engulfment(Stream Stream)
+        public byte[] ComputeStream(Stream Stream)
 		{
 			byte[] output1;
 
             BinaryReader BReader = new BinaryReader(Stream);
-            // Position is reset to 0, so the checksum includes bytes before the stream's current
-            // position.
             BReader.BaseStream.Position = 0L;
+            // The whole stream is read into memory at once. Its length must fit an int.
             output1 = BReader.ReadBytes((int)Stream.Length);
             // Closing the reader also closes the caller's stream.
             BReader.Close();
 
-			byte[] output = fitly(output1);
+			byte[] output = Compute(output1);
 			return output;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] feminisation(Stream Stream, long Offset, int Length)
+        public byte[] ComputeStreamRange(Stream Stream, long Offset, int Length)
 		{
 			byte[] output1;
 
             BinaryReader BReader = new BinaryReader(Stream);
             BReader.BaseStream.Position = Offset;
+            // If the range runs past the end, fewer than Length bytes are checksummed.
             output1 = BReader.ReadBytes(Length);
             BReader.Close();
 
-			byte[] output = fitly(output1);
+			byte[] output = Compute(output1);
 			return output;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] galloped(string File)
+        public byte[] ComputeFile(string File)
 		{
 			var res = MyProject.Computer.FileSystem.ReadAllBytes(File);
-			byte[] output = fitly(res);
+			byte[] output = Compute(res);
 			return output;
 		}
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] whiteners(string File, long Offset, int Length)
+        public byte[] ComputeFileRange(string File, long Offset, int Length)
 		{
 			byte[] output1;
-			// Other readers may share the file during the read; writers are refused.
+			// FileShare.Read lets other readers share the file; writers are refused.
 			FileStream FStream = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
 			BinaryReader BReader = new BinaryReader(FStream);
 			BReader.BaseStream.Position = Offset;
 			output1 = BReader.ReadBytes(Length);
 			BReader.Close();
 
-			byte[] output = fitly(output1);
+			byte[] output = Compute(output1);
 			return output;
 		}
 
@@ -129,6 +123,7 @@ namespace inhumanness {
 		/// Non-ASCII bytes decode as '?'. Malformed Base64 throws FormatException.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string appendixes(string str) { return System.Text.Encoding.ASCII.GetString(Convert.FromBase64String(str)); }
-    }
+		public static string DecodeBase64(string str) { return System.Text.Encoding.ASCII.GetString(Convert.FromBase64String(str)); }
+
+	}
 }

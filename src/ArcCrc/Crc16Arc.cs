@@ -4,19 +4,19 @@ using System.Text;
 using System.IO;
 using System.Runtime.CompilerServices;
 using tormetro_world_cup_hash_fixer.My;
-namespace oratorys {
+namespace ArcCrc {
     /// <summary>
     /// Reflected 16-bit CRC: polynomial 0xA001, start value 0, bits taken low bit first. Each
     /// instance builds and owns its own 256-entry table.
     /// </summary>
-    public class paranoiac
+    public class Crc16Arc
 	{
 		private ushort[] CRC_Table;
 		private ushort CRC_Polynomial;
 		private ushort CRC_InitialValue;
 		
         [MethodImpl(MethodImplOptions.NoInlining)]
-		public paranoiac()
+		public Crc16Arc()
 		{
 			CRC_Table = new ushort[0xFF + 1];
 			CRC_Polynomial = 0xA001;
@@ -43,7 +43,7 @@ namespace oratorys {
 
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] kindliness(byte[] bytes)
+		public byte[] Compute(byte[] bytes)
 		{
 			ushort dwCrc = CRC_InitialValue;
 			byte[] buffer = bytes;
@@ -64,7 +64,7 @@ namespace oratorys {
 		}
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] consecrations(byte[] Bytes, long Offset, int Length)
+		public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
 		{
 			byte[] output1;
 
@@ -77,11 +77,11 @@ namespace oratorys {
 			output1 = BReader.ReadBytes(Length);
 			BReader.Close();
 			MStream.Close();
-            return kindliness(output1);
+            return Compute(output1);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] lacier(Stream Stream)
+		public byte[] ComputeStream(Stream Stream)
 		{
 			byte[] output1;
 
@@ -91,11 +91,11 @@ namespace oratorys {
             // Closing the reader also closes the caller's stream, so the stream can't be used
             // after this call.
             BReader.Close();
-            return kindliness(output1);
+            return Compute(output1);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] locals(Stream Stream, long Offset, int Length)
+        public byte[] ComputeStreamRange(Stream Stream, long Offset, int Length)
 		{
 			byte[] output1;
 
@@ -103,18 +103,18 @@ namespace oratorys {
             BReader.BaseStream.Position = Offset;
             output1 = BReader.ReadBytes(Length);
             BReader.Close();
-            return kindliness(output1);
+            return Compute(output1);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] compounds(string File)
+        public byte[] ComputeFile(string File)
 		{
 			var res = MyProject.Computer.FileSystem.ReadAllBytes(File);
-			return kindliness(res);
+			return Compute(res);
 		}
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] defenestrating(string File, long Offset, int Length)
+		public byte[] ComputeFileRange(string File, long Offset, int Length)
 		{
 			byte[] output1;
 			// FileShare.Read lets other readers open the file during the read but refuses writers.
@@ -123,14 +123,14 @@ namespace oratorys {
 			BReader.BaseStream.Position = Offset;
 			output1 = BReader.ReadBytes(Length);
 			BReader.Close();
-			return kindliness(output1);
+			return Compute(output1);
 		}
 
 		/// <summary>
 		/// Bytes above 0x7F decode as '?'. Malformed Base64 throws FormatException.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string appendixes(string str) { return System.Text.Encoding.ASCII.GetString(Convert.FromBase64String(str)); }
+		public static string DecodeBase64(string str) { return System.Text.Encoding.ASCII.GetString(Convert.FromBase64String(str)); }
 
     }
 }

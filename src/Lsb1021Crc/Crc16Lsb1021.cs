@@ -5,16 +5,16 @@ using System.Text;
 using System.IO;
 using System.Runtime.CompilerServices;
 using tormetro_world_cup_hash_fixer.My;
-namespace gentlefolk {
+namespace Lsb1021Crc {
     /// <summary>
     /// Reflected byte-wise update like the 0xA001 variant, starting from 0, but using a fixed table
     /// instead of one generated from a polynomial.
     /// </summary>
-    public class eleemosynary {
+    public class Crc16Lsb1021 {
         private ushort[] crctab;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public eleemosynary() {
+        public Crc16Lsb1021() {
             var table = new List<ushort>();
 
             // These are 16 rows of 16, so 256 entries. The lookup masks its index to 0..0xFF, so
@@ -45,7 +45,7 @@ namespace gentlefolk {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] genuflecting(byte[] bytes)
+        public byte[] Compute(byte[] bytes)
 		{
 			ushort cksum = 0;
 			byte value;
@@ -65,7 +65,7 @@ namespace gentlefolk {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] bengaline(byte[] Bytes, long Offset, int Length)
+        public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
 		{
 			byte[] output1;
 
@@ -79,11 +79,11 @@ namespace gentlefolk {
 			BReader.Close();
 			MStream.Close();
 
-			byte[] output = genuflecting(output1);
+			byte[] output = Compute(output1);
 			return output;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] evolvable(Stream Stream)
+        public byte[] ComputeStream(Stream Stream)
 		{
 			byte[] output1;
 
@@ -95,11 +95,11 @@ namespace gentlefolk {
             // Closing the reader also closes the caller's stream.
             BReader.Close();
 
-			byte[] output = genuflecting(output1);
+			byte[] output = Compute(output1);
 			return output;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] swingier(Stream Stream, long Offset, int Length)
+        public byte[] ComputeStreamRange(Stream Stream, long Offset, int Length)
 		{
 			byte[] output1;
 
@@ -108,20 +108,20 @@ namespace gentlefolk {
             output1 = BReader.ReadBytes(Length);
             BReader.Close();
 
-			byte[] output = genuflecting(output1);
+			byte[] output = Compute(output1);
 			return output;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] flags(string File)
+        public byte[] ComputeFile(string File)
 		{
 			var res = MyProject.Computer.FileSystem.ReadAllBytes(File);
-			byte[] output = genuflecting(res);
+			byte[] output = Compute(res);
 			return output;
 		}
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] transport(string File, long Offset, int Length)
+        public byte[] ComputeFileRange(string File, long Offset, int Length)
 		{
 			byte[] output1;
 			// FileShare.Read lets other readers share the file; writers are refused.
@@ -132,7 +132,7 @@ namespace gentlefolk {
 			output1 = BReader.ReadBytes(Length);
 			BReader.Close();
 
-			byte[] output = genuflecting(output1);
+			byte[] output = Compute(output1);
 			return output;
 		}
 
@@ -140,6 +140,6 @@ namespace gentlefolk {
 		/// Non-ASCII bytes decode as '?'. Malformed Base64 throws FormatException.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string appendixes(string str) { return System.Text.Encoding.ASCII.GetString(Convert.FromBase64String(str)); }
+		public static string DecodeBase64(string str) { return System.Text.Encoding.ASCII.GetString(Convert.FromBase64String(str)); }
     }
 }

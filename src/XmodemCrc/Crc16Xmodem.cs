@@ -4,18 +4,18 @@ using System.Text;
 using System.IO;
 using System.Runtime.CompilerServices;
 using tormetro_world_cup_hash_fixer.My;
-namespace redolently {
+namespace XmodemCrc {
     /// <summary>
     /// 16-bit CRC processed high bit first: polynomial 0x1021, start value 0. The table is built
     /// once per instance.
     /// </summary>
-    public class assails {
+    public class Crc16Xmodem {
         private ushort[] CRC_Table;
         private ushort CRC_Polynomial;
         private ushort CRC_InitialValue;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public assails() {
+        public Crc16Xmodem() {
             CRC_Table = new ushort[(0xFF + 1)];
             CRC_Polynomial = 0x1021;
             CRC_InitialValue = 0x0000;
@@ -39,7 +39,7 @@ namespace redolently {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] willies(byte[] bytes) {
+		public byte[] Compute(byte[] bytes) {
             ushort dwCrc = CRC_InitialValue;
             foreach (byte b in bytes) {
                 var wCrc = Convert.ToUInt16(0xFF & b);
@@ -58,7 +58,7 @@ namespace redolently {
         }
 		
         [MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] reincarnate(byte[] Bytes, long Offset, int Length)
+		public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
 		{
 			byte[] output1;
 
@@ -72,11 +72,11 @@ namespace redolently {
 			BReader.Close();
 			MStream.Close();
 
-			byte[] output = willies(output1);
+			byte[] output = Compute(output1);
 			return output;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] beliefs(Stream Stream)
+		public byte[] ComputeStream(Stream Stream)
 		{
 			byte[] output1;
 
@@ -86,11 +86,11 @@ namespace redolently {
             // Closing the reader also closes the caller's stream.
             BReader.Close();
 
-			byte[] output = willies(output1);
+			byte[] output = Compute(output1);
 			return output;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] evanescent(Stream Stream, long Offset, int Length)
+        public byte[] ComputeStreamRange(Stream Stream, long Offset, int Length)
 		{
 			byte[] output1;
 
@@ -99,20 +99,20 @@ namespace redolently {
             output1 = BReader.ReadBytes(Length);
             BReader.Close();
 
-			byte[] output = willies(output1);
+			byte[] output = Compute(output1);
 			return output;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] parachutist(string File)
+        public byte[] ComputeFile(string File)
 		{
 			var res = MyProject.Computer.FileSystem.ReadAllBytes(File);
-			byte[] output = willies(res);
+			byte[] output = Compute(res);
 			return output;
 		}
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] autotoxaemia(string File, long Offset, int Length)
+		public byte[] ComputeFileRange(string File, long Offset, int Length)
 		{
 			byte[] output1;
 			FileStream FStream = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
@@ -121,11 +121,11 @@ namespace redolently {
 			output1 = BReader.ReadBytes(Length);
 			BReader.Close();
 
-			byte[] output = willies(output1);
+			byte[] output = Compute(output1);
 			return output;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string appendixes(string str) { return System.Text.Encoding.ASCII.GetString(Convert.FromBase64String(str)); }
+		public static string DecodeBase64(string str) { return System.Text.Encoding.ASCII.GetString(Convert.FromBase64String(str)); }
     }
 }
