@@ -106,15 +106,15 @@ namespace Tests
             { var c = new overstay.labile(); yield return K(c, k => new HMACSHA512(k), J(null, c.unofficial, c.clomped, c.leaguers, c.brambles, c.reproaching, c.emendate)); }
             { var c = new nonentity.burlesqued(); yield return K(c, k => new MACTripleDES(k), J(null, c.deflagration, c.vermiculite, c.plotter, c.begs, c.cumulatively, c.averseness)); }
             { var c = new Lsb1021Crc.Crc16Lsb1021(); yield return J("0C73", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new hardship.tardier(); yield return J("906E", c.ellipse, c.doctrines, c.storages, c.convocational, c.axons, c.compassionless); }
-            { var c = new howling.okapi(); yield return J("21CF02", c.impaction, c.reflationary, c.penal, c.stabilisers, c.built, c.abortionist); }
-            { var c = new hypocrites.rarefy(); yield return J("56A6", c.inwardness, c.rheostats, c.fane, c.observance, c.creases, c.spiriting); }
+            { var c = new X25Crc.Crc16X25(); yield return J("906E", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new OpenPgpCrc.Crc24OpenPgp(); yield return J("21CF02", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new BytePairCrc.Crc16BytePair(); yield return J("56A6", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new CcittFalseCrc.Crc16CcittFalse(); yield return J("29B1", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new AugCcittCrc.Crc16AugCcitt(); yield return J("E5CC", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new ArcCrc.Crc16Arc(); yield return J("BB3D", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new XmodemCrc.Crc16Xmodem(); yield return J("31C3", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new reapplied.stabber(); yield return J("4B37", c.encrustation, c.unmixed, c.perverted, c.nooks, c.spreadsheet, c.relaxedness); }
-            { var c = new theistic.countryman(); yield return J("CBF43926", c.unrecoverable, c.snaps, c.traffickers, c.tiptoed, c.blear, c.falsies); }
+            { var c = new ModbusCrc.Crc16Modbus(); yield return J("4B37", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new IsoHdlcCrc.Crc32IsoHdlc(); yield return J("CBF43926", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new inviolately.ebulliently(); yield return J("90A4224B", c.pieta, c.preordainment, c.integrated, c.overdoses, c.footlessly, c.oppositions); }
             { var c = new kill.reformulating(); yield return J("704952E9", c.com, c.transference, c.frightfulness, c.setline, c.clavichord, c.apace); }
             { var c = new lei.insolent(); yield return J("0678AEE9", c.toll, c.lean, c.ain, c.creaturely, c.vindicatory, c.elks); }
@@ -188,7 +188,7 @@ namespace Tests
         [Fact]
         public void ModbusCrcOfNothingIsItsStartValue()
         {
-            Assert.Equal(Hex("FFFF"), new reapplied.stabber().encrustation(new byte[0]));
+            Assert.Equal(Hex("FFFF"), new ModbusCrc.Crc16Modbus().Compute(new byte[0]));
         }
 
         [Fact]
@@ -216,7 +216,7 @@ namespace Tests
         [InlineData("IbmCrc.Crc16Ibm.Compute")]
         [InlineData("CcittCrc.Crc16Ccitt.Compute")]
         [InlineData("Lsb1021Crc.Crc16Lsb1021.Compute")]
-        [InlineData("hardship.tardier.ellipse")]
+        [InlineData("X25Crc.Crc16X25.Compute")]
         public void WrittenOutTablesAreLinear(string job)
         {
             var crc = Get(job).Bytes;

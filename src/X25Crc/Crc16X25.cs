@@ -1,11 +1,11 @@
-namespace hardship {
+namespace X25Crc {
     using System.IO;
     using System.Runtime.CompilerServices;
     using System;
     /// <summary>
-    /// Class tardier
+    /// Class Crc16X25
     ///</summary>
-    public class tardier {
+    public class Crc16X25 {
         #region Fields
         
         /// <summary>
@@ -16,10 +16,10 @@ namespace hardship {
         #region Constructors
         
         /// <summary>
-        /// Initializes a new instance of the tardier class.
+        /// Initializes a new instance of the Crc16X25 class.
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public tardier() {
+        public Crc16X25() {
             // Fixed 32 by 8 lookup table for the byte-at-a-time update. Changing any entry changes
             // every checksum this class returns, including those already stored in files.
             ushort[] crcctt = new ushort[] {
@@ -62,14 +62,14 @@ namespace hardship {
         #region Methods
         
         /// <summary>
-        /// Functions the ellipse
+        /// Functions the Compute
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] ellipse(byte[] bytes) {
+        public byte[] Compute(byte[] bytes) {
             // Table-driven reflected CRC-16. The register starts at 0xFFFF, and each byte shifts
             // it right by eight and XORs in a table entry. The final value is complemented and
             // written high byte first.
-            byte[] ellipse;
+            byte[] Compute;
             ushort crc = 65535;
             byte b;
             int index;
@@ -86,18 +86,18 @@ namespace hardship {
             // Because of the complement, empty input returns {0x00, 0x00}, since ~0xFFFF is 0.
             bytes = System.BitConverter.GetBytes(((ushort)(~crc)));
             System.Array.Reverse(((System.Array)(bytes)));
-            ellipse = bytes;
-            return ellipse;
+            Compute = bytes;
+            return Compute;
         }
         
         /// <summary>
-        /// Functions the doctrines
+        /// Functions the ComputeRange
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] doctrines(byte[] Bytes, long Offset, int Length) {
+        public byte[] ComputeRange(byte[] Bytes, long Offset, int Length) {
             // Checksums Length bytes from Offset; ReadBytes cuts short a range that runs past the
             // end. A negative Offset or Length throws ArgumentOutOfRangeException.
-            byte[] doctrines;
+            byte[] ComputeRange;
             // Create memory stream variable
             System.IO.MemoryStream Stream = new System.IO.MemoryStream(Bytes);
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
@@ -107,70 +107,70 @@ namespace hardship {
             // Close reader and stream
             Reader.Close();
             Stream.Close();
-            byte[] CRC16 = ellipse(filekie);
-            doctrines = CRC16;
-            return doctrines;
+            byte[] CRC16 = Compute(filekie);
+            ComputeRange = CRC16;
+            return ComputeRange;
         }
         
         /// <summary>
-        /// Functions the storages
+        /// Functions the ComputeStream
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] storages(System.IO.Stream Stream) {
+        public byte[] ComputeStream(System.IO.Stream Stream) {
             // Rewinds and reads the whole stream, which must be seekable and no longer than
             // int.MaxValue bytes. Closing the reader also closes the caller's stream.
-            byte[] storages;
+            byte[] ComputeStream;
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = 0;
             // Create filebyte variable
             byte[] filekie = Reader.ReadBytes(checked((int)(Stream.Length)));
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = ellipse(filekie);
-            storages = CRC16;
-            return storages;
+            byte[] CRC16 = Compute(filekie);
+            ComputeStream = CRC16;
+            return ComputeStream;
         }
         
         /// <summary>
-        /// Functions the convocational
+        /// Functions the ComputeStreamRange
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] convocational(System.IO.Stream Stream, long Offset, int Length) {
+        public byte[] ComputeStreamRange(System.IO.Stream Stream, long Offset, int Length) {
             // Reads from Offset in the caller's stream, which is closed when this returns.
-            byte[] convocational;
+            byte[] ComputeStreamRange;
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = Offset;
             // Create filebyte variable
             byte[] filekie = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = ellipse(filekie);
-            convocational = CRC16;
-            return convocational;
+            byte[] CRC16 = Compute(filekie);
+            ComputeStreamRange = CRC16;
+            return ComputeStreamRange;
         }
         
         /// <summary>
-        /// Functions the axons
+        /// Functions the ComputeFile
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] axons(string File) {
+        public byte[] ComputeFile(string File) {
             // Checksums the entire file contents.
-            byte[] axons;
+            byte[] ComputeFile;
             // Create filebyte variable
             byte[] filekie = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
-            byte[] CRC16 = ellipse(filekie);
-            axons = CRC16;
-            return axons;
+            byte[] CRC16 = Compute(filekie);
+            ComputeFile = CRC16;
+            return ComputeFile;
         }
         
         /// <summary>
-        /// Functions the compassionless
+        /// Functions the ComputeFileRange
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] compassionless(string File, long Offset, int Length) {
+        public byte[] ComputeFileRange(string File, long Offset, int Length) {
             // Read-only open that lets others read but not write meanwhile. A file shorter than
             // Offset + Length yields a checksum of fewer bytes.
-            byte[] compassionless;
+            byte[] ComputeFileRange;
             // Create read only filestream
             System.IO.FileStream Stream = new System.IO.FileStream(File, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
@@ -179,23 +179,23 @@ namespace hardship {
             byte[] filekie = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = ellipse(filekie);
-            compassionless = CRC16;
-            return compassionless;
+            byte[] CRC16 = Compute(filekie);
+            ComputeFileRange = CRC16;
+            return ComputeFileRange;
         }
         
         /// <summary>
         /// Gets a string which represents the decoded input string
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string appendixes(string str) {
+        public static string DecodeBase64(string str) {
             // ASCII decoding turns bytes above 0x7F into '?'. Bad base64 throws FormatException.
-            string appendixes;
+            string DecodeBase64;
             // decode base64
             string decodedstring = System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
             // return decoded data
-            appendixes = decodedstring;
-            return appendixes;
+            DecodeBase64 = decodedstring;
+            return DecodeBase64;
         }
         #endregion
     }

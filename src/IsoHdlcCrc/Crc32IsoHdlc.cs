@@ -1,11 +1,11 @@
-namespace theistic {
+namespace IsoHdlcCrc {
     using System.IO;
     using System.Runtime.CompilerServices;
     using System;
     /// <summary>
-    /// Class countryman
+    /// Class Crc32IsoHdlc
     ///</summary>
-    public class countryman {
+    public class Crc32IsoHdlc {
         #region Fields
         
         private uint[] CRC_Table;
@@ -17,10 +17,10 @@ namespace theistic {
         #region Constructors
         
         /// <summary>
-        /// Initializes a new instance of the countryman class.
+        /// Initializes a new instance of the Crc32IsoHdlc class.
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public countryman() {
+        public Crc32IsoHdlc() {
             // Builds the 256-entry table for the reflected polynomial 0xEDB88320, the common
             // CRC-32 of zip and PNG. Entry n is n put through eight right-shift steps. Example:
             // 128 shifts down to 1 in seven steps, and the eighth makes entry 128 equal
@@ -58,14 +58,14 @@ namespace theistic {
         #region Methods
         
         /// <summary>
-        /// Functions the unrecoverable
+        /// Functions the Compute
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] unrecoverable(byte[] bytes) {
+        public byte[] Compute(byte[] bytes) {
             // Table-driven CRC-32. Each byte indexes the table with the low byte of (crc ^ byte).
             // Example: the ASCII text "123456789" gives 0xCBF43926, returned as {0xCB, 0xF4, 0x39,
             // 0x26}.
-            byte[] unrecoverable;
+            byte[] Compute;
             uint crc = CRC_InitialValue;
             byte current;
             uint value;
@@ -87,18 +87,18 @@ namespace theistic {
             // Reversing BitConverter's little-endian output puts the high byte first.
             bytes = System.BitConverter.GetBytes(crc);
             System.Array.Reverse(((System.Array)(bytes)));
-            unrecoverable = bytes;
-            return unrecoverable;
+            Compute = bytes;
+            return Compute;
         }
         
         /// <summary>
-        /// Functions the snaps
+        /// Functions the ComputeRange
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] snaps(byte[] Bytes, long Offset, int Length) {
+        public byte[] ComputeRange(byte[] Bytes, long Offset, int Length) {
             // Checksums Length bytes from Offset; ReadBytes cuts short a range past the end. A
             // negative Offset or Length throws.
-            byte[] snaps;
+            byte[] ComputeRange;
             // Create memory stream variable
             System.IO.MemoryStream Stream = new System.IO.MemoryStream(Bytes);
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
@@ -108,69 +108,69 @@ namespace theistic {
             // Close reader and stream
             Reader.Close();
             Stream.Close();
-            byte[] CRC16 = unrecoverable(filekie);
-            snaps = CRC16;
-            return snaps;
+            byte[] CRC16 = Compute(filekie);
+            ComputeRange = CRC16;
+            return ComputeRange;
         }
         
         /// <summary>
-        /// Functions the traffickers
+        /// Functions the ComputeStream
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] traffickers(System.IO.Stream Stream) {
+        public byte[] ComputeStream(System.IO.Stream Stream) {
             // Rewinds and reads the whole stream, which must be seekable and no longer than
             // int.MaxValue bytes. Closing the reader closes the caller's stream.
-            byte[] traffickers;
+            byte[] ComputeStream;
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = 0;
             // Create filebyte variable
             byte[] filekie = Reader.ReadBytes(checked((int)(Stream.Length)));
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = unrecoverable(filekie);
-            traffickers = CRC16;
-            return traffickers;
+            byte[] CRC16 = Compute(filekie);
+            ComputeStream = CRC16;
+            return ComputeStream;
         }
         
         /// <summary>
-        /// Functions the tiptoed
+        /// Functions the ComputeStreamRange
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] tiptoed(System.IO.Stream Stream, long Offset, int Length) {
+        public byte[] ComputeStreamRange(System.IO.Stream Stream, long Offset, int Length) {
             // Reads from Offset in the caller's stream, which is closed on return.
-            byte[] tiptoed;
+            byte[] ComputeStreamRange;
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = Offset;
             // Create filebyte variable
             byte[] filekie = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = unrecoverable(filekie);
-            tiptoed = CRC16;
-            return tiptoed;
+            byte[] CRC16 = Compute(filekie);
+            ComputeStreamRange = CRC16;
+            return ComputeStreamRange;
         }
         
         /// <summary>
-        /// Functions the blear
+        /// Functions the ComputeFile
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] blear(string File) {
-            byte[] blear;
+        public byte[] ComputeFile(string File) {
+            byte[] ComputeFile;
             // Create filebyte variable
             byte[] filekie = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
-            byte[] CRC16 = unrecoverable(filekie);
-            blear = CRC16;
-            return blear;
+            byte[] CRC16 = Compute(filekie);
+            ComputeFile = CRC16;
+            return ComputeFile;
         }
         
         /// <summary>
-        /// Functions the falsies
+        /// Functions the ComputeFileRange
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] falsies(string File, long Offset, int Length) {
+        public byte[] ComputeFileRange(string File, long Offset, int Length) {
             // Read-only open that lets others read but not write meanwhile. A short file yields a
             // checksum of fewer bytes.
-            byte[] falsies;
+            byte[] ComputeFileRange;
             // Create read only filestream
             System.IO.FileStream Stream = new System.IO.FileStream(File, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
@@ -179,23 +179,23 @@ namespace theistic {
             byte[] filekie = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = unrecoverable(filekie);
-            falsies = CRC16;
-            return falsies;
+            byte[] CRC16 = Compute(filekie);
+            ComputeFileRange = CRC16;
+            return ComputeFileRange;
         }
         
         /// <summary>
         /// Gets a string which represents the decoded input string
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string appendixes(string str) {
+        public static string DecodeBase64(string str) {
             // ASCII decoding turns bytes above 0x7F into '?'. Bad base64 throws FormatException.
-            string appendixes;
+            string DecodeBase64;
             // decode base64
             string decodedstring = System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
             // return decoded data
-            appendixes = decodedstring;
-            return appendixes;
+            DecodeBase64 = decodedstring;
+            return DecodeBase64;
         }
         #endregion
     }

@@ -1,11 +1,11 @@
-namespace howling {
+namespace OpenPgpCrc {
     using System.IO;
     using System.Runtime.CompilerServices;
     using System;
     /// <summary>
-    /// Class okapi
+    /// Class Crc24OpenPgp
     ///</summary>
-    public class okapi {
+    public class Crc24OpenPgp {
         #region Fields
         
         private uint CRC24_INIT;
@@ -15,10 +15,10 @@ namespace howling {
         #region Constructors
         
         /// <summary>
-        /// Initializes a new instance of the okapi class.
+        /// Initializes a new instance of the Crc24OpenPgp class.
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public okapi() {
+        public Crc24OpenPgp() {
             // 0xB704CE is the starting register. Empty input returns it unchanged as {0xB7, 0x04,
             // 0xCE}.
             CRC24_INIT = 11994318u;
@@ -30,13 +30,13 @@ namespace howling {
         #region Methods
         
         /// <summary>
-        /// Functions the impaction
+        /// Functions the Compute
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] impaction(byte[] Bytes) {
+        public byte[] Compute(byte[] Bytes) {
             // Bitwise CRC-24, most significant bit first. Each byte goes into bits 16-23, followed
             // by eight shift-and-reduce steps. The result is three bytes, high byte first.
-            byte[] impaction;
+            byte[] Compute;
             int i;
             byte[] ab;
             int size;
@@ -74,18 +74,18 @@ namespace howling {
             byte[] crc3 = BitConverter.GetBytes(ret);
             Array.Resize(ref crc3, 3);
             Array.Reverse(((System.Array)(crc3)));
-            impaction = crc3;
-            return impaction;
+            Compute = crc3;
+            return Compute;
         }
         
         /// <summary>
-        /// Functions the reflationary
+        /// Functions the ComputeRange
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] reflationary(byte[] Bytes, long Offset, int Length) {
+        public byte[] ComputeRange(byte[] Bytes, long Offset, int Length) {
             // Checksums Length bytes from Offset into a three-byte result. ReadBytes cuts short a
             // range past the end, and a negative Offset or Length throws.
-            byte[] reflationary;
+            byte[] ComputeRange;
             // Create memory stream variable
             System.IO.MemoryStream Stream = new System.IO.MemoryStream(Bytes);
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
@@ -95,68 +95,68 @@ namespace howling {
             // Close reader and stream
             Reader.Close();
             Stream.Close();
-            byte[] CRC16 = impaction(filekie);
-            reflationary = CRC16;
-            return reflationary;
+            byte[] CRC16 = Compute(filekie);
+            ComputeRange = CRC16;
+            return ComputeRange;
         }
         
         /// <summary>
-        /// Functions the penal
+        /// Functions the ComputeStream
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] penal(System.IO.Stream Stream) {
+        public byte[] ComputeStream(System.IO.Stream Stream) {
             // Rewinds and reads the whole stream, which must be seekable and no longer than
             // int.MaxValue bytes. The caller's stream is closed on return.
-            byte[] penal;
+            byte[] ComputeStream;
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = 0;
             // Create filebyte variable
             byte[] filekie = Reader.ReadBytes(checked((int)(Stream.Length)));
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = impaction(filekie);
-            penal = CRC16;
-            return penal;
+            byte[] CRC16 = Compute(filekie);
+            ComputeStream = CRC16;
+            return ComputeStream;
         }
         
         /// <summary>
-        /// Functions the stabilisers
+        /// Functions the ComputeStreamRange
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] stabilisers(System.IO.Stream Stream, long Offset, int Length) {
+        public byte[] ComputeStreamRange(System.IO.Stream Stream, long Offset, int Length) {
             // Reads from Offset in the caller's stream, which is closed afterwards.
-            byte[] stabilisers;
+            byte[] ComputeStreamRange;
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = Offset;
             // Create filebyte variable
             byte[] filekie = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = impaction(filekie);
-            stabilisers = CRC16;
-            return stabilisers;
+            byte[] CRC16 = Compute(filekie);
+            ComputeStreamRange = CRC16;
+            return ComputeStreamRange;
         }
         
         /// <summary>
-        /// Functions the built
+        /// Functions the ComputeFile
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] built(string File) {
-            byte[] built;
+        public byte[] ComputeFile(string File) {
+            byte[] ComputeFile;
             // Create filebyte variable
             byte[] filekie = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
-            byte[] CRC16 = impaction(filekie);
-            built = CRC16;
-            return built;
+            byte[] CRC16 = Compute(filekie);
+            ComputeFile = CRC16;
+            return ComputeFile;
         }
         
         /// <summary>
-        /// Functions the abortionist
+        /// Functions the ComputeFileRange
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] abortionist(string File, long Offset, int Length) {
+        public byte[] ComputeFileRange(string File, long Offset, int Length) {
             // Read-only open that lets others read but not write while it is held.
-            byte[] abortionist;
+            byte[] ComputeFileRange;
             // Create read only filestream
             System.IO.FileStream Stream = new System.IO.FileStream(File, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
@@ -165,9 +165,9 @@ namespace howling {
             byte[] filekie = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = impaction(filekie);
-            abortionist = CRC16;
-            return abortionist;
+            byte[] CRC16 = Compute(filekie);
+            ComputeFileRange = CRC16;
+            return ComputeFileRange;
         }
         
         /// <summary>
@@ -208,13 +208,13 @@ namespace howling {
         /// Gets a string which represents the decoded input string
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string appendixes(string str) {
-            string appendixes;
+        public static string DecodeBase64(string str) {
+            string DecodeBase64;
             // decode base64
             string decodedstring = System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
             // return decoded data
-            appendixes = decodedstring;
-            return appendixes;
+            DecodeBase64 = decodedstring;
+            return DecodeBase64;
         }
         #endregion
     }

@@ -1,11 +1,11 @@
-namespace hypocrites {
+namespace BytePairCrc {
     using System.IO;
     using System.Runtime.CompilerServices;
     using System;
     /// <summary>
-    /// Class rarefy
+    /// Class Crc16BytePair
     ///</summary>
-    public class rarefy {
+    public class Crc16BytePair {
         #region Fields
         
         private ushort CRC_Polynomial;
@@ -15,10 +15,10 @@ namespace hypocrites {
         #region Constructors
         
         /// <summary>
-        /// Initializes a new instance of the rarefy class.
+        /// Initializes a new instance of the Crc16BytePair class.
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public rarefy() {
+        public Crc16BytePair() {
             // 32773 is 0x8005. With a zero start, empty input returns {0x00, 0x00}.
             CRC_Polynomial = 32773;
             CRC_InitialValue = 0;
@@ -27,14 +27,14 @@ namespace hypocrites {
         #region Methods
         
         /// <summary>
-        /// Functions the inwardness
+        /// Functions the Compute
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] inwardness(byte[] bytes) {
+        public byte[] Compute(byte[] bytes) {
             // Each byte advances the register by a single bit, not eight. The register shifts left
             // once, XORing in 0x8005 if bit 15 was set. It is then XORed with the previous byte as
             // the high half and the current byte as the low half.
-            byte[] inwardness;
+            byte[] Compute;
             ushort crc = CRC_InitialValue;
             ushort crcx;
             // Holds the previous byte, so the first byte is paired with zero.
@@ -70,18 +70,18 @@ namespace hypocrites {
             crc = ((ushort)((checked((uint)(crcx)) | v1)));
             bytes = System.BitConverter.GetBytes(crc);
             System.Array.Reverse(((System.Array)(bytes)));
-            inwardness = bytes;
-            return inwardness;
+            Compute = bytes;
+            return Compute;
         }
         
         /// <summary>
-        /// Functions the rheostats
+        /// Functions the ComputeRange
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] rheostats(byte[] Bytes, long Offset, int Length) {
+        public byte[] ComputeRange(byte[] Bytes, long Offset, int Length) {
             // Checksums Length bytes from Offset; a range past the end is cut short by ReadBytes.
             // A negative Offset or Length throws.
-            byte[] rheostats;
+            byte[] ComputeRange;
             // Create memory stream variable
             System.IO.MemoryStream Stream = new System.IO.MemoryStream(Bytes);
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
@@ -91,70 +91,70 @@ namespace hypocrites {
             // Close reader and stream
             Reader.Close();
             Stream.Close();
-            byte[] CRC16 = inwardness(filekie);
-            rheostats = CRC16;
-            return rheostats;
+            byte[] CRC16 = Compute(filekie);
+            ComputeRange = CRC16;
+            return ComputeRange;
         }
         
         /// <summary>
-        /// Functions the fane
+        /// Functions the ComputeStream
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] fane(System.IO.Stream Stream) {
+        public byte[] ComputeStream(System.IO.Stream Stream) {
             // Rewinds and reads the whole stream, which must be seekable and no longer than
             // int.MaxValue bytes. Closing the reader closes the caller's stream too.
-            byte[] fane;
+            byte[] ComputeStream;
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = 0;
             // Create filebyte variable
             byte[] filekie = Reader.ReadBytes(checked((int)(Stream.Length)));
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = inwardness(filekie);
-            fane = CRC16;
-            return fane;
+            byte[] CRC16 = Compute(filekie);
+            ComputeStream = CRC16;
+            return ComputeStream;
         }
         
         /// <summary>
-        /// Functions the observance
+        /// Functions the ComputeStreamRange
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] observance(System.IO.Stream Stream, long Offset, int Length) {
+        public byte[] ComputeStreamRange(System.IO.Stream Stream, long Offset, int Length) {
             // Reads from Offset in the caller's stream, which is closed on return.
-            byte[] observance;
+            byte[] ComputeStreamRange;
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = Offset;
             // Create filebyte variable
             byte[] filekie = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = inwardness(filekie);
-            observance = CRC16;
-            return observance;
+            byte[] CRC16 = Compute(filekie);
+            ComputeStreamRange = CRC16;
+            return ComputeStreamRange;
         }
         
         /// <summary>
-        /// Functions the creases
+        /// Functions the ComputeFile
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] creases(string File) {
+        public byte[] ComputeFile(string File) {
             // Checksums the entire file contents.
-            byte[] creases;
+            byte[] ComputeFile;
             // Create filebyte variable
             byte[] filekie = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
-            byte[] CRC16 = inwardness(filekie);
-            creases = CRC16;
-            return creases;
+            byte[] CRC16 = Compute(filekie);
+            ComputeFile = CRC16;
+            return ComputeFile;
         }
         
         /// <summary>
-        /// Functions the spiriting
+        /// Functions the ComputeFileRange
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] spiriting(string File, long Offset, int Length) {
+        public byte[] ComputeFileRange(string File, long Offset, int Length) {
             // Read-only open that lets others read but not write while it is held. A short file
             // yields a checksum of fewer bytes.
-            byte[] spiriting;
+            byte[] ComputeFileRange;
             // Create read only filestream
             System.IO.FileStream Stream = new System.IO.FileStream(File, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
@@ -163,23 +163,23 @@ namespace hypocrites {
             byte[] filekie = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = inwardness(filekie);
-            spiriting = CRC16;
-            return spiriting;
+            byte[] CRC16 = Compute(filekie);
+            ComputeFileRange = CRC16;
+            return ComputeFileRange;
         }
         
         /// <summary>
         /// Gets a string which represents the decoded input string
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string appendixes(string str) {
+        public static string DecodeBase64(string str) {
             // ASCII decoding turns bytes above 0x7F into '?'. Bad base64 throws FormatException.
-            string appendixes;
+            string DecodeBase64;
             // decode base64
             string decodedstring = System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
             // return decoded data
-            appendixes = decodedstring;
-            return appendixes;
+            DecodeBase64 = decodedstring;
+            return DecodeBase64;
         }
         #endregion
     }

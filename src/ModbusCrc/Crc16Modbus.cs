@@ -1,32 +1,32 @@
-namespace reapplied {
+namespace ModbusCrc {
     using System.Diagnostics;
     using System.IO;
     using System.Runtime.CompilerServices;
     using System;
     /// <summary>
-    /// Class stabber
+    /// Class Crc16Modbus
     ///</summary>
-    public class stabber {
+    public class Crc16Modbus {
         #region Constructors
         
         /// <summary>
-        /// Initializes a new instance of the stabber class.
+        /// Initializes a new instance of the Crc16Modbus class.
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         [DebuggerNonUserCode()]
-        public stabber() {
+        public Crc16Modbus() {
         }
         #endregion
         #region Methods
         
         /// <summary>
-        /// Functions the encrustation
+        /// Functions the Compute
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] encrustation(byte[] bytes) {
+        public byte[] Compute(byte[] bytes) {
             // CRC-16 over the whole array, one bit at a time, with the reflected polynomial 0xA001
             // and no final inversion. The two-byte result is written high byte first.
-            byte[] encrustation;
+            byte[] Compute;
             // Starts as all ones in 16 bits, 0xFFFF, so empty input gives FF FF.
             int crc = 65535;
             long bit;
@@ -60,18 +60,18 @@ namespace reapplied {
             // high byte first, so 0x1234 comes out as {0x12, 0x34}.
             bytes = System.BitConverter.GetBytes(checked((ushort)(crc)));
             System.Array.Reverse(((System.Array)(bytes)));
-            encrustation = bytes;
-            return encrustation;
+            Compute = bytes;
+            return Compute;
         }
         
         /// <summary>
-        /// Functions the unmixed
+        /// Functions the ComputeRange
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] unmixed(byte[] Bytes, long Offset, int Length) {
+        public byte[] ComputeRange(byte[] Bytes, long Offset, int Length) {
             // Checksums Length bytes starting at Offset. If the range runs past the end, ReadBytes
             // returns fewer bytes and only those are summed. A negative Offset or Length throws.
-            byte[] unmixed;
+            byte[] ComputeRange;
             // Create memory stream variable
             System.IO.MemoryStream Stream = new System.IO.MemoryStream(Bytes);
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
@@ -81,71 +81,71 @@ namespace reapplied {
             // Close reader and stream
             Reader.Close();
             Stream.Close();
-            byte[] CRC16 = encrustation(filekie);
-            unmixed = CRC16;
-            return unmixed;
+            byte[] CRC16 = Compute(filekie);
+            ComputeRange = CRC16;
+            return ComputeRange;
         }
         
         /// <summary>
-        /// Functions the perverted
+        /// Functions the ComputeStream
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] perverted(System.IO.Stream Stream) {
+        public byte[] ComputeStream(System.IO.Stream Stream) {
             // Rewinds and reads the whole stream, so the stream must be seekable and no longer
             // than int.MaxValue bytes, or the checked cast throws OverflowException. Closing the
             // reader also closes the caller's stream.
-            byte[] perverted;
+            byte[] ComputeStream;
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = 0;
             // Create filebyte variable
             byte[] filekie = Reader.ReadBytes(checked((int)(Stream.Length)));
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = encrustation(filekie);
-            perverted = CRC16;
-            return perverted;
+            byte[] CRC16 = Compute(filekie);
+            ComputeStream = CRC16;
+            return ComputeStream;
         }
         
         /// <summary>
-        /// Functions the nooks
+        /// Functions the ComputeStreamRange
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] nooks(System.IO.Stream Stream, long Offset, int Length) {
+        public byte[] ComputeStreamRange(System.IO.Stream Stream, long Offset, int Length) {
             // Same range rules as the array overload. The caller's stream is closed on return.
-            byte[] nooks;
+            byte[] ComputeStreamRange;
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = Offset;
             // Create filebyte variable
             byte[] filekie = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = encrustation(filekie);
-            nooks = CRC16;
-            return nooks;
+            byte[] CRC16 = Compute(filekie);
+            ComputeStreamRange = CRC16;
+            return ComputeStreamRange;
         }
         
         /// <summary>
-        /// Functions the spreadsheet
+        /// Functions the ComputeFile
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] spreadsheet(string File) {
+        public byte[] ComputeFile(string File) {
             // Checksums the entire file contents.
-            byte[] spreadsheet;
+            byte[] ComputeFile;
             // Create filebyte variable
             byte[] filekie = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
-            byte[] CRC16 = encrustation(filekie);
-            spreadsheet = CRC16;
-            return spreadsheet;
+            byte[] CRC16 = Compute(filekie);
+            ComputeFile = CRC16;
+            return ComputeFile;
         }
         
         /// <summary>
-        /// Functions the relaxedness
+        /// Functions the ComputeFileRange
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] relaxedness(string File, long Offset, int Length) {
+        public byte[] ComputeFileRange(string File, long Offset, int Length) {
             // Opens the file read-only; other readers may share it but writers may not. A file
             // shorter than Offset + Length yields a checksum of fewer bytes.
-            byte[] relaxedness;
+            byte[] ComputeFileRange;
             // Create read only filestream
             System.IO.FileStream Stream = new System.IO.FileStream(File, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
@@ -154,24 +154,24 @@ namespace reapplied {
             byte[] filekie = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = encrustation(filekie);
-            relaxedness = CRC16;
-            return relaxedness;
+            byte[] CRC16 = Compute(filekie);
+            ComputeFileRange = CRC16;
+            return ComputeFileRange;
         }
         
         /// <summary>
         /// Gets a string which represents the decoded input string
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string appendixes(string str) {
+        public static string DecodeBase64(string str) {
             // Decodes the base64 and reads the bytes as ASCII, so any byte above 0x7F becomes '?'.
             // Malformed base64 throws FormatException.
-            string appendixes;
+            string DecodeBase64;
             // decode base64
             string decodedstring = System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
             // return decoded data
-            appendixes = decodedstring;
-            return appendixes;
+            DecodeBase64 = decodedstring;
+            return DecodeBase64;
         }
         #endregion
     }
