@@ -124,7 +124,7 @@ namespace Tests
             { var c = new repository.spontaneity(); yield return Seeded("repository.spontaneity.rpt", J("E9B7BC47", x => c.rpt(x), c.lambkill, c.upspring, c.emblazes, c.schlock, c.percussive)); }
             { var c = new queerly.SuperFastHash(); yield return J("7A93BD40", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new remediably.XorChecksum(); yield return J("31", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new reorganized.CrcHash(); yield return J("CBFD397C", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new CrcElfHash.CrcHash(); yield return J("CBFD397C", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
         }
 
         private static Job Get(string name) => All().Single(j => j.Name == name);

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
 
-namespace reorganized
+namespace CrcElfHash
 {
     /// <summary>
     /// Four-byte hash, most significant byte first, that combines a CRC-32, the byte count and an
