@@ -51,7 +51,7 @@ namespace BytePairCrc {
                 v2 = ((ushort)(((255 & ShiftingTest) << 8)));
                 // Bit 15 is tested before the shift because the cast back to ushort drops it.
                 if (((crc & 32768) != 0)) {
-                    crc = ((ushort)((ushort)((crc << 1) ^ CRC_Polynomial)));
+                    crc = (ushort)((crc << 1) ^ CRC_Polynomial);
                 }
                 else {
                     crc = ((ushort)((crc << 1)));
@@ -67,9 +67,9 @@ namespace BytePairCrc {
             // to 0x0002, and XOR 0x0102 makes 0x0100, returned as {0x00, 0x01}.
             crcx = ((ushort)(((crc & 65280) >> 8)));
             v1 = ((ushort)(((crc & 255) << 8)));
-            crc = ((ushort)((checked((uint)(crcx)) | v1)));
+            crc = (ushort)(crcx | v1);
             bytes = System.BitConverter.GetBytes(crc);
-            System.Array.Reverse(((System.Array)(bytes)));
+            System.Array.Reverse(bytes);
             Compute = bytes;
             return Compute;
         }

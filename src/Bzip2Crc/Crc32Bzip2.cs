@@ -55,7 +55,7 @@ namespace Bzip2Crc
             }
             // This is the final inversion. An empty array gives all ones inverted, so four zero
             // bytes.
-            num = checked((uint)(num ^ uint.MaxValue));
+            num = num ^ uint.MaxValue;
             // BitConverter returns machine byte order. On little-endian machines the reverse
             // yields big-endian, e.g. 0x12345678 becomes 12 34 56 78.
             bytes = BitConverter.GetBytes(num);

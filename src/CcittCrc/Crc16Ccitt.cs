@@ -296,7 +296,7 @@ namespace CcittCrc
 				// BitConverter writes the low byte first on little-endian machines. Reversing puts
 				// the high byte first, so crc 0x1234 becomes {0x12, 0x34}.
 				bytes = BitConverter.GetBytes(crc);
-				Array.Reverse((Array)bytes);
+				Array.Reverse(bytes);
 				return bytes;
 			}
 		}
@@ -308,8 +308,8 @@ namespace CcittCrc
 			// than Length, or none, and the checksum covers only what was read. A negative Offset
 			// or Length throws ArgumentOutOfRangeException.
 			MemoryStream memoryStream = new MemoryStream(Bytes);
-			BinaryReader binaryReader = new BinaryReader((Stream)memoryStream);
-			binaryReader.BaseStream.Position = (long)Offset;
+			BinaryReader binaryReader = new BinaryReader(memoryStream);
+			binaryReader.BaseStream.Position = Offset;
 			byte[] bytes = binaryReader.ReadBytes(Length);
 			binaryReader.Close();
 			memoryStream.Close();
@@ -337,7 +337,7 @@ namespace CcittCrc
 		{
 			// As in ComputeStream, closing the reader closes the caller's stream.
 			BinaryReader binaryReader = new BinaryReader(Stream);
-			binaryReader.BaseStream.Position = (long)Offset;
+			binaryReader.BaseStream.Position = Offset;
 			byte[] bytes = binaryReader.ReadBytes(Length);
 			binaryReader.Close();
 			return this.Compute(bytes);
@@ -356,8 +356,8 @@ namespace CcittCrc
 		{
 			// FileShare.Read lets other readers open the file at the same time but refuses
 			// writers. Closing the reader releases the file.
-			BinaryReader binaryReader = new BinaryReader((Stream)new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read));
-			binaryReader.BaseStream.Position = (long)Offset;
+			BinaryReader binaryReader = new BinaryReader(new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read));
+			binaryReader.BaseStream.Position = Offset;
 			byte[] bytes = binaryReader.ReadBytes(Length);
 			binaryReader.Close();
 			return this.Compute(bytes);

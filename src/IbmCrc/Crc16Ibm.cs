@@ -297,7 +297,7 @@ namespace IbmCrc
 				// Reversing the little-endian bytes puts the high byte first, so 0xABCD becomes
 				// {0xAB, 0xCD}.
 				bytes = BitConverter.GetBytes(crc);
-				Array.Reverse((Array)bytes);
+				Array.Reverse(bytes);
 				return bytes;
 			}
 		}
@@ -308,8 +308,8 @@ namespace IbmCrc
 			// Offsets past the end give a shorter or empty read rather than an error, so a wrong
 			// offset checksums fewer bytes without complaint.
 			MemoryStream memoryStream = new MemoryStream(Bytes);
-			BinaryReader binaryReader = new BinaryReader((Stream)memoryStream);
-			binaryReader.BaseStream.Position = (long)Offset;
+			BinaryReader binaryReader = new BinaryReader(memoryStream);
+			binaryReader.BaseStream.Position = Offset;
 			byte[] bytes = binaryReader.ReadBytes(Length);
 			binaryReader.Close();
 			memoryStream.Close();
@@ -335,7 +335,7 @@ namespace IbmCrc
 			// The caller's stream is closed together with the reader. It must be seekable for
 			// Position to be set.
 			BinaryReader binaryReader = new BinaryReader(Stream);
-			binaryReader.BaseStream.Position = (long)Offset;
+			binaryReader.BaseStream.Position = Offset;
 			byte[] bytes = binaryReader.ReadBytes(Length);
 			binaryReader.Close();
 			return this.Compute(bytes);
@@ -353,8 +353,8 @@ namespace IbmCrc
 		{
 			// Opens read-only and allows only read sharing. If another handle holds the file open
 			// for writing, this throws IOException.
-			BinaryReader binaryReader = new BinaryReader((Stream)new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read));
-			binaryReader.BaseStream.Position = (long)Offset;
+			BinaryReader binaryReader = new BinaryReader(new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read));
+			binaryReader.BaseStream.Position = Offset;
 			byte[] bytes = binaryReader.ReadBytes(Length);
 			binaryReader.Close();
 			return this.Compute(bytes);

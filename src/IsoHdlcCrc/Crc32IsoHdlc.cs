@@ -41,10 +41,10 @@ namespace IsoHdlcCrc {
                     // The low bit decides the XOR and must be read before the shift drops it.
                     lowBitSet = (i & 1) != 0;
                     if (lowBitSet) {
-                        i = checked(((uint)((i >> 1)) ^ CRC_Polynomial));
+                        i = (i >> 1) ^ CRC_Polynomial;
                     }
                     else {
-                        i = checked((i >> 1));
+                        i = i >> 1;
                     }
                     bit = checked((bit + 1));
                 }
@@ -76,17 +76,17 @@ namespace IsoHdlcCrc {
             while ((index < data.Length)) {
                 current = data[index];
                 value = checked((uint)((255 & current)));
-                combined = checked(((uint)(crc) ^ value));
+                combined = crc ^ value;
                 // The shift is logical on uint, so zeros enter from the top, and the index mask
                 // keeps the lookup within 0..255.
-                crc = checked((((uint)((crc >> 8)) ^ CRC_Table[Convert.ToInt32((int)((combined & 255)))])));
+                crc = (crc >> 8) ^ CRC_Table[(int)(combined & 255)];
                 index = checked((index + 1));
             }
             // The final complement undoes the all-ones start.
-            crc = checked((((uint)(crc) ^ 4294967295)));
+            crc = crc ^ 4294967295;
             // Reversing BitConverter's little-endian output puts the high byte first.
             bytes = System.BitConverter.GetBytes(crc);
-            System.Array.Reverse(((System.Array)(bytes)));
+            System.Array.Reverse(bytes);
             Compute = bytes;
             return Compute;
         }

@@ -62,7 +62,7 @@ namespace KermitCrc
 				ushort low = (ushort)((crc & 255) << 8);
 				crc = (ushort)(high | low);
 				bytes = BitConverter.GetBytes(crc);
-				Array.Reverse((Array)bytes);
+				Array.Reverse(bytes);
 				return bytes;
 			}
 		}
@@ -71,8 +71,8 @@ namespace KermitCrc
 		public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
 		{
 			MemoryStream memoryStream = new MemoryStream(Bytes);
-			BinaryReader binaryReader = new BinaryReader((Stream)memoryStream);
-			binaryReader.BaseStream.Position = (long)Offset;
+			BinaryReader binaryReader = new BinaryReader(memoryStream);
+			binaryReader.BaseStream.Position = Offset;
 			byte[] bytes = binaryReader.ReadBytes(Length);
 			binaryReader.Close();
 			memoryStream.Close();
@@ -95,7 +95,7 @@ namespace KermitCrc
 		public byte[] ComputeStreamRange(Stream Stream, long Offset, int Length)
 		{
 			BinaryReader binaryReader = new BinaryReader(Stream);
-			binaryReader.BaseStream.Position = (long)Offset;
+			binaryReader.BaseStream.Position = Offset;
 			byte[] bytes = binaryReader.ReadBytes(Length);
 			binaryReader.Close();
 			return this.Compute(bytes);
@@ -111,8 +111,8 @@ namespace KermitCrc
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] ComputeFileRange(string File, long Offset, int Length)
 		{
-			BinaryReader binaryReader = new BinaryReader((Stream)new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read));
-			binaryReader.BaseStream.Position = (long)Offset;
+			BinaryReader binaryReader = new BinaryReader(new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read));
+			binaryReader.BaseStream.Position = Offset;
 			byte[] bytes = binaryReader.ReadBytes(Length);
 			binaryReader.Close();
 			return this.Compute(bytes);

@@ -59,7 +59,7 @@ namespace ModbusCrc {
             // On a little-endian machine BitConverter gives the low byte first. Reversing puts the
             // high byte first, so 0x1234 comes out as {0x12, 0x34}.
             bytes = System.BitConverter.GetBytes(checked((ushort)(crc)));
-            System.Array.Reverse(((System.Array)(bytes)));
+            System.Array.Reverse(bytes);
             Compute = bytes;
             return Compute;
         }

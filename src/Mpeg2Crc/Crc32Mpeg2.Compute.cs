@@ -27,7 +27,7 @@ namespace Mpeg2Crc
 			
 			foreach (byte b in bytes)
 			{
-				crc = (crc << 8) ^ crctab[(int)((crc >> 24) ^ (uint)((uint)b & 0xff))];
+				crc = (crc << 8) ^ crctab[(int)((crc >> 24) ^ b)];
 			}
 			
 			bytes = BitConverter.GetBytes(crc);

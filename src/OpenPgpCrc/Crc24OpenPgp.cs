@@ -52,7 +52,7 @@ namespace OpenPgpCrc {
                 int m = checked((i - 1));
                 for (int k = j; k <= m; k = checked((k + 1))) {
                     // BA puts the byte in bits 16-23; for example, 0x41 becomes 0x410000.
-                    ret = checked((uint)(((long)(ulong)ret) ^ BA(((uint)(ab[k])))));
+                    ret = checked((uint)(ret ^ BA(ab[k])));
                     int v1 = 0;
                     do {
                         // ret stays below 0x1000000 after every step, so Bitx here is a plain
@@ -69,11 +69,11 @@ namespace OpenPgpCrc {
                 i = ms.Read(ab, 0, size);
             }
             ms.Close();
-            ret = checked((uint)((ret & 16777215)));
+            ret = ret & 16777215;
             // be sure that crc3 is 3bytes long
             byte[] crc3 = BitConverter.GetBytes(ret);
             Array.Resize(ref crc3, 3);
-            Array.Reverse(((System.Array)(crc3)));
+            Array.Reverse(crc3);
             Compute = crc3;
             return Compute;
         }

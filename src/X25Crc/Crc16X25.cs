@@ -80,12 +80,12 @@ namespace X25Crc {
                 // Masking the index to 0..255 keeps every lookup inside the table. Example: crc
                 // 0xFFFF with byte 0xFF gives index 0, whose entry is 0, so crc becomes 0x00FF.
                 // The one-byte input {0xFF} therefore returns ~0x00FF = 0xFF00 as {0xFF, 0x00}.
-                crc = ((ushort)((((ushort)((crc >> 8))) ^ crctab[((crc ^ b) & 255)])));
+                crc = (ushort)((crc >> 8) ^ crctab[(crc ^ b) & 255]);
                 index = checked((index + 1));
             }
             // Because of the complement, empty input returns {0x00, 0x00}, since ~0xFFFF is 0.
             bytes = System.BitConverter.GetBytes(((ushort)(~crc)));
-            System.Array.Reverse(((System.Array)(bytes)));
+            System.Array.Reverse(bytes);
             Compute = bytes;
             return Compute;
         }
