@@ -109,11 +109,7 @@ namespace CrcElfHash
 
             bytes = BitConverter.GetBytes(result);
             Array.Reverse(bytes);
-            var ret = bytes;
-
-            {
-                return ret;
-            }
+            return bytes;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -126,11 +122,7 @@ namespace CrcElfHash
             BinRead.Close();
             MemStream.Close();
 
-            var ret = Compute(OutBytes);
-
-            {
-                return ret;
-            }
+            return Compute(OutBytes);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -141,11 +133,7 @@ namespace CrcElfHash
             var OutBytes = BinRead.ReadBytes(checked((int)Stream.Length));
             BinRead.Close();
 
-            var ret = Compute(OutBytes);
-
-            {
-                return ret;
-            }
+            return Compute(OutBytes);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -156,11 +144,7 @@ namespace CrcElfHash
             var OutBytes = BinRead.ReadBytes(Length);
             BinRead.Close();
 
-            var ret = Compute(OutBytes);
-
-            {
-                return ret;
-            }
+            return Compute(OutBytes);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -168,11 +152,7 @@ namespace CrcElfHash
         {
             var OutBytes = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
 
-            var ret = Compute(OutBytes);
-
-            {
-                return ret;
-            }
+            return Compute(OutBytes);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -184,20 +164,13 @@ namespace CrcElfHash
             var OutBytes = BinRead.ReadBytes(Length);
             BinRead.Close();
 
-            var ret = Compute(OutBytes);
-
-            {
-                return ret;
-            }
+            return Compute(OutBytes);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string DecodeBase64(string str)
         {
-            var ret = System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
-            {
-                return ret;
-            }
+            return System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
         }
 
     }
