@@ -69,8 +69,7 @@ namespace AugCcittCrc {
 			BReader.Close();
 			MStream.Close();
 
-			byte[] output = Compute(output1);
-			return output;
+			return Compute(output1);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] ComputeStream(Stream Stream)
@@ -85,8 +84,7 @@ namespace AugCcittCrc {
             // Closing the reader also closes the caller's stream.
             BReader.Close();
 
-			byte[] output = Compute(output1);
-			return output;
+			return Compute(output1);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeStreamRange(Stream Stream, long Offset, int Length)
@@ -98,16 +96,14 @@ namespace AugCcittCrc {
             output1 = BReader.ReadBytes(Length);
             BReader.Close();
 
-			byte[] output = Compute(output1);
-			return output;
+			return Compute(output1);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeFile(string File)
 		{
 			var res = MyProject.Computer.FileSystem.ReadAllBytes(File);
-			byte[] output = Compute(res);
-			return output;
+			return Compute(res);
 		}
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -121,8 +117,7 @@ namespace AugCcittCrc {
 			output1 = BReader.ReadBytes(Length);
 			BReader.Close();
 
-			byte[] output = Compute(output1);
-			return output;
+			return Compute(output1);
 		}
 
 		/// <summary>

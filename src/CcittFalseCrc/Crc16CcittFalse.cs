@@ -63,8 +63,7 @@ namespace CcittFalseCrc {
 			BReader.Close();
 			MStream.Close();
 
-			byte[] output = Compute(output1);
-			return output;
+			return Compute(output1);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeStream(Stream Stream)
@@ -78,8 +77,7 @@ namespace CcittFalseCrc {
             // Closing the reader also closes the caller's stream.
             BReader.Close();
 
-			byte[] output = Compute(output1);
-			return output;
+			return Compute(output1);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeStreamRange(Stream Stream, long Offset, int Length)
@@ -92,16 +90,14 @@ namespace CcittFalseCrc {
             output1 = BReader.ReadBytes(Length);
             BReader.Close();
 
-			byte[] output = Compute(output1);
-			return output;
+			return Compute(output1);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeFile(string File)
 		{
 			var res = MyProject.Computer.FileSystem.ReadAllBytes(File);
-			byte[] output = Compute(res);
-			return output;
+			return Compute(res);
 		}
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -115,8 +111,7 @@ namespace CcittFalseCrc {
 			output1 = BReader.ReadBytes(Length);
 			BReader.Close();
 
-			byte[] output = Compute(output1);
-			return output;
+			return Compute(output1);
 		}
 
 		/// <summary>

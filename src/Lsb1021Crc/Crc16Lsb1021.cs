@@ -79,8 +79,7 @@ namespace Lsb1021Crc {
 			BReader.Close();
 			MStream.Close();
 
-			byte[] output = Compute(output1);
-			return output;
+			return Compute(output1);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeStream(Stream Stream)
@@ -95,8 +94,7 @@ namespace Lsb1021Crc {
             // Closing the reader also closes the caller's stream.
             BReader.Close();
 
-			byte[] output = Compute(output1);
-			return output;
+			return Compute(output1);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeStreamRange(Stream Stream, long Offset, int Length)
@@ -108,16 +106,14 @@ namespace Lsb1021Crc {
             output1 = BReader.ReadBytes(Length);
             BReader.Close();
 
-			byte[] output = Compute(output1);
-			return output;
+			return Compute(output1);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeFile(string File)
 		{
 			var res = MyProject.Computer.FileSystem.ReadAllBytes(File);
-			byte[] output = Compute(res);
-			return output;
+			return Compute(res);
 		}
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -132,8 +128,7 @@ namespace Lsb1021Crc {
 			output1 = BReader.ReadBytes(Length);
 			BReader.Close();
 
-			byte[] output = Compute(output1);
-			return output;
+			return Compute(output1);
 		}
 
 		/// <summary>

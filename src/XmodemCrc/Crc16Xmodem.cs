@@ -72,8 +72,7 @@ namespace XmodemCrc {
 			BReader.Close();
 			MStream.Close();
 
-			byte[] output = Compute(output1);
-			return output;
+			return Compute(output1);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] ComputeStream(Stream Stream)
@@ -86,8 +85,7 @@ namespace XmodemCrc {
             // Closing the reader also closes the caller's stream.
             BReader.Close();
 
-			byte[] output = Compute(output1);
-			return output;
+			return Compute(output1);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeStreamRange(Stream Stream, long Offset, int Length)
@@ -99,16 +97,14 @@ namespace XmodemCrc {
             output1 = BReader.ReadBytes(Length);
             BReader.Close();
 
-			byte[] output = Compute(output1);
-			return output;
+			return Compute(output1);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeFile(string File)
 		{
 			var res = MyProject.Computer.FileSystem.ReadAllBytes(File);
-			byte[] output = Compute(res);
-			return output;
+			return Compute(res);
 		}
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -121,8 +117,7 @@ namespace XmodemCrc {
 			output1 = BReader.ReadBytes(Length);
 			BReader.Close();
 
-			byte[] output = Compute(output1);
-			return output;
+			return Compute(output1);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
