@@ -91,8 +91,7 @@ namespace BytePairCrc {
             // Close reader and stream
             Reader.Close();
             Stream.Close();
-            byte[] CRC16 = Compute(filekie);
-            ComputeRange = CRC16;
+            ComputeRange = Compute(filekie);
             return ComputeRange;
         }
         
@@ -110,8 +109,7 @@ namespace BytePairCrc {
             byte[] filekie = Reader.ReadBytes(checked((int)(Stream.Length)));
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = Compute(filekie);
-            ComputeStream = CRC16;
+            ComputeStream = Compute(filekie);
             return ComputeStream;
         }
         
@@ -128,8 +126,7 @@ namespace BytePairCrc {
             byte[] filekie = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = Compute(filekie);
-            ComputeStreamRange = CRC16;
+            ComputeStreamRange = Compute(filekie);
             return ComputeStreamRange;
         }
         
@@ -142,8 +139,7 @@ namespace BytePairCrc {
             byte[] ComputeFile;
             // Create filebyte variable
             byte[] filekie = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
-            byte[] CRC16 = Compute(filekie);
-            ComputeFile = CRC16;
+            ComputeFile = Compute(filekie);
             return ComputeFile;
         }
         
@@ -163,8 +159,7 @@ namespace BytePairCrc {
             byte[] filekie = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = Compute(filekie);
-            ComputeFileRange = CRC16;
+            ComputeFileRange = Compute(filekie);
             return ComputeFileRange;
         }
         

@@ -81,8 +81,7 @@ namespace ModbusCrc {
             // Close reader and stream
             Reader.Close();
             Stream.Close();
-            byte[] CRC16 = Compute(filekie);
-            ComputeRange = CRC16;
+            ComputeRange = Compute(filekie);
             return ComputeRange;
         }
         
@@ -101,8 +100,7 @@ namespace ModbusCrc {
             byte[] filekie = Reader.ReadBytes(checked((int)(Stream.Length)));
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = Compute(filekie);
-            ComputeStream = CRC16;
+            ComputeStream = Compute(filekie);
             return ComputeStream;
         }
         
@@ -119,8 +117,7 @@ namespace ModbusCrc {
             byte[] filekie = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = Compute(filekie);
-            ComputeStreamRange = CRC16;
+            ComputeStreamRange = Compute(filekie);
             return ComputeStreamRange;
         }
         
@@ -133,8 +130,7 @@ namespace ModbusCrc {
             byte[] ComputeFile;
             // Create filebyte variable
             byte[] filekie = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
-            byte[] CRC16 = Compute(filekie);
-            ComputeFile = CRC16;
+            ComputeFile = Compute(filekie);
             return ComputeFile;
         }
         
@@ -154,8 +150,7 @@ namespace ModbusCrc {
             byte[] filekie = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = Compute(filekie);
-            ComputeFileRange = CRC16;
+            ComputeFileRange = Compute(filekie);
             return ComputeFileRange;
         }
         

@@ -95,8 +95,7 @@ namespace OpenPgpCrc {
             // Close reader and stream
             Reader.Close();
             Stream.Close();
-            byte[] CRC16 = Compute(filekie);
-            ComputeRange = CRC16;
+            ComputeRange = Compute(filekie);
             return ComputeRange;
         }
         
@@ -114,8 +113,7 @@ namespace OpenPgpCrc {
             byte[] filekie = Reader.ReadBytes(checked((int)(Stream.Length)));
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = Compute(filekie);
-            ComputeStream = CRC16;
+            ComputeStream = Compute(filekie);
             return ComputeStream;
         }
         
@@ -132,8 +130,7 @@ namespace OpenPgpCrc {
             byte[] filekie = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = Compute(filekie);
-            ComputeStreamRange = CRC16;
+            ComputeStreamRange = Compute(filekie);
             return ComputeStreamRange;
         }
         
@@ -145,8 +142,7 @@ namespace OpenPgpCrc {
             byte[] ComputeFile;
             // Create filebyte variable
             byte[] filekie = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
-            byte[] CRC16 = Compute(filekie);
-            ComputeFile = CRC16;
+            ComputeFile = Compute(filekie);
             return ComputeFile;
         }
         
@@ -165,8 +161,7 @@ namespace OpenPgpCrc {
             byte[] filekie = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = Compute(filekie);
-            ComputeFileRange = CRC16;
+            ComputeFileRange = Compute(filekie);
             return ComputeFileRange;
         }
         

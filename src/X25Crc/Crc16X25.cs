@@ -107,8 +107,7 @@ namespace X25Crc {
             // Close reader and stream
             Reader.Close();
             Stream.Close();
-            byte[] CRC16 = Compute(filekie);
-            ComputeRange = CRC16;
+            ComputeRange = Compute(filekie);
             return ComputeRange;
         }
         
@@ -126,8 +125,7 @@ namespace X25Crc {
             byte[] filekie = Reader.ReadBytes(checked((int)(Stream.Length)));
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = Compute(filekie);
-            ComputeStream = CRC16;
+            ComputeStream = Compute(filekie);
             return ComputeStream;
         }
         
@@ -144,8 +142,7 @@ namespace X25Crc {
             byte[] filekie = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = Compute(filekie);
-            ComputeStreamRange = CRC16;
+            ComputeStreamRange = Compute(filekie);
             return ComputeStreamRange;
         }
         
@@ -158,8 +155,7 @@ namespace X25Crc {
             byte[] ComputeFile;
             // Create filebyte variable
             byte[] filekie = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
-            byte[] CRC16 = Compute(filekie);
-            ComputeFile = CRC16;
+            ComputeFile = Compute(filekie);
             return ComputeFile;
         }
         
@@ -179,8 +175,7 @@ namespace X25Crc {
             byte[] filekie = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = Compute(filekie);
-            ComputeFileRange = CRC16;
+            ComputeFileRange = Compute(filekie);
             return ComputeFileRange;
         }
         
