@@ -43,7 +43,6 @@ namespace Bzip2Crc
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public byte[] ComputeHash(byte[] bytes)
         {
-            byte[] result;
             uint num = CRC_InitialValue;
             // A null array throws here.
             foreach (byte b in bytes)
@@ -60,8 +59,7 @@ namespace Bzip2Crc
             // yields big-endian, e.g. 0x12345678 becomes 12 34 56 78.
             bytes = BitConverter.GetBytes(num);
             Array.Reverse(bytes);
-            result = bytes;
-            return result;
+            return bytes;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public byte[] ComputeHash(byte[] Bytes, long Offset, int Length)
@@ -74,8 +72,7 @@ namespace Bzip2Crc
             byte[] array = binaryReader.ReadBytes(Length);
             binaryReader.Close();
             memoryStream.Close();
-            byte[] result = this.ComputeHash(array);
-            return result;
+            return this.ComputeHash(array);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public byte[] ComputeHash(Stream Stream)
@@ -86,8 +83,7 @@ namespace Bzip2Crc
             binaryReader.BaseStream.Position = 0L;
             byte[] array = binaryReader.ReadBytes(checked((int)Stream.Length));
             binaryReader.Close();
-            byte[] result = this.ComputeHash(array);
-            return result;
+            return this.ComputeHash(array);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public byte[] ComputeHash(Stream Stream, long Offset, int Length)
@@ -96,15 +92,13 @@ namespace Bzip2Crc
             binaryReader.BaseStream.Position = Offset;
             byte[] array = binaryReader.ReadBytes(Length);
             binaryReader.Close();
-            byte[] result = this.ComputeHash(array);
-            return result;
+            return this.ComputeHash(array);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public byte[] ComputeFileHash(string File)
         {
             byte[] bytes = System.IO.File.ReadAllBytes(File);
-            byte[] result = this.ComputeHash(bytes);
-            return result;
+            return this.ComputeHash(bytes);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public byte[] ComputeFileHash(string File, long Offset, int Length)
@@ -115,8 +109,7 @@ namespace Bzip2Crc
             binaryReader.BaseStream.Position = Offset;
             byte[] array = binaryReader.ReadBytes(Length);
             binaryReader.Close();
-            byte[] result = this.ComputeHash(array);
-            return result;
+            return this.ComputeHash(array);
         }
 
         /// <summary>
@@ -124,8 +117,7 @@ namespace Bzip2Crc
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public static string DecodeBase64(string str)
         {
-            string @string = Encoding.ASCII.GetString(Convert.FromBase64String(str));
-            return @string;
+            return Encoding.ASCII.GetString(Convert.FromBase64String(str));
         }
     }
 }

@@ -45,7 +45,6 @@ namespace JamCrc
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public byte[] ComputeHash(byte[] bytes)
         {
-            byte[] result;
             uint num = CRC_InitialValue;
             foreach (byte b in bytes)
             {
@@ -57,8 +56,7 @@ namespace JamCrc
             // With no final XOR, an empty array returns FF FF FF FF.
             bytes = BitConverter.GetBytes(num);
             Array.Reverse(bytes);
-            result = bytes;
-            return result;
+            return bytes;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public byte[] ComputeHash(byte[] Bytes, long Offset, int Length)
@@ -71,8 +69,7 @@ namespace JamCrc
             byte[] array = binaryReader.ReadBytes(Length);
             binaryReader.Close();
             memoryStream.Close();
-            byte[] result = this.ComputeHash(array);
-            return result;
+            return this.ComputeHash(array);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public byte[] ComputeHash(Stream Stream)
@@ -83,8 +80,7 @@ namespace JamCrc
             binaryReader.BaseStream.Position = 0L;
             byte[] array = binaryReader.ReadBytes(checked((int)Stream.Length));
             binaryReader.Close();
-            byte[] result = this.ComputeHash(array);
-            return result;
+            return this.ComputeHash(array);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public byte[] ComputeHash(Stream Stream, long Offset, int Length)
@@ -93,15 +89,13 @@ namespace JamCrc
             binaryReader.BaseStream.Position = Offset;
             byte[] array = binaryReader.ReadBytes(Length);
             binaryReader.Close();
-            byte[] result = this.ComputeHash(array);
-            return result;
+            return this.ComputeHash(array);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public byte[] ComputeFileHash(string File)
         {
             byte[] bytes = System.IO.File.ReadAllBytes(File);
-            byte[] result = this.ComputeHash(bytes);
-            return result;
+            return this.ComputeHash(bytes);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public byte[] ComputeFileHash(string File, long Offset, int Length)
@@ -112,14 +106,12 @@ namespace JamCrc
             binaryReader.BaseStream.Position = Offset;
             byte[] array = binaryReader.ReadBytes(Length);
             binaryReader.Close();
-            byte[] result = this.ComputeHash(array);
-            return result;
+            return this.ComputeHash(array);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public static string DecodeBase64(string str)
         {
-            string @string = Encoding.ASCII.GetString(Convert.FromBase64String(str));
-            return @string;
+            return Encoding.ASCII.GetString(Convert.FromBase64String(str));
         }
     }
 }

@@ -31,7 +31,6 @@ namespace MaximCrc
 		{
 			int ByteLength;
 			byte BitTest;
-			byte UpdateBit;
 			byte checksum;
 			byte Item;
 			int x;
@@ -76,9 +75,7 @@ namespace MaximCrc
 			binaryreader.Close();
 			stream.Close();
 			
-			var checksum = Compute(bytes);
-			
-			return checksum;
+			return Compute(bytes);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -93,9 +90,7 @@ namespace MaximCrc
 			// Closing the reader also closes the caller's stream.
 			binaryreader.Close();
 			
-			var checksum = Compute(bytes);
-			
-			return checksum;
+			return Compute(bytes);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -109,9 +104,7 @@ namespace MaximCrc
 			
 			binaryreader.Close();
 			
-			var checksum = Compute(bytes);
-			
-			return checksum;
+			return Compute(bytes);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -119,9 +112,7 @@ namespace MaximCrc
 		{
 			var bytes = Microsoft.VisualBasic.FileIO.FileSystem.ReadAllBytes(File);
 			
-			var checksum = Compute(bytes);
-			
-			return checksum;
+			return Compute(bytes);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -137,9 +128,7 @@ namespace MaximCrc
 			
 			binaryreader.Close();
 			
-			var checksum = Compute(bytes);
-			
-			return checksum;
+			return Compute(bytes);
 		}
 		
 		

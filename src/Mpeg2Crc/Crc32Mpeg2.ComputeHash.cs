@@ -287,7 +287,6 @@ namespace Mpeg2Crc
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public byte[] ComputeHash(byte[] bytes)
         {
-            byte[] result;
             // The all-ones start is never undone at the end, so an empty array returns FF FF FF
             // FF.
             uint num = uint.MaxValue;
@@ -301,8 +300,7 @@ namespace Mpeg2Crc
             // little-endian machines. For example, 0x0D4326D9 becomes 0D 43 26 D9.
             bytes = BitConverter.GetBytes(num);
             Array.Reverse(bytes);
-            result = bytes;
-            return result;
+            return bytes;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public byte[] ComputeHash(byte[] Bytes, long Offset, int Length)
@@ -315,8 +313,7 @@ namespace Mpeg2Crc
             byte[] array = binaryReader.ReadBytes(Length);
             binaryReader.Close();
             memoryStream.Close();
-            byte[] result = this.ComputeHash(array);
-            return result;
+            return this.ComputeHash(array);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public byte[] ComputeHash(Stream Stream)
@@ -327,8 +324,7 @@ namespace Mpeg2Crc
             binaryReader.BaseStream.Position = 0L;
             byte[] array = binaryReader.ReadBytes(checked((int)Stream.Length));
             binaryReader.Close();
-            byte[] result = this.ComputeHash(array);
-            return result;
+            return this.ComputeHash(array);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public byte[] ComputeHash(Stream Stream, long Offset, int Length)
@@ -339,15 +335,13 @@ namespace Mpeg2Crc
             binaryReader.BaseStream.Position = Offset;
             byte[] array = binaryReader.ReadBytes(Length);
             binaryReader.Close();
-            byte[] result = this.ComputeHash(array);
-            return result;
+            return this.ComputeHash(array);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public byte[] ComputeFileHash(string File)
         {
             byte[] bytes = System.IO.File.ReadAllBytes(File);
-            byte[] result = this.ComputeHash(bytes);
-            return result;
+            return this.ComputeHash(bytes);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public byte[] ComputeFileHash(string File, long Offset, int Length)
@@ -359,8 +353,7 @@ namespace Mpeg2Crc
             binaryReader.BaseStream.Position = Offset;
             byte[] array = binaryReader.ReadBytes(Length);
             binaryReader.Close();
-            byte[] result = this.ComputeHash(array);
-            return result;
+            return this.ComputeHash(array);
         }
 
         /// <summary>
@@ -369,8 +362,7 @@ namespace Mpeg2Crc
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public static string DecodeBase64(string str)
         {
-            string @string = Encoding.ASCII.GetString(Convert.FromBase64String(str));
-            return @string;
+            return Encoding.ASCII.GetString(Convert.FromBase64String(str));
         }
     }
 }
