@@ -138,9 +138,7 @@ namespace MaximCrc
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static string DecodeBase64(string str)
 		{
-			string result = Encoding.ASCII.GetString(Convert.FromBase64String(str));
-			
-			return result;
+			return Encoding.ASCII.GetString(Convert.FromBase64String(str));
 		}
 	}
 }

@@ -50,9 +50,7 @@ namespace Mpeg2Crc
 			binaryreader.Close();
 			stream.Close();
 			
-			bytes = Compute(bytes);
-			
-			return bytes;
+			return Compute(bytes);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -70,9 +68,7 @@ namespace Mpeg2Crc
 			// after this call.
 			binaryreader.Close();
 			
-			bytes = Compute(bytes);
-			
-			return bytes;
+			return Compute(bytes);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -86,9 +82,7 @@ namespace Mpeg2Crc
 			
 			binaryreader.Close();
 			
-			bytes = Compute(bytes);
-			
-			return bytes;
+			return Compute(bytes);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -96,9 +90,7 @@ namespace Mpeg2Crc
 		{
 			var bytes = Microsoft.VisualBasic.FileIO.FileSystem.ReadAllBytes(File);
 			
-			bytes = Compute(bytes);
-			
-			return bytes;
+			return Compute(bytes);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -115,9 +107,7 @@ namespace Mpeg2Crc
 			
 			binaryreader.Close();
 			
-			bytes = Compute(bytes);
-			
-			return bytes;
+			return Compute(bytes);
 		}
 		
 		

@@ -91,9 +91,7 @@ namespace PosixCrc
 			binaryreader.Close();
 			stream.Close();
 			
-			bytes = Compute(bytes);
-			
-			return bytes;
+			return Compute(bytes);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -110,9 +108,7 @@ namespace PosixCrc
 			// Closing the reader also closes the caller's stream.
 			binaryreader.Close();
 			
-			bytes = Compute(bytes);
-			
-			return bytes;
+			return Compute(bytes);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -126,9 +122,7 @@ namespace PosixCrc
 			
 			binaryreader.Close();
 			
-			bytes = Compute(bytes);
-			
-			return bytes;
+			return Compute(bytes);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -136,9 +130,7 @@ namespace PosixCrc
 		{
 			var bytes = Microsoft.VisualBasic.FileIO.FileSystem.ReadAllBytes(File);
 			
-			bytes = Compute(bytes);
-			
-			return bytes;
+			return Compute(bytes);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -153,9 +145,7 @@ namespace PosixCrc
 			
 			binaryreader.Close();
 			
-			bytes = Compute(bytes);
-			
-			return bytes;
+			return Compute(bytes);
 		}
 		
 		
@@ -166,9 +156,7 @@ namespace PosixCrc
 		{
 			// Invalid Base64 throws FormatException, and ASCII decoding turns bytes above 0x7F
 			// into '?'.
-			string result = Encoding.ASCII.GetString(Convert.FromBase64String(str));
-			
-			return result;
+			return Encoding.ASCII.GetString(Convert.FromBase64String(str));
 		}
 	}
 	
