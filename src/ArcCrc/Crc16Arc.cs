@@ -46,10 +46,9 @@ namespace ArcCrc {
 		public byte[] Compute(byte[] bytes)
 		{
 			ushort dwCrc = CRC_InitialValue;
-			byte[] buffer = bytes;
-			for (int i = 0; i < buffer.Length; i++)
+			for (int i = 0; i < bytes.Length; i++)
 			{
-				byte index = buffer[i];
+				byte index = bytes[i];
 				ushort b = (ushort)(dwCrc ^ Convert.ToUInt16(0xFF & index));
                 // Only the low byte of the running value selects the table entry. The high byte
                 // shifts down into its place.

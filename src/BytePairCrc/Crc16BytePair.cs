@@ -43,10 +43,9 @@ namespace BytePairCrc {
             ushort v1;
             ushort v2;
             int index;
-            byte[] data = bytes;
             index = 0;
-            while ((index < data.Length)) {
-                current = data[index];
+            while ((index < bytes.Length)) {
+                current = bytes[index];
                 v1 = ((ushort)((255 & current)));
                 v2 = ((ushort)(((255 & ShiftingTest) << 8)));
                 // Bit 15 is tested before the shift because the cast back to ushort drops it.

@@ -73,12 +73,11 @@ namespace CrcElfHash
             var crc = crcFinal;
             var elf = elfFinal;
 
-            var data = bytes;
             var index = 0;
 
-            while (index < data.Length)
+            while (index < bytes.Length)
             {
-                var current = data[index];
+                var current = bytes[index];
                 // Table-driven CRC-32 step, where the low byte of crc XORed with the data byte
                 // selects the table entry.
                 crc = ((crc >> 8) ^ CRC_Table[unchecked((int)((crc ^ current) & 0xFF))]);

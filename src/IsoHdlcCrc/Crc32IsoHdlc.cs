@@ -71,10 +71,9 @@ namespace IsoHdlcCrc {
             uint value;
             uint combined;
             int index;
-            byte[] data = bytes;
             index = 0;
-            while ((index < data.Length)) {
-                current = data[index];
+            while ((index < bytes.Length)) {
+                current = bytes[index];
                 value = checked((uint)((255 & current)));
                 combined = crc ^ value;
                 // The shift is logical on uint, so zeros enter from the top, and the index mask

@@ -33,10 +33,9 @@ namespace ModbusCrc {
             bool carry;
             byte current;
             int index;
-            byte[] data = bytes;
             index = 0;
-            while ((index < data.Length)) {
-                current = data[index];
+            while ((index < bytes.Length)) {
+                current = bytes[index];
                 // XORs the byte into bits 0-7, keeps bits 8-15 and drops everything above bit 15.
                 crc = crc & 65280 | ((crc & 255) ^ current);
                 bit = 1;

@@ -73,10 +73,9 @@ namespace X25Crc {
             ushort crc = 65535;
             byte b;
             int index;
-            byte[] data = bytes;
             index = 0;
-            while ((index < data.Length)) {
-                b = data[index];
+            while ((index < bytes.Length)) {
+                b = bytes[index];
                 // Masking the index to 0..255 keeps every lookup inside the table. Example: crc
                 // 0xFFFF with byte 0xFF gives index 0, whose entry is 0, so crc becomes 0x00FF.
                 // The one-byte input {0xFF} therefore returns ~0x00FF = 0xFF00 as {0xFF, 0x00}.
