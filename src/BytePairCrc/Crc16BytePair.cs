@@ -170,9 +170,8 @@ namespace BytePairCrc {
             // ASCII decoding turns bytes above 0x7F into '?'. Bad base64 throws FormatException.
             string DecodeBase64;
             // decode base64
-            string decodedstring = System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
+            DecodeBase64 = System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
             // return decoded data
-            DecodeBase64 = decodedstring;
             return DecodeBase64;
         }
         #endregion

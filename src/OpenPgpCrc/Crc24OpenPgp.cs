@@ -206,9 +206,8 @@ namespace OpenPgpCrc {
         public static string DecodeBase64(string str) {
             string DecodeBase64;
             // decode base64
-            string decodedstring = System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
+            DecodeBase64 = System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
             // return decoded data
-            DecodeBase64 = decodedstring;
             return DecodeBase64;
         }
         #endregion
