@@ -38,7 +38,7 @@ namespace BytePairCrc {
             ushort crc = CRC_InitialValue;
             ushort crcx;
             // Holds the previous byte, so the first byte is paired with zero.
-            byte ShiftingTest = 0;
+            byte previous = 0;
             byte current;
             ushort v1;
             ushort v2;
@@ -47,7 +47,7 @@ namespace BytePairCrc {
             while ((index < bytes.Length)) {
                 current = bytes[index];
                 v1 = ((ushort)((255 & current)));
-                v2 = ((ushort)(((255 & ShiftingTest) << 8)));
+                v2 = ((ushort)(((255 & previous) << 8)));
                 // Bit 15 is tested before the shift because the cast back to ushort drops it.
                 if (((crc & 32768) != 0)) {
                     crc = (ushort)((crc << 1) ^ CRC_Polynomial);
@@ -57,7 +57,7 @@ namespace BytePairCrc {
                 }
                 crc = ((ushort)((crc & 65535)));
                 crc = ((ushort)((crc ^ (v1 | v2))));
-                ShiftingTest = current;
+                previous = current;
                 index = checked((index + 1));
             }
             // These lines swap the register's two bytes, and the reversal below swaps them back.
@@ -86,11 +86,11 @@ namespace BytePairCrc {
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = Offset;
             // Create filebyte variable
-            byte[] filekie = Reader.ReadBytes(Length);
+            byte[] filebytes = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
             Stream.Close();
-            ComputeRange = Compute(filekie);
+            ComputeRange = Compute(filebytes);
             return ComputeRange;
         }
         
@@ -105,10 +105,10 @@ namespace BytePairCrc {
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = 0;
             // Create filebyte variable
-            byte[] filekie = Reader.ReadBytes(checked((int)(Stream.Length)));
+            byte[] filebytes = Reader.ReadBytes(checked((int)(Stream.Length)));
             // Close reader and stream
             Reader.Close();
-            ComputeStream = Compute(filekie);
+            ComputeStream = Compute(filebytes);
             return ComputeStream;
         }
         
@@ -122,10 +122,10 @@ namespace BytePairCrc {
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = Offset;
             // Create filebyte variable
-            byte[] filekie = Reader.ReadBytes(Length);
+            byte[] filebytes = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            ComputeStreamRange = Compute(filekie);
+            ComputeStreamRange = Compute(filebytes);
             return ComputeStreamRange;
         }
         
@@ -137,8 +137,8 @@ namespace BytePairCrc {
             // Checksums the entire file contents.
             byte[] ComputeFile;
             // Create filebyte variable
-            byte[] filekie = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
-            ComputeFile = Compute(filekie);
+            byte[] filebytes = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
+            ComputeFile = Compute(filebytes);
             return ComputeFile;
         }
         
@@ -155,10 +155,10 @@ namespace BytePairCrc {
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = Offset;
             // Create filebyte variable
-            byte[] filekie = Reader.ReadBytes(Length);
+            byte[] filebytes = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            ComputeFileRange = Compute(filekie);
+            ComputeFileRange = Compute(filebytes);
             return ComputeFileRange;
         }
         

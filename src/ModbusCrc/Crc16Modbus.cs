@@ -76,11 +76,11 @@ namespace ModbusCrc {
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = Offset;
             // Create filebyte variable
-            byte[] filekie = Reader.ReadBytes(Length);
+            byte[] filebytes = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
             Stream.Close();
-            ComputeRange = Compute(filekie);
+            ComputeRange = Compute(filebytes);
             return ComputeRange;
         }
         
@@ -96,10 +96,10 @@ namespace ModbusCrc {
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = 0;
             // Create filebyte variable
-            byte[] filekie = Reader.ReadBytes(checked((int)(Stream.Length)));
+            byte[] filebytes = Reader.ReadBytes(checked((int)(Stream.Length)));
             // Close reader and stream
             Reader.Close();
-            ComputeStream = Compute(filekie);
+            ComputeStream = Compute(filebytes);
             return ComputeStream;
         }
         
@@ -113,10 +113,10 @@ namespace ModbusCrc {
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = Offset;
             // Create filebyte variable
-            byte[] filekie = Reader.ReadBytes(Length);
+            byte[] filebytes = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            ComputeStreamRange = Compute(filekie);
+            ComputeStreamRange = Compute(filebytes);
             return ComputeStreamRange;
         }
         
@@ -128,8 +128,8 @@ namespace ModbusCrc {
             // Checksums the entire file contents.
             byte[] ComputeFile;
             // Create filebyte variable
-            byte[] filekie = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
-            ComputeFile = Compute(filekie);
+            byte[] filebytes = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
+            ComputeFile = Compute(filebytes);
             return ComputeFile;
         }
         
@@ -146,10 +146,10 @@ namespace ModbusCrc {
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = Offset;
             // Create filebyte variable
-            byte[] filekie = Reader.ReadBytes(Length);
+            byte[] filebytes = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            ComputeFileRange = Compute(filekie);
+            ComputeFileRange = Compute(filebytes);
             return ComputeFileRange;
         }
         

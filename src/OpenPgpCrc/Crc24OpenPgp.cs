@@ -91,11 +91,11 @@ namespace OpenPgpCrc {
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = Offset;
             // Create filebyte variable
-            byte[] filekie = Reader.ReadBytes(Length);
+            byte[] filebytes = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
             Stream.Close();
-            ComputeRange = Compute(filekie);
+            ComputeRange = Compute(filebytes);
             return ComputeRange;
         }
         
@@ -110,10 +110,10 @@ namespace OpenPgpCrc {
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = 0;
             // Create filebyte variable
-            byte[] filekie = Reader.ReadBytes(checked((int)(Stream.Length)));
+            byte[] filebytes = Reader.ReadBytes(checked((int)(Stream.Length)));
             // Close reader and stream
             Reader.Close();
-            ComputeStream = Compute(filekie);
+            ComputeStream = Compute(filebytes);
             return ComputeStream;
         }
         
@@ -127,10 +127,10 @@ namespace OpenPgpCrc {
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = Offset;
             // Create filebyte variable
-            byte[] filekie = Reader.ReadBytes(Length);
+            byte[] filebytes = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            ComputeStreamRange = Compute(filekie);
+            ComputeStreamRange = Compute(filebytes);
             return ComputeStreamRange;
         }
         
@@ -141,8 +141,8 @@ namespace OpenPgpCrc {
         public byte[] ComputeFile(string File) {
             byte[] ComputeFile;
             // Create filebyte variable
-            byte[] filekie = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
-            ComputeFile = Compute(filekie);
+            byte[] filebytes = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
+            ComputeFile = Compute(filebytes);
             return ComputeFile;
         }
         
@@ -158,10 +158,10 @@ namespace OpenPgpCrc {
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = Offset;
             // Create filebyte variable
-            byte[] filekie = Reader.ReadBytes(Length);
+            byte[] filebytes = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            ComputeFileRange = Compute(filekie);
+            ComputeFileRange = Compute(filebytes);
             return ComputeFileRange;
         }
         

@@ -102,11 +102,11 @@ namespace X25Crc {
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = Offset;
             // Create filebyte variable
-            byte[] filekie = Reader.ReadBytes(Length);
+            byte[] filebytes = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
             Stream.Close();
-            ComputeRange = Compute(filekie);
+            ComputeRange = Compute(filebytes);
             return ComputeRange;
         }
         
@@ -121,10 +121,10 @@ namespace X25Crc {
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = 0;
             // Create filebyte variable
-            byte[] filekie = Reader.ReadBytes(checked((int)(Stream.Length)));
+            byte[] filebytes = Reader.ReadBytes(checked((int)(Stream.Length)));
             // Close reader and stream
             Reader.Close();
-            ComputeStream = Compute(filekie);
+            ComputeStream = Compute(filebytes);
             return ComputeStream;
         }
         
@@ -138,10 +138,10 @@ namespace X25Crc {
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = Offset;
             // Create filebyte variable
-            byte[] filekie = Reader.ReadBytes(Length);
+            byte[] filebytes = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            ComputeStreamRange = Compute(filekie);
+            ComputeStreamRange = Compute(filebytes);
             return ComputeStreamRange;
         }
         
@@ -153,8 +153,8 @@ namespace X25Crc {
             // Checksums the entire file contents.
             byte[] ComputeFile;
             // Create filebyte variable
-            byte[] filekie = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
-            ComputeFile = Compute(filekie);
+            byte[] filebytes = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
+            ComputeFile = Compute(filebytes);
             return ComputeFile;
         }
         
@@ -171,10 +171,10 @@ namespace X25Crc {
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = Offset;
             // Create filebyte variable
-            byte[] filekie = Reader.ReadBytes(Length);
+            byte[] filebytes = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            ComputeFileRange = Compute(filekie);
+            ComputeFileRange = Compute(filebytes);
             return ComputeFileRange;
         }
         
