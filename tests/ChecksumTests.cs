@@ -85,9 +85,9 @@ namespace Tests
             { var c = new Mpeg2Crc.Crc32Mpeg2(); yield return J("0376E6E7", c.Compute, c.ComputeBytes, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new Mpeg2Crc.Crc32Mpeg2(); yield return J("0376E6E7", c.ComputeHash, c.ComputeHash, c.ComputeHash, c.ComputeHash, c.ComputeFileHash, c.ComputeFileHash); }
             { var c = new PosixCrc.Crc32Posix(); yield return J("377A6011", c.Compute, c.ComputeBytes, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new apparitions.Crc16Kermit(); yield return J("8921", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new hums.Crc16Ibm(); yield return J("FEE8", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new truthfully.Crc16Ccitt(); yield return J("31C3", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new KermitCrc.Crc16Kermit(); yield return J("8921", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new IbmCrc.Crc16Ibm(); yield return J("FEE8", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new CcittCrc.Crc16Ccitt(); yield return J("31C3", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new sacrilegious.Checksum16(); yield return J("01DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
             { var c = new addiction.Checksum24(); yield return J("0001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
             { var c = new wrestles.Checksum40(); yield return J("00000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
@@ -105,16 +105,16 @@ namespace Tests
             { var c = new kinglier.glebe(); yield return K(c, k => new HMACSHA1(k), J(null, c.ensure, c.coeternally, c.prospered, c.matriarch, c.regenerated, c.gamecock)); }
             { var c = new overstay.labile(); yield return K(c, k => new HMACSHA512(k), J(null, c.unofficial, c.clomped, c.leaguers, c.brambles, c.reproaching, c.emendate)); }
             { var c = new nonentity.burlesqued(); yield return K(c, k => new MACTripleDES(k), J(null, c.deflagration, c.vermiculite, c.plotter, c.begs, c.cumulatively, c.averseness)); }
-            { var c = new gentlefolk.eleemosynary(); yield return J("0C73", c.genuflecting, c.bengaline, c.evolvable, c.swingier, c.flags, c.transport); }
-            { var c = new hardship.tardier(); yield return J("906E", c.ellipse, c.doctrines, c.storages, c.convocational, c.axons, c.compassionless); }
-            { var c = new howling.okapi(); yield return J("21CF02", c.impaction, c.reflationary, c.penal, c.stabilisers, c.built, c.abortionist); }
-            { var c = new hypocrites.rarefy(); yield return J("56A6", c.inwardness, c.rheostats, c.fane, c.observance, c.creases, c.spiriting); }
-            { var c = new importations.export(); yield return J("29B1", c.resells, c.haemolysis, c.domicile, c.dives, c.displaying, c.fluorination); }
-            { var c = new inhumanness.grilse(); yield return J("E5CC", c.fitly, c.thrusting, c.engulfment, c.feminisation, c.galloped, c.whiteners); }
-            { var c = new oratorys.paranoiac(); yield return J("BB3D", c.kindliness, c.consecrations, c.lacier, c.locals, c.compounds, c.defenestrating); }
-            { var c = new redolently.assails(); yield return J("31C3", c.willies, c.reincarnate, c.beliefs, c.evanescent, c.parachutist, c.autotoxaemia); }
-            { var c = new reapplied.stabber(); yield return J("4B37", c.encrustation, c.unmixed, c.perverted, c.nooks, c.spreadsheet, c.relaxedness); }
-            { var c = new theistic.countryman(); yield return J("CBF43926", c.unrecoverable, c.snaps, c.traffickers, c.tiptoed, c.blear, c.falsies); }
+            { var c = new Lsb1021Crc.Crc16Lsb1021(); yield return J("0C73", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new X25Crc.Crc16X25(); yield return J("906E", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new OpenPgpCrc.Crc24OpenPgp(); yield return J("21CF02", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new BytePairCrc.Crc16BytePair(); yield return J("56A6", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new CcittFalseCrc.Crc16CcittFalse(); yield return J("29B1", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new AugCcittCrc.Crc16AugCcitt(); yield return J("E5CC", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new ArcCrc.Crc16Arc(); yield return J("BB3D", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new XmodemCrc.Crc16Xmodem(); yield return J("31C3", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new ModbusCrc.Crc16Modbus(); yield return J("4B37", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new IsoHdlcCrc.Crc32IsoHdlc(); yield return J("CBF43926", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new inviolately.ebulliently(); yield return J("90A4224B", c.pieta, c.preordainment, c.integrated, c.overdoses, c.footlessly, c.oppositions); }
             { var c = new kill.reformulating(); yield return J("704952E9", c.com, c.transference, c.frightfulness, c.setline, c.clavichord, c.apace); }
             { var c = new lei.insolent(); yield return J("0678AEE9", c.toll, c.lean, c.ain, c.creaturely, c.vindicatory, c.elks); }
@@ -124,7 +124,7 @@ namespace Tests
             { var c = new repository.spontaneity(); yield return Seeded("repository.spontaneity.rpt", J("E9B7BC47", x => c.rpt(x), c.lambkill, c.upspring, c.emblazes, c.schlock, c.percussive)); }
             { var c = new queerly.SuperFastHash(); yield return J("7A93BD40", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new remediably.XorChecksum(); yield return J("31", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new reorganized.CrcHash(); yield return J("CBFD397C", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new CrcElfHash.CrcHash(); yield return J("CBFD397C", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
         }
 
         private static Job Get(string name) => All().Single(j => j.Name == name);
@@ -188,7 +188,7 @@ namespace Tests
         [Fact]
         public void ModbusCrcOfNothingIsItsStartValue()
         {
-            Assert.Equal(Hex("FFFF"), new reapplied.stabber().encrustation(new byte[0]));
+            Assert.Equal(Hex("FFFF"), new ModbusCrc.Crc16Modbus().Compute(new byte[0]));
         }
 
         [Fact]
@@ -213,10 +213,10 @@ namespace Tests
         [Theory]
         [InlineData("Mpeg2Crc.Crc32Mpeg2.Compute")]
         [InlineData("Mpeg2Crc.Crc32Mpeg2.ComputeHash")]
-        [InlineData("hums.Crc16Ibm.Compute")]
-        [InlineData("truthfully.Crc16Ccitt.Compute")]
-        [InlineData("gentlefolk.eleemosynary.genuflecting")]
-        [InlineData("hardship.tardier.ellipse")]
+        [InlineData("IbmCrc.Crc16Ibm.Compute")]
+        [InlineData("CcittCrc.Crc16Ccitt.Compute")]
+        [InlineData("Lsb1021Crc.Crc16Lsb1021.Compute")]
+        [InlineData("X25Crc.Crc16X25.Compute")]
         public void WrittenOutTablesAreLinear(string job)
         {
             var crc = Get(job).Bytes;

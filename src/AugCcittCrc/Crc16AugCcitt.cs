@@ -4,18 +4,18 @@ using System.Text;
 using System.IO;
 using System.Runtime.CompilerServices;
 using tormetro_world_cup_hash_fixer.My;
-namespace inhumanness {
+namespace AugCcittCrc {
     /// <summary>
     /// Same table and update as the zero-start 0x1021 variant, but the running value starts at
     /// 0x1D0F. The same bytes therefore give a different checksum.
     /// </summary>
-    public class grilse {
+    public class Crc16AugCcitt {
         private ushort[] CRC_Table;
         private ushort CRC_Polynomial;
         private ushort CRC_InitialValue;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public grilse() {
+        public Crc16AugCcitt() {
             CRC_Table = new ushort[(0xFF + 1)];
             CRC_Polynomial = 0x1021;
             // The table doesn't depend on the start value; only the update loop uses it.
@@ -37,7 +37,7 @@ namespace inhumanness {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] fitly(byte[] bytes) {
+		public byte[] Compute(byte[] bytes) {
             ushort dwCrc = CRC_InitialValue;
             foreach (byte b in bytes) {
                 var wCrc = Convert.ToUInt16(0xFF & b);
@@ -55,7 +55,7 @@ namespace inhumanness {
         }
 		
         [MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] thrusting(byte[] Bytes, long Offset, int Length)
+		public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
 		{
 			byte[] output1;
 
@@ -69,11 +69,10 @@ namespace inhumanness {
 			BReader.Close();
 			MStream.Close();
 
-			byte[] output = fitly(output1);
-			return output;
+			return Compute(output1);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] engulfment(Stream Stream)
+		public byte[] ComputeStream(Stream Stream)
 		{
 			byte[] output1;
 
@@ -85,11 +84,10 @@ namespace inhumanness {
             // Closing the reader also closes the caller's stream.
             BReader.Close();
 
-			byte[] output = fitly(output1);
-			return output;
+			return Compute(output1);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] feminisation(Stream Stream, long Offset, int Length)
+        public byte[] ComputeStreamRange(Stream Stream, long Offset, int Length)
 		{
 			byte[] output1;
 
@@ -98,20 +96,18 @@ namespace inhumanness {
             output1 = BReader.ReadBytes(Length);
             BReader.Close();
 
-			byte[] output = fitly(output1);
-			return output;
+			return Compute(output1);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] galloped(string File)
+        public byte[] ComputeFile(string File)
 		{
 			var res = MyProject.Computer.FileSystem.ReadAllBytes(File);
-			byte[] output = fitly(res);
-			return output;
+			return Compute(res);
 		}
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] whiteners(string File, long Offset, int Length)
+		public byte[] ComputeFileRange(string File, long Offset, int Length)
 		{
 			byte[] output1;
 			// Other readers may share the file during the read; writers are refused.
@@ -121,14 +117,13 @@ namespace inhumanness {
 			output1 = BReader.ReadBytes(Length);
 			BReader.Close();
 
-			byte[] output = fitly(output1);
-			return output;
+			return Compute(output1);
 		}
 
 		/// <summary>
 		/// Non-ASCII bytes decode as '?'. Malformed Base64 throws FormatException.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string appendixes(string str) { return System.Text.Encoding.ASCII.GetString(Convert.FromBase64String(str)); }
+		public static string DecodeBase64(string str) { return System.Text.Encoding.ASCII.GetString(Convert.FromBase64String(str)); }
     }
 }

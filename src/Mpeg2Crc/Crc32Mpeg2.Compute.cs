@@ -27,7 +27,7 @@ namespace Mpeg2Crc
 			
 			foreach (byte b in bytes)
 			{
-				crc = (crc << 8) ^ crctab[(int)((crc >> 24) ^ (uint)((uint)b & 0xff))];
+				crc = (crc << 8) ^ crctab[(int)((crc >> 24) ^ b)];
 			}
 			
 			bytes = BitConverter.GetBytes(crc);
@@ -50,9 +50,7 @@ namespace Mpeg2Crc
 			binaryreader.Close();
 			stream.Close();
 			
-			bytes = Compute(bytes);
-			
-			return bytes;
+			return Compute(bytes);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -70,9 +68,7 @@ namespace Mpeg2Crc
 			// after this call.
 			binaryreader.Close();
 			
-			bytes = Compute(bytes);
-			
-			return bytes;
+			return Compute(bytes);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -86,9 +82,7 @@ namespace Mpeg2Crc
 			
 			binaryreader.Close();
 			
-			bytes = Compute(bytes);
-			
-			return bytes;
+			return Compute(bytes);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -96,9 +90,7 @@ namespace Mpeg2Crc
 		{
 			var bytes = Microsoft.VisualBasic.FileIO.FileSystem.ReadAllBytes(File);
 			
-			bytes = Compute(bytes);
-			
-			return bytes;
+			return Compute(bytes);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -115,9 +107,7 @@ namespace Mpeg2Crc
 			
 			binaryreader.Close();
 			
-			bytes = Compute(bytes);
-			
-			return bytes;
+			return Compute(bytes);
 		}
 		
 		

@@ -1,11 +1,11 @@
-namespace howling {
+namespace OpenPgpCrc {
     using System.IO;
     using System.Runtime.CompilerServices;
     using System;
     /// <summary>
-    /// Class okapi
+    /// Class Crc24OpenPgp
     ///</summary>
-    public class okapi {
+    public class Crc24OpenPgp {
         #region Fields
         
         private uint CRC24_INIT;
@@ -15,10 +15,10 @@ namespace howling {
         #region Constructors
         
         /// <summary>
-        /// Initializes a new instance of the okapi class.
+        /// Initializes a new instance of the Crc24OpenPgp class.
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public okapi() {
+        public Crc24OpenPgp() {
             // 0xB704CE is the starting register. Empty input returns it unchanged as {0xB7, 0x04,
             // 0xCE}.
             CRC24_INIT = 11994318u;
@@ -30,13 +30,13 @@ namespace howling {
         #region Methods
         
         /// <summary>
-        /// Functions the impaction
+        /// Functions the Compute
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] impaction(byte[] Bytes) {
+        public byte[] Compute(byte[] Bytes) {
             // Bitwise CRC-24, most significant bit first. Each byte goes into bits 16-23, followed
             // by eight shift-and-reduce steps. The result is three bytes, high byte first.
-            byte[] impaction;
+            byte[] Compute;
             int i;
             byte[] ab;
             int size;
@@ -52,7 +52,7 @@ namespace howling {
                 int m = checked((i - 1));
                 for (int k = j; k <= m; k = checked((k + 1))) {
                     // BA puts the byte in bits 16-23; for example, 0x41 becomes 0x410000.
-                    ret = checked((uint)(((long)(ulong)ret) ^ BA(((uint)(ab[k])))));
+                    ret = checked((uint)(ret ^ BA(ab[k])));
                     int v1 = 0;
                     do {
                         // ret stays below 0x1000000 after every step, so Bitx here is a plain
@@ -69,105 +69,100 @@ namespace howling {
                 i = ms.Read(ab, 0, size);
             }
             ms.Close();
-            ret = checked((uint)((ret & 16777215)));
+            ret = ret & 16777215;
             // be sure that crc3 is 3bytes long
             byte[] crc3 = BitConverter.GetBytes(ret);
             Array.Resize(ref crc3, 3);
-            Array.Reverse(((System.Array)(crc3)));
-            impaction = crc3;
-            return impaction;
+            Array.Reverse(crc3);
+            Compute = crc3;
+            return Compute;
         }
         
         /// <summary>
-        /// Functions the reflationary
+        /// Functions the ComputeRange
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] reflationary(byte[] Bytes, long Offset, int Length) {
+        public byte[] ComputeRange(byte[] Bytes, long Offset, int Length) {
             // Checksums Length bytes from Offset into a three-byte result. ReadBytes cuts short a
             // range past the end, and a negative Offset or Length throws.
-            byte[] reflationary;
+            byte[] ComputeRange;
             // Create memory stream variable
             System.IO.MemoryStream Stream = new System.IO.MemoryStream(Bytes);
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = Offset;
             // Create filebyte variable
-            byte[] filekie = Reader.ReadBytes(Length);
+            byte[] filebytes = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
             Stream.Close();
-            byte[] CRC16 = impaction(filekie);
-            reflationary = CRC16;
-            return reflationary;
+            ComputeRange = Compute(filebytes);
+            return ComputeRange;
         }
         
         /// <summary>
-        /// Functions the penal
+        /// Functions the ComputeStream
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] penal(System.IO.Stream Stream) {
+        public byte[] ComputeStream(System.IO.Stream Stream) {
             // Rewinds and reads the whole stream, which must be seekable and no longer than
             // int.MaxValue bytes. The caller's stream is closed on return.
-            byte[] penal;
+            byte[] ComputeStream;
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = 0;
             // Create filebyte variable
-            byte[] filekie = Reader.ReadBytes(checked((int)(Stream.Length)));
+            byte[] filebytes = Reader.ReadBytes(checked((int)(Stream.Length)));
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = impaction(filekie);
-            penal = CRC16;
-            return penal;
+            ComputeStream = Compute(filebytes);
+            return ComputeStream;
         }
         
         /// <summary>
-        /// Functions the stabilisers
+        /// Functions the ComputeStreamRange
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] stabilisers(System.IO.Stream Stream, long Offset, int Length) {
+        public byte[] ComputeStreamRange(System.IO.Stream Stream, long Offset, int Length) {
             // Reads from Offset in the caller's stream, which is closed afterwards.
-            byte[] stabilisers;
+            byte[] ComputeStreamRange;
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = Offset;
             // Create filebyte variable
-            byte[] filekie = Reader.ReadBytes(Length);
+            byte[] filebytes = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = impaction(filekie);
-            stabilisers = CRC16;
-            return stabilisers;
+            ComputeStreamRange = Compute(filebytes);
+            return ComputeStreamRange;
         }
         
         /// <summary>
-        /// Functions the built
+        /// Functions the ComputeFile
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] built(string File) {
-            byte[] built;
+        public byte[] ComputeFile(string File) {
+            byte[] ComputeFile;
             // Create filebyte variable
-            byte[] filekie = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
-            byte[] CRC16 = impaction(filekie);
-            built = CRC16;
-            return built;
+            byte[] filebytes = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
+            ComputeFile = Compute(filebytes);
+            return ComputeFile;
         }
         
         /// <summary>
-        /// Functions the abortionist
+        /// Functions the ComputeFileRange
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] abortionist(string File, long Offset, int Length) {
+        public byte[] ComputeFileRange(string File, long Offset, int Length) {
             // Read-only open that lets others read but not write while it is held.
-            byte[] abortionist;
+            byte[] ComputeFileRange;
             // Create read only filestream
             System.IO.FileStream Stream = new System.IO.FileStream(File, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = Offset;
             // Create filebyte variable
-            byte[] filekie = Reader.ReadBytes(Length);
+            byte[] filebytes = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = impaction(filekie);
-            abortionist = CRC16;
-            return abortionist;
+            ComputeFileRange = Compute(filebytes);
+            return ComputeFileRange;
         }
         
         /// <summary>
@@ -208,13 +203,12 @@ namespace howling {
         /// Gets a string which represents the decoded input string
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string appendixes(string str) {
-            string appendixes;
+        public static string DecodeBase64(string str) {
+            string DecodeBase64;
             // decode base64
-            string decodedstring = System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
+            DecodeBase64 = System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
             // return decoded data
-            appendixes = decodedstring;
-            return appendixes;
+            return DecodeBase64;
         }
         #endregion
     }

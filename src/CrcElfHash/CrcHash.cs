@@ -3,7 +3,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
 
-namespace reorganized
+namespace CrcElfHash
 {
     /// <summary>
     /// Four-byte hash, most significant byte first, that combines a CRC-32, the byte count and an
@@ -73,12 +73,11 @@ namespace reorganized
             var crc = crcFinal;
             var elf = elfFinal;
 
-            var data = bytes;
             var index = 0;
 
-            while (index < data.Length)
+            while (index < bytes.Length)
             {
-                var current = data[index];
+                var current = bytes[index];
                 // Table-driven CRC-32 step, where the low byte of crc XORed with the data byte
                 // selects the table entry.
                 crc = ((crc >> 8) ^ CRC_Table[unchecked((int)((crc ^ current) & 0xFF))]);
@@ -109,11 +108,7 @@ namespace reorganized
 
             bytes = BitConverter.GetBytes(result);
             Array.Reverse(bytes);
-            var ret = bytes;
-
-            {
-                return ret;
-            }
+            return bytes;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -126,11 +121,7 @@ namespace reorganized
             BinRead.Close();
             MemStream.Close();
 
-            var ret = Compute(OutBytes);
-
-            {
-                return ret;
-            }
+            return Compute(OutBytes);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -141,11 +132,7 @@ namespace reorganized
             var OutBytes = BinRead.ReadBytes(checked((int)Stream.Length));
             BinRead.Close();
 
-            var ret = Compute(OutBytes);
-
-            {
-                return ret;
-            }
+            return Compute(OutBytes);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -156,11 +143,7 @@ namespace reorganized
             var OutBytes = BinRead.ReadBytes(Length);
             BinRead.Close();
 
-            var ret = Compute(OutBytes);
-
-            {
-                return ret;
-            }
+            return Compute(OutBytes);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -168,11 +151,7 @@ namespace reorganized
         {
             var OutBytes = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
 
-            var ret = Compute(OutBytes);
-
-            {
-                return ret;
-            }
+            return Compute(OutBytes);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -184,20 +163,13 @@ namespace reorganized
             var OutBytes = BinRead.ReadBytes(Length);
             BinRead.Close();
 
-            var ret = Compute(OutBytes);
-
-            {
-                return ret;
-            }
+            return Compute(OutBytes);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string DecodeBase64(string str)
         {
-            var ret = System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
-            {
-                return ret;
-            }
+            return System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
         }
 
     }

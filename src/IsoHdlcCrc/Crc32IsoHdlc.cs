@@ -1,11 +1,11 @@
-namespace theistic {
+namespace IsoHdlcCrc {
     using System.IO;
     using System.Runtime.CompilerServices;
     using System;
     /// <summary>
-    /// Class countryman
+    /// Class Crc32IsoHdlc
     ///</summary>
-    public class countryman {
+    public class Crc32IsoHdlc {
         #region Fields
         
         private uint[] CRC_Table;
@@ -17,10 +17,10 @@ namespace theistic {
         #region Constructors
         
         /// <summary>
-        /// Initializes a new instance of the countryman class.
+        /// Initializes a new instance of the Crc32IsoHdlc class.
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public countryman() {
+        public Crc32IsoHdlc() {
             // Builds the 256-entry table for the reflected polynomial 0xEDB88320, the common
             // CRC-32 of zip and PNG. Entry n is n put through eight right-shift steps. Example:
             // 128 shifts down to 1 in seven steps, and the eighth makes entry 128 equal
@@ -41,10 +41,10 @@ namespace theistic {
                     // The low bit decides the XOR and must be read before the shift drops it.
                     lowBitSet = (i & 1) != 0;
                     if (lowBitSet) {
-                        i = checked(((uint)((i >> 1)) ^ CRC_Polynomial));
+                        i = (i >> 1) ^ CRC_Polynomial;
                     }
                     else {
-                        i = checked((i >> 1));
+                        i = i >> 1;
                     }
                     bit = checked((bit + 1));
                 }
@@ -58,144 +58,137 @@ namespace theistic {
         #region Methods
         
         /// <summary>
-        /// Functions the unrecoverable
+        /// Functions the Compute
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] unrecoverable(byte[] bytes) {
+        public byte[] Compute(byte[] bytes) {
             // Table-driven CRC-32. Each byte indexes the table with the low byte of (crc ^ byte).
             // Example: the ASCII text "123456789" gives 0xCBF43926, returned as {0xCB, 0xF4, 0x39,
             // 0x26}.
-            byte[] unrecoverable;
+            byte[] Compute;
             uint crc = CRC_InitialValue;
             byte current;
             uint value;
             uint combined;
             int index;
-            byte[] data = bytes;
             index = 0;
-            while ((index < data.Length)) {
-                current = data[index];
+            while ((index < bytes.Length)) {
+                current = bytes[index];
                 value = checked((uint)((255 & current)));
-                combined = checked(((uint)(crc) ^ value));
+                combined = crc ^ value;
                 // The shift is logical on uint, so zeros enter from the top, and the index mask
                 // keeps the lookup within 0..255.
-                crc = checked((((uint)((crc >> 8)) ^ CRC_Table[Convert.ToInt32((int)((combined & 255)))])));
+                crc = (crc >> 8) ^ CRC_Table[(int)(combined & 255)];
                 index = checked((index + 1));
             }
             // The final complement undoes the all-ones start.
-            crc = checked((((uint)(crc) ^ 4294967295)));
+            crc = crc ^ 4294967295;
             // Reversing BitConverter's little-endian output puts the high byte first.
             bytes = System.BitConverter.GetBytes(crc);
-            System.Array.Reverse(((System.Array)(bytes)));
-            unrecoverable = bytes;
-            return unrecoverable;
+            System.Array.Reverse(bytes);
+            Compute = bytes;
+            return Compute;
         }
         
         /// <summary>
-        /// Functions the snaps
+        /// Functions the ComputeRange
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] snaps(byte[] Bytes, long Offset, int Length) {
+        public byte[] ComputeRange(byte[] Bytes, long Offset, int Length) {
             // Checksums Length bytes from Offset; ReadBytes cuts short a range past the end. A
             // negative Offset or Length throws.
-            byte[] snaps;
+            byte[] ComputeRange;
             // Create memory stream variable
             System.IO.MemoryStream Stream = new System.IO.MemoryStream(Bytes);
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = Offset;
             // Create filebyte variable
-            byte[] filekie = Reader.ReadBytes(Length);
+            byte[] filebytes = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
             Stream.Close();
-            byte[] CRC16 = unrecoverable(filekie);
-            snaps = CRC16;
-            return snaps;
+            ComputeRange = Compute(filebytes);
+            return ComputeRange;
         }
         
         /// <summary>
-        /// Functions the traffickers
+        /// Functions the ComputeStream
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] traffickers(System.IO.Stream Stream) {
+        public byte[] ComputeStream(System.IO.Stream Stream) {
             // Rewinds and reads the whole stream, which must be seekable and no longer than
             // int.MaxValue bytes. Closing the reader closes the caller's stream.
-            byte[] traffickers;
+            byte[] ComputeStream;
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = 0;
             // Create filebyte variable
-            byte[] filekie = Reader.ReadBytes(checked((int)(Stream.Length)));
+            byte[] filebytes = Reader.ReadBytes(checked((int)(Stream.Length)));
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = unrecoverable(filekie);
-            traffickers = CRC16;
-            return traffickers;
+            ComputeStream = Compute(filebytes);
+            return ComputeStream;
         }
         
         /// <summary>
-        /// Functions the tiptoed
+        /// Functions the ComputeStreamRange
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] tiptoed(System.IO.Stream Stream, long Offset, int Length) {
+        public byte[] ComputeStreamRange(System.IO.Stream Stream, long Offset, int Length) {
             // Reads from Offset in the caller's stream, which is closed on return.
-            byte[] tiptoed;
+            byte[] ComputeStreamRange;
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = Offset;
             // Create filebyte variable
-            byte[] filekie = Reader.ReadBytes(Length);
+            byte[] filebytes = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = unrecoverable(filekie);
-            tiptoed = CRC16;
-            return tiptoed;
+            ComputeStreamRange = Compute(filebytes);
+            return ComputeStreamRange;
         }
         
         /// <summary>
-        /// Functions the blear
+        /// Functions the ComputeFile
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] blear(string File) {
-            byte[] blear;
+        public byte[] ComputeFile(string File) {
+            byte[] ComputeFile;
             // Create filebyte variable
-            byte[] filekie = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
-            byte[] CRC16 = unrecoverable(filekie);
-            blear = CRC16;
-            return blear;
+            byte[] filebytes = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
+            ComputeFile = Compute(filebytes);
+            return ComputeFile;
         }
         
         /// <summary>
-        /// Functions the falsies
+        /// Functions the ComputeFileRange
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] falsies(string File, long Offset, int Length) {
+        public byte[] ComputeFileRange(string File, long Offset, int Length) {
             // Read-only open that lets others read but not write meanwhile. A short file yields a
             // checksum of fewer bytes.
-            byte[] falsies;
+            byte[] ComputeFileRange;
             // Create read only filestream
             System.IO.FileStream Stream = new System.IO.FileStream(File, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
             System.IO.BinaryReader Reader = new System.IO.BinaryReader(Stream);
             Reader.BaseStream.Position = Offset;
             // Create filebyte variable
-            byte[] filekie = Reader.ReadBytes(Length);
+            byte[] filebytes = Reader.ReadBytes(Length);
             // Close reader and stream
             Reader.Close();
-            byte[] CRC16 = unrecoverable(filekie);
-            falsies = CRC16;
-            return falsies;
+            ComputeFileRange = Compute(filebytes);
+            return ComputeFileRange;
         }
         
         /// <summary>
         /// Gets a string which represents the decoded input string
         ///</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string appendixes(string str) {
+        public static string DecodeBase64(string str) {
             // ASCII decoding turns bytes above 0x7F into '?'. Bad base64 throws FormatException.
-            string appendixes;
+            string DecodeBase64;
             // decode base64
-            string decodedstring = System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
+            DecodeBase64 = System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
             // return decoded data
-            appendixes = decodedstring;
-            return appendixes;
+            return DecodeBase64;
         }
         #endregion
     }
