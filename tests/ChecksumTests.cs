@@ -88,13 +88,13 @@ namespace Tests
             { var c = new apparitions.Crc16Kermit(); yield return J("8921", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new hums.Crc16Ibm(); yield return J("FEE8", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new truthfully.Crc16Ccitt(); yield return J("31C3", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new sacrilegious.Checksum16(); yield return J("01DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new addiction.Checksum24(); yield return J("0001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new wrestles.Checksum40(); yield return J("00000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new snooty.Checksum48(); yield return J("0000000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new gory.Checksum56(); yield return J("000000000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new interbrain.Checksum32(); yield return J("000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new politicking.Checksum64(); yield return J("00000000000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.Checksum16(); yield return J("01DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.Checksum24(); yield return J("0001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.Checksum40(); yield return J("00000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.Checksum48(); yield return J("0000000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.Checksum56(); yield return J("000000000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.Checksum32(); yield return J("000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.Checksum64(); yield return J("00000000000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
             const string md5 = "25F9E794323B453885F5181F1B624D0B";
             { var c = new amphitheatres.cliques(); yield return J(md5, c.alluring, c.chunkily, c.decolourised, c.streetcar, c.ag, c.heuristics); }
             { var c = new peaky.holdovers(); yield return J(md5, c.sends, c.legalist, c.baptises, c.jaundicing, c.physician, c.deconstruct); }
@@ -194,7 +194,7 @@ namespace Tests
         [Fact]
         public void Checksum40LeavesTheCallersStreamOpen()
         {
-            var sum = new wrestles.Checksum40();
+            var sum = new HashFixer.Checksum40();
             var stream = new MemoryStream(Padded);
             Assert.Equal(sum.Compute(Check), sum.ComputeMemoryStream(stream, 3, 9));
             Assert.Equal(sum.Compute(Padded), sum.ComputeStream(stream));
@@ -204,7 +204,7 @@ namespace Tests
         [Fact]
         public void Checksum32WrapsPast32Bits()
         {
-            Assert.Equal(Hex("000000FE"), new interbrain.Checksum32().Compute(Enumerable.Repeat((byte)0xFF, 16843010).ToArray()));
+            Assert.Equal(Hex("000000FE"), new HashFixer.Checksum32().Compute(Enumerable.Repeat((byte)0xFF, 16843010).ToArray()));
         }
 
         // A CRC is linear: for one-byte inputs, C(x) ^ C(y) ^ C(0) == C(x ^ y). Each x reaches its

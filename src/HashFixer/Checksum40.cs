@@ -5,33 +5,33 @@ using System.Text;
 using System.Windows.Forms;
 using Microsoft.VisualBasic;
 
-namespace politicking
+namespace HashFixer
 {
 	/// <summary>
-	/// Sum of all bytes as a full 64-bit value, returned as eight bytes, most significant first.
+	/// Sum of all bytes modulo 2^40, returned as five bytes, most significant first.
 	/// </summary>
-	public class Checksum64
+	public class Checksum40
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] Compute(byte[] Bytes)
 		{
 			byte[] result;
-			ulong num = 0uL;
+			long sum = 0L;
 			byte b;
 			checked
 			{
-				int num2 = 0;
-				while (num2 < (int)Information.UBound((Array)Bytes) + 1)
+				int index = 0;
+				while (index < (int)Information.UBound((Array)Bytes) + 1)
 				{
-					b = Bytes[num2];
-					// There is no mask because the ulong is the full checksum width. The checked
-					// addition would throw rather than wrap.
-					num = num + b;
-					num2++;
+					b = Bytes[index];
+					// 1099511627775 is 2^40 - 1, the mask for the low 40 bits.
+					sum = (sum + b) & 1099511627775L;
+					index++;
 				}
-				Bytes = BitConverter.GetBytes(num);
-				// Sum 0x1FE, from bytes {0xFF, 0xFF}, comes out as {0x00, 0x00, 0x00, 0x00, 0x00,
-				// 0x00, 0x01, 0xFE}.
+				Bytes = BitConverter.GetBytes(sum);
+				// Drops the top three of the eight little-endian bytes, so sum 0x0102030405 ends
+				// as {0x01, 0x02, 0x03, 0x04, 0x05}.
+				Array.Resize<byte>(ref Bytes, 5);
 				Array.Reverse((Array)Bytes);
 				result = Bytes;
 				return result;
@@ -58,10 +58,9 @@ namespace politicking
 		{
 			checked
 			{
-				BinaryReader binaryReader = new BinaryReader(Stream);
+				// leaveOpen is true, so closing the reader leaves the caller's stream open.
+				BinaryReader binaryReader = new BinaryReader(Stream, Encoding.UTF8, true);
 				binaryReader.BaseStream.Position = 0L;
-				// The stream must support Length and Position, and a length above int.MaxValue
-				// fails the checked cast.
 				byte[] bytes = binaryReader.ReadBytes((int)Stream.Length);
 				binaryReader.Close();
 				return Compute(bytes);
@@ -71,7 +70,7 @@ namespace politicking
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] ComputeMemoryStream(MemoryStream Stream, long Offset, int Length)
 		{
-			BinaryReader binaryReader = new BinaryReader(Stream);
+			BinaryReader binaryReader = new BinaryReader(Stream, Encoding.UTF8, true);
 			checked
 			{
 				binaryReader.BaseStream.Position = Offset;
@@ -91,12 +90,15 @@ namespace politicking
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] ComputeFileRange(string File, long Offset, int Length)
 		{
+			// With FileShare.Read, other readers may open the file, but writers are refused while
+			// it is open.
 			FileStream fileStream = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
 			BinaryReader binaryReader = new BinaryReader(fileStream);
 			checked
 			{
 				binaryReader.BaseStream.Position = Offset;
 				byte[] bytes = binaryReader.ReadBytes(Length);
+				// Closing the reader also closes the file stream.
 				binaryReader.Close();
 				return Compute(bytes);
 			}
@@ -105,8 +107,6 @@ namespace politicking
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static string DecodeBase64(string str)
 		{
-			// Bytes outside 7-bit ASCII decode to '?', and malformed Base64 throws
-			// FormatException.
 			return Encoding.ASCII.GetString(Convert.FromBase64String(str));
 		}
 	}

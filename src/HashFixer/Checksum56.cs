@@ -5,7 +5,7 @@ using System.Text;
 using System.Windows.Forms;
 using Microsoft.VisualBasic;
 
-namespace gory
+namespace HashFixer
 {
 	/// <summary>
 	/// Sum of all bytes modulo 2^56, returned as seven bytes, most significant first.
@@ -16,19 +16,19 @@ namespace gory
 		public byte[] Compute(byte[] Bytes)
 		{
 			byte[] result;
-			long num = 0L;
+			long sum = 0L;
 			byte b;
 			checked
 			{
-				int num2 = 0;
-				while (num2 < (int)Information.UBound((Array)Bytes) + 1)
+				int index = 0;
+				while (index < (int)Information.UBound((Array)Bytes) + 1)
 				{
-					b = Bytes[num2];
+					b = Bytes[index];
 					// 72057594037927935 is 2^56 - 1, the mask for the low 56 bits.
-					num = (num + b) & 72057594037927935L;
-					num2++;
+					sum = (sum + b) & 72057594037927935L;
+					index++;
 				}
-				Bytes = BitConverter.GetBytes(num);
+				Bytes = BitConverter.GetBytes(sum);
 				// On a little-endian host, truncating to seven bytes keeps the low-order end. The
 				// reverse then puts the most significant byte first.
 				Array.Resize<byte>(ref Bytes, 7);

@@ -5,35 +5,30 @@ using System.Text;
 using System.Windows.Forms;
 using Microsoft.VisualBasic;
 
-namespace addiction
+namespace HashFixer
 {
 	/// <summary>
-	/// Sum of all bytes modulo 2^24, returned as three bytes, most significant first.
+	/// Sum of all bytes as a 32-bit value, returned as four bytes, most significant first.
 	/// </summary>
-	public class Checksum24
+	public class Checksum32
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] Compute(byte[] Bytes)
 		{
 			byte[] result;
-			int num = 0;
+			uint sum = 0u;
+			byte b;
 			checked
 			{
-				int num2 = 0;
-				// An empty array has UBound -1, so the loop is skipped and the result is three
-				// zero bytes.
-				while (num2 < (int)Information.UBound((Array)Bytes) + 1)
+				int index = 0;
+				while (index < (int)Information.UBound((Array)Bytes) + 1)
 				{
-					byte b = Bytes[num2];
-					// Masking on every step keeps the int below 2^24, so the checked addition
-					// cannot overflow.
-					num = (num + (int)b & 16777215);
-					num2++;
+					b = Bytes[index];
+					sum = unchecked((uint)(sum + b & ulong.MaxValue));
+					index++;
 				}
-				Bytes = BitConverter.GetBytes(num);
-				// On a little-endian host this keeps the three low-order bytes: sum 0x1234 gives
-				// {0x34, 0x12, 0x00}, reversed to {0x00, 0x12, 0x34}.
-				Array.Resize<byte>(ref Bytes, 3);
+				// On a little-endian host, sum 0x01020304 comes out as {0x01, 0x02, 0x03, 0x04}.
+				Bytes = BitConverter.GetBytes(sum);
 				Array.Reverse((Array)Bytes);
 				result = Bytes;
 				return result;
@@ -61,10 +56,11 @@ namespace addiction
 			checked
 			{
 				BinaryReader binaryReader = new BinaryReader(Stream);
+				// Summing always starts at position zero, whatever the stream's current position.
 				binaryReader.BaseStream.Position = 0L;
-				// The cast is checked, so a stream longer than int.MaxValue bytes throws
-				// OverflowException.
 				byte[] bytes = binaryReader.ReadBytes((int)Stream.Length);
+				// Closing the reader also closes the caller's stream, so it cannot be read
+				// afterwards.
 				binaryReader.Close();
 				return Compute(bytes);
 			}

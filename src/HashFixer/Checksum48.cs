@@ -5,7 +5,7 @@ using System.Text;
 using System.Windows.Forms;
 using Microsoft.VisualBasic;
 
-namespace snooty
+namespace HashFixer
 {
 	/// <summary>
 	/// Sum of all bytes modulo 2^48, returned as six bytes, most significant first.
@@ -16,19 +16,19 @@ namespace snooty
 		public byte[] Compute(byte[] Bytes)
 		{
 			byte[] result;
-			long num = 0L;
+			long sum = 0L;
 			byte b;
 			checked
 			{
-				int num2 = 0;
-				while (num2 < (int)Information.UBound((Array)Bytes) + 1)
+				int index = 0;
+				while (index < (int)Information.UBound((Array)Bytes) + 1)
 				{
-					b = Bytes[num2];
+					b = Bytes[index];
 					// 281474976710655 is 2^48 - 1, the mask for the low 48 bits.
-					num = (num + b) & 281474976710655L;
-					num2++;
+					sum = (sum + b) & 281474976710655L;
+					index++;
 				}
-				Bytes = BitConverter.GetBytes(num);
+				Bytes = BitConverter.GetBytes(sum);
 				// Keeps bytes 0 to 5 of the little-endian value, so the two highest bytes are
 				// dropped before reversing into big-endian order.
 				Array.Resize<byte>(ref Bytes, 6);

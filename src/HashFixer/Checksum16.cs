@@ -5,7 +5,7 @@ using System.Text;
 using System.Windows.Forms;
 using Microsoft.VisualBasic;
 
-namespace sacrilegious
+namespace HashFixer
 {
 	/// <summary>
 	/// Sum of all bytes modulo 65536, returned as two bytes, most significant first.
@@ -16,20 +16,20 @@ namespace sacrilegious
 		public byte[] Compute(byte[] Bytes)
 		{
 			byte[] result;
-			ushort num = 0;
-			byte num2;
-			int num3 = 0;
-			while (num3 < checked((int)Information.UBound((Array)Bytes) + 1))
+			ushort sum = 0;
+			byte b;
+			int index = 0;
+			while (index < checked((int)Information.UBound((Array)Bytes) + 1))
 			{
-				num2 = Bytes[num3];
+				b = Bytes[index];
 				// This line is outside a checked block, so the int sum is masked back to 16 bits:
 				// 0xFFFF + 0x02 gives 0x0001.
-				num = (ushort)((num + num2) & 65535);
-				num3++;
+				sum = (ushort)((sum + b) & 65535);
+				index++;
 			}
 			// Bytes {0x12, 0x34} sum to 0x0046. On a little-endian host GetBytes yields {0x46,
 			// 0x00}, which the reverse turns into {0x00, 0x46}.
-			Bytes = BitConverter.GetBytes(num);
+			Bytes = BitConverter.GetBytes(sum);
 			Array.Reverse((Array)Bytes);
 			result = Bytes;
 			return result;
