@@ -122,8 +122,8 @@ namespace Tests
             { var c = new photometer.grails(); yield return Seeded("photometer.grails.nationwide", J("A1C1E4A4", x => c.nationwide(x), c.unwieldiness, c.demiurge, c.photochemistry, c.licit, c.icy)); }
             { var c = new isochronously.egghead(); yield return Seeded("isochronously.egghead.orbited", J("56CECFEE", x => c.orbited(x), c.fordable, c.countershaft, c.whippet, c.rooting, c.trance)); }
             { var c = new repository.spontaneity(); yield return Seeded("repository.spontaneity.rpt", J("E9B7BC47", x => c.rpt(x), c.lambkill, c.upspring, c.emblazes, c.schlock, c.percussive)); }
-            { var c = new queerly.SuperFastHash(); yield return J("7A93BD40", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new remediably.XorChecksum(); yield return J("31", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.SuperFastHash(); yield return J("7A93BD40", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.XorChecksum(); yield return J("31", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new reorganized.CrcHash(); yield return J("CBFD397C", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
         }
 
@@ -182,7 +182,7 @@ namespace Tests
         [Fact]
         public void SuperFastHashMixesTheWholeShiftedHalfWord()
         {
-            Assert.Equal(Hex("B09DC87B"), new queerly.SuperFastHash().Compute(Encoding.ASCII.GetBytes("hello")));
+            Assert.Equal(Hex("B09DC87B"), new HashFixer.SuperFastHash().Compute(Encoding.ASCII.GetBytes("hello")));
         }
 
         [Fact]

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Text;
 
-namespace remediably
+namespace HashFixer
 {
     /// <summary>
     /// One-byte checksum made by XORing every byte together. Byte order does not matter, and any

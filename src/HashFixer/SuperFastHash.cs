@@ -3,7 +3,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
 
-namespace queerly
+namespace HashFixer
 {
     /// <summary>
     /// Produces a four-byte hash with the most significant byte first. An empty buffer is the
