@@ -96,9 +96,9 @@ namespace Tests
             { var c = new HashFixer.Checksum32(); yield return J("000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
             { var c = new HashFixer.Checksum64(); yield return J("00000000000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
             const string md5 = "25F9E794323B453885F5181F1B624D0B";
-            { var c = new amphitheatres.cliques(); yield return J(md5, c.alluring, c.chunkily, c.decolourised, c.streetcar, c.ag, c.heuristics); }
-            { var c = new peaky.holdovers(); yield return J(md5, c.sends, c.legalist, c.baptises, c.jaundicing, c.physician, c.deconstruct); }
-            { var c = new cobblers.vacates(); yield return J("D3D0379126C1E5E0BA70AD6E5E53FF6AEAB9F4FA", c.virally, c.eased, c.catalysers, c.playfulness, c.lawsuit, c.mutilation); }
+            { var c = new HashFixer.Md5Cng(); yield return J(md5, c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.Md5Csp(); yield return J(md5, c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.Ripemd160Managed(); yield return J("D3D0379126C1E5E0BA70AD6E5E53FF6AEAB9F4FA", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new compliancy.despaired(); yield return J("C66B58C5", c.countermand, c.potboil, c.gallantry, c.scribbler, c.indisposes, c.foursome); }
             { var c = new footplates.beachcombers(); yield return K(c, k => new HMACSHA384(k), J(null, c.esparto, c.footy, c.emotionalise, c.resells, c.seers, c.grumbling)); }
             { var c = new ingloriousness.plovers(); yield return K(c, k => new HMACSHA256(k), J(null, c.oversize, c.cliquishness, c.obtruding, c.devitalises, c.multinucleated, c.bunted)); }

@@ -6,36 +6,36 @@ using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
 
-namespace cobblers
+namespace HashFixer
 {
     /// <summary>
     /// Returns 20-byte RIPEMD-160 digests. These are not reversed; bytes come back in the order
     /// ComputeHash produces them.
     /// </summary>
-    public class vacates
+    public class Ripemd160Managed
     {
         /// <summary>
         /// One HashAlgorithm instance is shared by every method here. HashAlgorithm instances are
-        /// not thread-safe, so one vacates must not be used from several threads at once.
+        /// not thread-safe, so one Ripemd160Managed must not be used from several threads at once.
         /// </summary>
         private RIPEMD160Managed Hash;
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public vacates()
+        public Ripemd160Managed()
         {
             this.Hash = new RIPEMD160Managed();
         }
 
         // Methods
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] virally(byte[] Bytes)
+        public byte[] Compute(byte[] Bytes)
         {
             byte[] result;
             result = this.Hash.ComputeHash(Bytes);
             return result;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] eased(byte[] Bytes, long Offset, int Length)
+        public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
         {
             byte[] result;
             // Unlike the reader-based slices, this throws ArgumentException when Offset plus
@@ -44,7 +44,7 @@ namespace cobblers
             return result;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] catalysers(MemoryStream Stream)
+        public byte[] ComputeStream(MemoryStream Stream)
         {
             byte[] data;
             BinaryReader reader;
@@ -59,7 +59,7 @@ namespace cobblers
             return result;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] playfulness(MemoryStream Stream, long Offset, int Length)
+        public byte[] ComputeStreamRange(MemoryStream Stream, long Offset, int Length)
         {
             byte[] data;
             BinaryReader reader;
@@ -74,7 +74,7 @@ namespace cobblers
             return result;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] lawsuit(string File)
+        public byte[] ComputeFile(string File)
         {
             byte[] data;
             byte[] result;
@@ -83,7 +83,7 @@ namespace cobblers
             return result;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] mutilation(string File, long Offset, int Length) {
+        public byte[] ComputeFileRange(string File, long Offset, int Length) {
 
             byte[] data;
             BinaryReader reader;
@@ -98,7 +98,7 @@ namespace cobblers
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string appendixes(string str)
+        public static string DecodeBase64(string str)
         {
             string text;
             text = Encoding.ASCII.GetString(Convert.FromBase64String(str));

@@ -6,24 +6,24 @@ using System.Text;
 using System;
 using tormetro_world_cup_hash_fixer.My;
 
-namespace peaky
+namespace HashFixer
 {
     /// <summary>
     /// Unkeyed MD5 helpers. Digests are 16 bytes and repeat across instances and runs for the same
     /// input.
     /// </summary>
-    public class holdovers
+    public class Md5Csp
     {
 		private MD5CryptoServiceProvider Hash;
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public holdovers()
+		public Md5Csp()
 		{
 			Hash = new MD5CryptoServiceProvider();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] sends(byte[] Bytes)
+		public byte[] Compute(byte[] Bytes)
 		{
 			byte[] ReturnValue = Hash.ComputeHash(Bytes);
 			
@@ -31,7 +31,7 @@ namespace peaky
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] legalist(byte[] Bytes, long Offset, int Length)
+		public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
 		{
 			// An Offset above int.MaxValue throws OverflowException. Out-of-range spans throw from
 			// ComputeHash.
@@ -41,7 +41,7 @@ namespace peaky
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] baptises(MemoryStream Stream)
+		public byte[] ComputeStream(MemoryStream Stream)
 		{
             BinaryReader InputReader = new BinaryReader(Stream);
             // Hashing always covers the whole stream from position 0, whatever its current
@@ -57,7 +57,7 @@ namespace peaky
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] jaundicing(MemoryStream Stream, long Offset, int Length)
+		public byte[] ComputeStreamRange(MemoryStream Stream, long Offset, int Length)
 		{
 			BinaryReader InputReader = new BinaryReader(Stream);
 			InputReader.BaseStream.Position = Offset;
@@ -71,7 +71,7 @@ namespace peaky
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] physician(string File)
+		public byte[] ComputeFile(string File)
 		{
             byte[] Bytes = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			
@@ -81,7 +81,7 @@ namespace peaky
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] deconstruct(string File, long Offset, int Length)
+		public byte[] ComputeFileRange(string File, long Offset, int Length)
 		{
             // FileShare.Read lets other readers in but blocks writers until the reader closes.
             FileStream FileStream = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
@@ -96,7 +96,7 @@ namespace peaky
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string appendixes(string str)
+		public static string DecodeBase64(string str)
 		{
 			// Invalid Base64 throws FormatException. Non-ASCII bytes turn into '?'.
 			string ReturnValue = Encoding.ASCII.GetString(Convert.FromBase64String(str));

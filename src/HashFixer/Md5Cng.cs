@@ -6,24 +6,24 @@ using System.Text;
 using System;
 using tormetro_world_cup_hash_fixer.My;
 
-namespace amphitheatres
+namespace HashFixer
 {
     /// <summary>
     /// MD5 through CNG. For the same bytes it gives the same 16-byte digest as any other MD5
     /// implementation.
     /// </summary>
-    public class cliques
+    public class Md5Cng
     {
 		private MD5Cng Hash;
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public cliques()
+		public Md5Cng()
 		{
 			Hash = new MD5Cng();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] alluring(byte[] Bytes)
+		public byte[] Compute(byte[] Bytes)
 		{
 			byte[] ReturnValue = Hash.ComputeHash(Bytes);
 			
@@ -31,7 +31,7 @@ namespace amphitheatres
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] chunkily(byte[] Bytes, long Offset, int Length)
+		public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
 		{
 			// Offsets that do not fit an int throw OverflowException before hashing.
 			byte[] ReturnValue = Hash.ComputeHash(Bytes, checked((int)Offset), Length);
@@ -40,7 +40,7 @@ namespace amphitheatres
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] decolourised(MemoryStream Stream)
+		public byte[] ComputeStream(MemoryStream Stream)
 		{
             BinaryReader InputReader = new BinaryReader(Stream);
             InputReader.BaseStream.Position = 0;
@@ -56,7 +56,7 @@ namespace amphitheatres
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] streetcar(MemoryStream Stream, long Offset, int Length)
+		public byte[] ComputeStreamRange(MemoryStream Stream, long Offset, int Length)
 		{
 			BinaryReader InputReader = new BinaryReader(Stream);
 			// A negative Offset throws ArgumentOutOfRangeException from the Position setter.
@@ -70,7 +70,7 @@ namespace amphitheatres
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] ag(string File)
+		public byte[] ComputeFile(string File)
 		{
             byte[] Bytes = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			
@@ -80,7 +80,7 @@ namespace amphitheatres
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] heuristics(string File, long Offset, int Length)
+		public byte[] ComputeFileRange(string File, long Offset, int Length)
 		{
             FileStream FileStream = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
 			BinaryReader InputReader = new BinaryReader(FileStream);
@@ -95,7 +95,7 @@ namespace amphitheatres
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string appendixes(string str)
+		public static string DecodeBase64(string str)
 		{
 			// Bad Base64 throws FormatException. Bytes above 127 decode to '?'.
 			string ReturnValue = Encoding.ASCII.GetString(Convert.FromBase64String(str));
