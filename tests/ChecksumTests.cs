@@ -100,11 +100,11 @@ namespace Tests
             { var c = new HashFixer.Md5Csp(); yield return J(md5, c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new HashFixer.Ripemd160Managed(); yield return J("D3D0379126C1E5E0BA70AD6E5E53FF6AEAB9F4FA", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new compliancy.despaired(); yield return J("C66B58C5", c.countermand, c.potboil, c.gallantry, c.scribbler, c.indisposes, c.foursome); }
-            { var c = new footplates.beachcombers(); yield return K(c, k => new HMACSHA384(k), J(null, c.esparto, c.footy, c.emotionalise, c.resells, c.seers, c.grumbling)); }
-            { var c = new ingloriousness.plovers(); yield return K(c, k => new HMACSHA256(k), J(null, c.oversize, c.cliquishness, c.obtruding, c.devitalises, c.multinucleated, c.bunted)); }
-            { var c = new kinglier.glebe(); yield return K(c, k => new HMACSHA1(k), J(null, c.ensure, c.coeternally, c.prospered, c.matriarch, c.regenerated, c.gamecock)); }
-            { var c = new overstay.labile(); yield return K(c, k => new HMACSHA512(k), J(null, c.unofficial, c.clomped, c.leaguers, c.brambles, c.reproaching, c.emendate)); }
-            { var c = new nonentity.burlesqued(); yield return K(c, k => new MACTripleDES(k), J(null, c.deflagration, c.vermiculite, c.plotter, c.begs, c.cumulatively, c.averseness)); }
+            { var c = new HashFixer.HmacSha384(); yield return K(c, k => new HMACSHA384(k), J(null, c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange)); }
+            { var c = new HashFixer.HmacSha256(); yield return K(c, k => new HMACSHA256(k), J(null, c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange)); }
+            { var c = new HashFixer.HmacSha1(); yield return K(c, k => new HMACSHA1(k), J(null, c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange)); }
+            { var c = new HashFixer.HmacSha512(); yield return K(c, k => new HMACSHA512(k), J(null, c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange)); }
+            { var c = new HashFixer.MacTripleDes(); yield return K(c, k => new MACTripleDES(k), J(null, c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange)); }
             { var c = new gentlefolk.eleemosynary(); yield return J("0C73", c.genuflecting, c.bengaline, c.evolvable, c.swingier, c.flags, c.transport); }
             { var c = new hardship.tardier(); yield return J("906E", c.ellipse, c.doctrines, c.storages, c.convocational, c.axons, c.compassionless); }
             { var c = new howling.okapi(); yield return J("21CF02", c.impaction, c.reflationary, c.penal, c.stabilisers, c.built, c.abortionist); }

@@ -6,25 +6,26 @@ using System.Text;
 using System;
 using tormetro_world_cup_hash_fixer.My;
 
-namespace ingloriousness
+namespace HashFixer
 {
     /// <summary>
-    /// Keyed SHA-256 helpers. Each overload returns a 32-byte digest from the single shared
-    /// instance.
+    /// Keyed SHA-1 helpers. Every overload uses the one shared instance and returns a 20-byte
+    /// digest, so calls on one object must not overlap.
     /// </summary>
-    public class plovers
+    public class HmacSha1
     {
-		private HMACSHA256 Hash;
+		private HMACSHA1 Hash;
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public plovers()
+		public HmacSha1()
 		{
-			// A random key is chosen here, so digests match only those made by this same instance.
-			Hash = new HMACSHA256();
+			// The parameterless constructor picks a random key, so two instances give different
+			// digests for the same input.
+			Hash = new HMACSHA1();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] oversize(byte[] Bytes)
+		public byte[] Compute(byte[] Bytes)
 		{
 			byte[] ReturnValue = Hash.ComputeHash(Bytes);
 			
@@ -32,21 +33,23 @@ namespace ingloriousness
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] cliquishness(byte[] Bytes, long Offset, int Length)
+		public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
 		{
+			// Offsets above int.MaxValue throw OverflowException here. A range past the array end
+			// makes ComputeHash throw.
 			byte[] ReturnValue = Hash.ComputeHash(Bytes, checked((int)Offset), Length);
 			
 			return ReturnValue;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] obtruding(MemoryStream Stream)
+		public byte[] ComputeStream(MemoryStream Stream)
 		{
             BinaryReader InputReader = new BinaryReader(Stream);
             InputReader.BaseStream.Position = 0;
-            // Reading always starts at position 0, wherever the caller left the stream. Streams
-            // longer than int.MaxValue bytes throw OverflowException.
             byte[] Bytes = InputReader.ReadBytes(checked((int)Stream.Length));
+            // Closing the reader also closes the caller's stream, so the stream cannot be reused
+            // afterwards.
             InputReader.Close();
 			
 			byte[] ReturnValue = Hash.ComputeHash(Bytes);
@@ -55,10 +58,12 @@ namespace ingloriousness
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] devitalises(MemoryStream Stream, long Offset, int Length)
+		public byte[] ComputeStreamRange(MemoryStream Stream, long Offset, int Length)
 		{
 			BinaryReader InputReader = new BinaryReader(Stream);
 			InputReader.BaseStream.Position = Offset;
+			// ReadBytes returns fewer bytes near the end of the stream, and the digest covers only
+			// those.
 			byte[] Bytes = InputReader.ReadBytes(Length);
 			InputReader.Close();
 			
@@ -68,7 +73,7 @@ namespace ingloriousness
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] multinucleated(string File)
+		public byte[] ComputeFile(string File)
 		{
             byte[] Bytes = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			
@@ -78,14 +83,11 @@ namespace ingloriousness
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] bunted(string File, long Offset, int Length)
+		public byte[] ComputeFileRange(string File, long Offset, int Length)
 		{
-            // FileShare.Read lets others read the file but not write it until the reader below is
-            // closed.
             FileStream FileStream = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
 			BinaryReader InputReader = new BinaryReader(FileStream);
 			InputReader.BaseStream.Position = Offset;
-			// If fewer than Length bytes remain after Offset, only those are hashed.
 			byte[] Bytes = InputReader.ReadBytes(Length);
             InputReader.Close();
 			
@@ -95,9 +97,9 @@ namespace ingloriousness
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string appendixes(string str)
+		public static string DecodeBase64(string str)
 		{
-			// Throws FormatException on bad Base64. Bytes above 127 decode to '?'.
+			// Invalid Base64 throws FormatException. Decoded bytes above 127 come out as '?'.
 			string ReturnValue = Encoding.ASCII.GetString(Convert.FromBase64String(str));
 			
 			return ReturnValue;

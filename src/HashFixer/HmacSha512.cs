@@ -6,26 +6,25 @@ using System.Text;
 using System;
 using tormetro_world_cup_hash_fixer.My;
 
-namespace footplates
+namespace HashFixer
 {
     /// <summary>
-    /// Keyed SHA-384 helpers. Each overload returns a 48-byte digest from one shared instance, so
-    /// calls must not overlap.
+    /// Keyed SHA-512 helpers. Every overload yields a 64-byte digest from the one shared instance.
     /// </summary>
-    public class beachcombers
+    public class HmacSha512
     {
-		private HMACSHA384 Hash;
+		private HMACSHA512 Hash;
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public beachcombers()
+		public HmacSha512()
 		{
-			// The key is random per instance, so a digest can only be checked again by this
-			// object.
-			Hash = new HMACSHA384();
+			// This picks a random key, so equal input gives equal digests only within one
+			// instance.
+			Hash = new HMACSHA512();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] esparto(byte[] Bytes)
+		public byte[] Compute(byte[] Bytes)
 		{
 			byte[] ReturnValue = Hash.ComputeHash(Bytes);
 			
@@ -33,21 +32,21 @@ namespace footplates
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] footy(byte[] Bytes, long Offset, int Length)
+		public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
 		{
-			// An Offset above int.MaxValue throws OverflowException before any hashing starts.
+			// Offsets that do not fit in an int throw OverflowException here.
 			byte[] ReturnValue = Hash.ComputeHash(Bytes, checked((int)Offset), Length);
 			
 			return ReturnValue;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] emotionalise(MemoryStream Stream)
+		public byte[] ComputeStream(MemoryStream Stream)
 		{
             BinaryReader InputReader = new BinaryReader(Stream);
             InputReader.BaseStream.Position = 0;
             byte[] Bytes = InputReader.ReadBytes(checked((int)Stream.Length));
-            // The reader closes the caller's MemoryStream as well.
+            // Closing the reader closes the caller's stream, so later reads of it fail.
             InputReader.Close();
 			
 			byte[] ReturnValue = Hash.ComputeHash(Bytes);
@@ -56,11 +55,11 @@ namespace footplates
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] resells(MemoryStream Stream, long Offset, int Length)
+		public byte[] ComputeStreamRange(MemoryStream Stream, long Offset, int Length)
 		{
 			BinaryReader InputReader = new BinaryReader(Stream);
-			// A negative Offset makes the Position setter throw ArgumentOutOfRangeException.
 			InputReader.BaseStream.Position = Offset;
+			// A short read near the stream end is hashed as is, without an error.
 			byte[] Bytes = InputReader.ReadBytes(Length);
 			InputReader.Close();
 			
@@ -70,7 +69,7 @@ namespace footplates
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] seers(string File)
+		public byte[] ComputeFile(string File)
 		{
             byte[] Bytes = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			
@@ -80,11 +79,13 @@ namespace footplates
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] grumbling(string File, long Offset, int Length)
+		public byte[] ComputeFileRange(string File, long Offset, int Length)
 		{
             FileStream FileStream = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
 			BinaryReader InputReader = new BinaryReader(FileStream);
 			InputReader.BaseStream.Position = Offset;
+			// If Offset is past the end of the file, nothing is read and the digest covers empty
+			// input.
 			byte[] Bytes = InputReader.ReadBytes(Length);
             InputReader.Close();
 			
@@ -94,9 +95,9 @@ namespace footplates
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string appendixes(string str)
+		public static string DecodeBase64(string str)
 		{
-			// Invalid Base64 throws FormatException. Non-ASCII bytes become '?'.
+			// Invalid Base64 throws FormatException. Bytes above 127 map to '?'.
 			string ReturnValue = Encoding.ASCII.GetString(Convert.FromBase64String(str));
 			
 			return ReturnValue;

@@ -6,26 +6,25 @@ using System.Text;
 using System;
 using tormetro_world_cup_hash_fixer.My;
 
-namespace kinglier
+namespace HashFixer
 {
     /// <summary>
-    /// Keyed SHA-1 helpers. Every overload uses the one shared instance and returns a 20-byte
-    /// digest, so calls on one object must not overlap.
+    /// Triple-DES MAC helpers. Each overload returns an 8-byte MAC from the single shared instance.
     /// </summary>
-    public class glebe
+    public class MacTripleDes
     {
-		private HMACSHA1 Hash;
+		private MACTripleDES Hash;
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public glebe()
+		public MacTripleDes()
 		{
-			// The parameterless constructor picks a random key, so two instances give different
-			// digests for the same input.
-			Hash = new HMACSHA1();
+			// The parameterless constructor generates a random key, so MACs differ between
+			// instances for the same input.
+			Hash = new MACTripleDES();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] ensure(byte[] Bytes)
+		public byte[] Compute(byte[] Bytes)
 		{
 			byte[] ReturnValue = Hash.ComputeHash(Bytes);
 			
@@ -33,23 +32,22 @@ namespace kinglier
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] coeternally(byte[] Bytes, long Offset, int Length)
+		public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
 		{
-			// Offsets above int.MaxValue throw OverflowException here. A range past the array end
-			// makes ComputeHash throw.
+			// Offsets over int.MaxValue throw OverflowException. Bad ranges throw from
+			// ComputeHash.
 			byte[] ReturnValue = Hash.ComputeHash(Bytes, checked((int)Offset), Length);
 			
 			return ReturnValue;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] prospered(MemoryStream Stream)
+		public byte[] ComputeStream(MemoryStream Stream)
 		{
             BinaryReader InputReader = new BinaryReader(Stream);
             InputReader.BaseStream.Position = 0;
             byte[] Bytes = InputReader.ReadBytes(checked((int)Stream.Length));
-            // Closing the reader also closes the caller's stream, so the stream cannot be reused
-            // afterwards.
+            // Closing the reader closes the caller's stream as well.
             InputReader.Close();
 			
 			byte[] ReturnValue = Hash.ComputeHash(Bytes);
@@ -58,12 +56,12 @@ namespace kinglier
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] matriarch(MemoryStream Stream, long Offset, int Length)
+		public byte[] ComputeStreamRange(MemoryStream Stream, long Offset, int Length)
 		{
 			BinaryReader InputReader = new BinaryReader(Stream);
+			// A negative Offset throws ArgumentOutOfRangeException. Offsets past the end yield an
+			// empty read.
 			InputReader.BaseStream.Position = Offset;
-			// ReadBytes returns fewer bytes near the end of the stream, and the digest covers only
-			// those.
 			byte[] Bytes = InputReader.ReadBytes(Length);
 			InputReader.Close();
 			
@@ -73,7 +71,7 @@ namespace kinglier
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] regenerated(string File)
+		public byte[] ComputeFile(string File)
 		{
             byte[] Bytes = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			
@@ -83,8 +81,10 @@ namespace kinglier
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] gamecock(string File, long Offset, int Length)
+		public byte[] ComputeFileRange(string File, long Offset, int Length)
 		{
+            // FileShare.Read blocks writers while the file is open. Closing the reader releases
+            // the file.
             FileStream FileStream = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
 			BinaryReader InputReader = new BinaryReader(FileStream);
 			InputReader.BaseStream.Position = Offset;
@@ -97,9 +97,9 @@ namespace kinglier
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string appendixes(string str)
+		public static string DecodeBase64(string str)
 		{
-			// Invalid Base64 throws FormatException. Decoded bytes above 127 come out as '?'.
+			// Invalid Base64 throws FormatException. Bytes above 127 decode to '?'.
 			string ReturnValue = Encoding.ASCII.GetString(Convert.FromBase64String(str));
 			
 			return ReturnValue;

@@ -6,25 +6,26 @@ using System.Text;
 using System;
 using tormetro_world_cup_hash_fixer.My;
 
-namespace nonentity
+namespace HashFixer
 {
     /// <summary>
-    /// Triple-DES MAC helpers. Each overload returns an 8-byte MAC from the single shared instance.
+    /// Keyed SHA-384 helpers. Each overload returns a 48-byte digest from one shared instance, so
+    /// calls must not overlap.
     /// </summary>
-    public class burlesqued
+    public class HmacSha384
     {
-		private MACTripleDES Hash;
+		private HMACSHA384 Hash;
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public burlesqued()
+		public HmacSha384()
 		{
-			// The parameterless constructor generates a random key, so MACs differ between
-			// instances for the same input.
-			Hash = new MACTripleDES();
+			// The key is random per instance, so a digest can only be checked again by this
+			// object.
+			Hash = new HMACSHA384();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] deflagration(byte[] Bytes)
+		public byte[] Compute(byte[] Bytes)
 		{
 			byte[] ReturnValue = Hash.ComputeHash(Bytes);
 			
@@ -32,22 +33,21 @@ namespace nonentity
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] vermiculite(byte[] Bytes, long Offset, int Length)
+		public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
 		{
-			// Offsets over int.MaxValue throw OverflowException. Bad ranges throw from
-			// ComputeHash.
+			// An Offset above int.MaxValue throws OverflowException before any hashing starts.
 			byte[] ReturnValue = Hash.ComputeHash(Bytes, checked((int)Offset), Length);
 			
 			return ReturnValue;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] plotter(MemoryStream Stream)
+		public byte[] ComputeStream(MemoryStream Stream)
 		{
             BinaryReader InputReader = new BinaryReader(Stream);
             InputReader.BaseStream.Position = 0;
             byte[] Bytes = InputReader.ReadBytes(checked((int)Stream.Length));
-            // Closing the reader closes the caller's stream as well.
+            // The reader closes the caller's MemoryStream as well.
             InputReader.Close();
 			
 			byte[] ReturnValue = Hash.ComputeHash(Bytes);
@@ -56,11 +56,10 @@ namespace nonentity
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] begs(MemoryStream Stream, long Offset, int Length)
+		public byte[] ComputeStreamRange(MemoryStream Stream, long Offset, int Length)
 		{
 			BinaryReader InputReader = new BinaryReader(Stream);
-			// A negative Offset throws ArgumentOutOfRangeException. Offsets past the end yield an
-			// empty read.
+			// A negative Offset makes the Position setter throw ArgumentOutOfRangeException.
 			InputReader.BaseStream.Position = Offset;
 			byte[] Bytes = InputReader.ReadBytes(Length);
 			InputReader.Close();
@@ -71,7 +70,7 @@ namespace nonentity
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] cumulatively(string File)
+		public byte[] ComputeFile(string File)
 		{
             byte[] Bytes = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			
@@ -81,10 +80,8 @@ namespace nonentity
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] averseness(string File, long Offset, int Length)
+		public byte[] ComputeFileRange(string File, long Offset, int Length)
 		{
-            // FileShare.Read blocks writers while the file is open. Closing the reader releases
-            // the file.
             FileStream FileStream = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
 			BinaryReader InputReader = new BinaryReader(FileStream);
 			InputReader.BaseStream.Position = Offset;
@@ -97,9 +94,9 @@ namespace nonentity
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string appendixes(string str)
+		public static string DecodeBase64(string str)
 		{
-			// Invalid Base64 throws FormatException. Bytes above 127 decode to '?'.
+			// Invalid Base64 throws FormatException. Non-ASCII bytes become '?'.
 			string ReturnValue = Encoding.ASCII.GetString(Convert.FromBase64String(str));
 			
 			return ReturnValue;

@@ -6,25 +6,25 @@ using System.Text;
 using System;
 using tormetro_world_cup_hash_fixer.My;
 
-namespace overstay
+namespace HashFixer
 {
     /// <summary>
-    /// Keyed SHA-512 helpers. Every overload yields a 64-byte digest from the one shared instance.
+    /// Keyed SHA-256 helpers. Each overload returns a 32-byte digest from the single shared
+    /// instance.
     /// </summary>
-    public class labile
+    public class HmacSha256
     {
-		private HMACSHA512 Hash;
+		private HMACSHA256 Hash;
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public labile()
+		public HmacSha256()
 		{
-			// This picks a random key, so equal input gives equal digests only within one
-			// instance.
-			Hash = new HMACSHA512();
+			// A random key is chosen here, so digests match only those made by this same instance.
+			Hash = new HMACSHA256();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] unofficial(byte[] Bytes)
+		public byte[] Compute(byte[] Bytes)
 		{
 			byte[] ReturnValue = Hash.ComputeHash(Bytes);
 			
@@ -32,21 +32,21 @@ namespace overstay
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] clomped(byte[] Bytes, long Offset, int Length)
+		public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
 		{
-			// Offsets that do not fit in an int throw OverflowException here.
 			byte[] ReturnValue = Hash.ComputeHash(Bytes, checked((int)Offset), Length);
 			
 			return ReturnValue;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] leaguers(MemoryStream Stream)
+		public byte[] ComputeStream(MemoryStream Stream)
 		{
             BinaryReader InputReader = new BinaryReader(Stream);
             InputReader.BaseStream.Position = 0;
+            // Reading always starts at position 0, wherever the caller left the stream. Streams
+            // longer than int.MaxValue bytes throw OverflowException.
             byte[] Bytes = InputReader.ReadBytes(checked((int)Stream.Length));
-            // Closing the reader closes the caller's stream, so later reads of it fail.
             InputReader.Close();
 			
 			byte[] ReturnValue = Hash.ComputeHash(Bytes);
@@ -55,11 +55,10 @@ namespace overstay
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] brambles(MemoryStream Stream, long Offset, int Length)
+		public byte[] ComputeStreamRange(MemoryStream Stream, long Offset, int Length)
 		{
 			BinaryReader InputReader = new BinaryReader(Stream);
 			InputReader.BaseStream.Position = Offset;
-			// A short read near the stream end is hashed as is, without an error.
 			byte[] Bytes = InputReader.ReadBytes(Length);
 			InputReader.Close();
 			
@@ -69,7 +68,7 @@ namespace overstay
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] reproaching(string File)
+		public byte[] ComputeFile(string File)
 		{
             byte[] Bytes = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			
@@ -79,13 +78,14 @@ namespace overstay
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] emendate(string File, long Offset, int Length)
+		public byte[] ComputeFileRange(string File, long Offset, int Length)
 		{
+            // FileShare.Read lets others read the file but not write it until the reader below is
+            // closed.
             FileStream FileStream = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
 			BinaryReader InputReader = new BinaryReader(FileStream);
 			InputReader.BaseStream.Position = Offset;
-			// If Offset is past the end of the file, nothing is read and the digest covers empty
-			// input.
+			// If fewer than Length bytes remain after Offset, only those are hashed.
 			byte[] Bytes = InputReader.ReadBytes(Length);
             InputReader.Close();
 			
@@ -95,9 +95,9 @@ namespace overstay
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string appendixes(string str)
+		public static string DecodeBase64(string str)
 		{
-			// Invalid Base64 throws FormatException. Bytes above 127 map to '?'.
+			// Throws FormatException on bad Base64. Bytes above 127 decode to '?'.
 			string ReturnValue = Encoding.ASCII.GetString(Convert.FromBase64String(str));
 			
 			return ReturnValue;
