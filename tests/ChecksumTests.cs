@@ -99,7 +99,7 @@ namespace Tests
             { var c = new HashFixer.Md5Cng(); yield return J(md5, c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new HashFixer.Md5Csp(); yield return J(md5, c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new HashFixer.Ripemd160Managed(); yield return J("D3D0379126C1E5E0BA70AD6E5E53FF6AEAB9F4FA", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new compliancy.despaired(); yield return J("C66B58C5", c.countermand, c.potboil, c.gallantry, c.scribbler, c.indisposes, c.foursome); }
+            { var c = new HashFixer.JenkinsOneAtATime(); yield return J("C66B58C5", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new HashFixer.HmacSha384(); yield return K(c, k => new HMACSHA384(k), J(null, c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange)); }
             { var c = new HashFixer.HmacSha256(); yield return K(c, k => new HMACSHA256(k), J(null, c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange)); }
             { var c = new HashFixer.HmacSha1(); yield return K(c, k => new HMACSHA1(k), J(null, c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange)); }
@@ -115,9 +115,9 @@ namespace Tests
             { var c = new redolently.assails(); yield return J("31C3", c.willies, c.reincarnate, c.beliefs, c.evanescent, c.parachutist, c.autotoxaemia); }
             { var c = new reapplied.stabber(); yield return J("4B37", c.encrustation, c.unmixed, c.perverted, c.nooks, c.spreadsheet, c.relaxedness); }
             { var c = new theistic.countryman(); yield return J("CBF43926", c.unrecoverable, c.snaps, c.traffickers, c.tiptoed, c.blear, c.falsies); }
-            { var c = new inviolately.ebulliently(); yield return J("90A4224B", c.pieta, c.preordainment, c.integrated, c.overdoses, c.footlessly, c.oppositions); }
-            { var c = new kill.reformulating(); yield return J("704952E9", c.com, c.transference, c.frightfulness, c.setline, c.clavichord, c.apace); }
-            { var c = new lei.insolent(); yield return J("0678AEE9", c.toll, c.lean, c.ain, c.creaturely, c.vindicatory, c.elks); }
+            { var c = new HashFixer.JsHash(); yield return J("90A4224B", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.RsHash(); yield return J("704952E9", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.ElfHash(); yield return J("0678AEE9", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new congealed.associative(); yield return Seeded("congealed.associative.fiendish", J("DCCB0167", x => c.fiendish(x), c.demark, c.frothily, c.perusing, c.secondly, c.dissatisfying)); }
             { var c = new photometer.grails(); yield return Seeded("photometer.grails.nationwide", J("A1C1E4A4", x => c.nationwide(x), c.unwieldiness, c.demiurge, c.photochemistry, c.licit, c.icy)); }
             { var c = new isochronously.egghead(); yield return Seeded("isochronously.egghead.orbited", J("56CECFEE", x => c.orbited(x), c.fordable, c.countershaft, c.whippet, c.rooting, c.trance)); }

@@ -5,62 +5,53 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
 
-namespace lei
+namespace HashFixer
 {
     /// <summary>
-    /// Computes a 4-byte check value with toll. After every byte the top four bits of the hash are
-    /// zero, so the first output byte is always between 00 and 0F.
+    /// Computes a 4-byte check value with Compute. It uses no seed and no block reads, so any
+    /// input length needs no leftover handling.
     /// </summary>
-    public class insolent
+    public class JenkinsOneAtATime
     {
         [MethodImpl(MethodImplOptions.NoInlining), DebuggerNonUserCode()]
-        public insolent()
+        public JenkinsOneAtATime()
         {
         }
 
         // Methods
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] toll(byte[] bytes)
+        public byte[] Compute(byte[] bytes)
         {
-            // 32, since Marshal.SizeOf of a uint is 4.
-            uint bitCount = (uint)(Marshal.SizeOf(uint.MaxValue) * 8);
+            // Mixes each byte into the hash on its own, then applies three final steps. A null
+            // array throws at source.Length.
             byte[] result;
             uint hash;
-            uint highMask;
-            uint oneEighth;
-            uint highBits;
-            // With 32 bits: threeQuarters is 24, oneEighth is 4, and highMask is 0xFFFFFFFF << 28
-            // = 0xF0000000.
-            uint threeQuarters = (uint)Math.Round((double)((((double)bitCount) * 3) / 4));
-            oneEighth = bitCount / 8;
-            highMask = uint.MaxValue << (int)(bitCount - oneEighth);
-            hash = 0;
-            highBits = 0;
             byte value;
+            byte[] source;
             int index;
-            byte[] source = bytes;
+            hash = 0;
+            source = bytes;
             unchecked
             {
-                for (index = 0; index < source.Length; index = index + 1)
+                for (index = 0; index < source.Length; index += 1)
                 {
                     value = source[index];
-                    // Each byte enters the low bits after a 4-bit shift. Example: bytes 01 02 give
-                    // 0x1, then 0x12.
-                    hash = (hash << (int)oneEighth) + value;
-                    highBits = hash & highMask;
-                    // When the top nibble is set, it is folded down into bits 4 to 7 by the 24-bit
-                    // shift and then cleared, which keeps hash below 0x10000000.
-                    if (highBits != 0)
-                    {
-                        hash = ((hash ^ (highBits >> (int)threeQuarters)) & ~highMask);
-                    }
+                    // Example for the single byte 01: 0x1, then 0x401, then 0x411. The final steps
+                    // then give 0x2499, 0x249D and 0x124EA49D, returned as 12 4E A4 9D.
+                    hash = (uint)(hash + value);
+                    hash = (uint)(hash + (hash << 10));
+                    hash = (uint)(hash ^ (hash >> 6));
                 }
+                // Empty input leaves hash at 0, and every step keeps it at 0, so the result is 00
+                // 00 00 00.
+                hash = (uint)(hash + (hash << 3));
+                hash = (uint)(hash ^ (hash >> 11));
+                hash = (uint)(hash + (hash << 15));
             }
-            // Empty input gives 00 00 00 00. Reversing puts the most significant byte first on
+            // Reversing the machine-order bytes gives the most significant byte first on
             // little-endian hosts.
             bytes = BitConverter.GetBytes(hash);
             Array.Reverse(bytes);
@@ -68,12 +59,11 @@ namespace lei
             return result;
         }
 
-
         /// <summary>
         /// A slice past the array end hashes only the bytes present. A negative Offset throws.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] lean(byte[] Bytes, long Offset, int Length)
+        public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
         {
             byte[] data;
             byte[] result;
@@ -84,15 +74,15 @@ namespace lei
             data = reader.ReadBytes(Length);
             reader.Close();
             input.Close();
-            result = this.toll(data);
+            result = this.Compute(data);
             return result;
         }
 
         /// <summary>
-        /// The stream must be seekable. Closing the reader closes the caller's stream.
+        /// The stream must be seekable. Closing the reader closes the caller's stream too.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] ain(System.IO.Stream Stream)
+        public byte[] ComputeStream(System.IO.Stream Stream)
         {
             byte[] data;
             BinaryReader reader;
@@ -101,11 +91,11 @@ namespace lei
             reader.BaseStream.Position = 0L;
             data = reader.ReadBytes((int)Stream.Length);
             reader.Close();
-            result = this.toll(data);
+            result = this.Compute(data);
             return result;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] creaturely(System.IO.Stream Stream, long Offset, int Length)
+        public byte[] ComputeStreamRange(System.IO.Stream Stream, long Offset, int Length)
         {
             byte[] data;
             BinaryReader reader;
@@ -114,20 +104,20 @@ namespace lei
             reader.BaseStream.Position = Offset;
             data = reader.ReadBytes(Length);
             reader.Close();
-            result = this.toll(data);
+            result = this.Compute(data);
             return result;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] vindicatory(string File)
+        public byte[] ComputeFile(string File)
         {
             byte[] data;
             byte[] result;
             data = MyProject.Computer.FileSystem.ReadAllBytes(File);
-            result = toll(data);
+            result = Compute(data);
             return result;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] elks(string File, long Offset, int Length)
+        public byte[] ComputeFileRange(string File, long Offset, int Length)
         {
             byte[] data;
             byte[] result;
@@ -137,12 +127,12 @@ namespace lei
             reader.BaseStream.Position = Offset;
             data = reader.ReadBytes(Length);
             reader.Close();
-            result = this.toll(data);
+            result = this.Compute(data);
             return result;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string appendixes(string str)
+        public static string DecodeBase64(string str)
         {
             string text;
             text = Encoding.ASCII.GetString(Convert.FromBase64String(str));

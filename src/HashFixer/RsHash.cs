@@ -8,22 +8,22 @@ using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
 
-namespace kill
+namespace HashFixer
 {
     /// <summary>
-    /// Computes a 4-byte check value with com, a running multiply-and-add over the bytes with a
+    /// Computes a 4-byte check value with Compute, a running multiply-and-add over the bytes with a
     /// factor that changes every step.
     /// </summary>
-    public class reformulating
+    public class RsHash
     {
         [MethodImpl(MethodImplOptions.NoInlining), DebuggerNonUserCode()]
-        public reformulating()
+        public RsHash()
         {
         }
 
         // Methods
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] com(byte[] bytes)
+        public byte[] Compute(byte[] bytes)
         {
             uint factor;
             // factor is multiplied by 378551 after every byte, modulo 2^32. This gives each
@@ -61,7 +61,7 @@ namespace kill
         /// Position is set.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] transference(byte[] Bytes, long Offset, int Length)
+        public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
         {
             byte[] data;
             byte[] result;
@@ -72,7 +72,7 @@ namespace kill
             data = reader.ReadBytes(Length);
             reader.Close();
             input.Close();
-            result = this.com(data);
+            result = this.Compute(data);
             return result;
         }
 
@@ -80,7 +80,7 @@ namespace kill
         /// The stream must be seekable. Closing the reader closes the caller's stream.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] frightfulness(System.IO.Stream Stream)
+        public byte[] ComputeStream(System.IO.Stream Stream)
         {
             byte[] data;
             BinaryReader reader;
@@ -89,12 +89,12 @@ namespace kill
             reader.BaseStream.Position = 0L;
             data = reader.ReadBytes((int)Stream.Length);
             reader.Close();
-            result = this.com(data);
+            result = this.Compute(data);
             return result;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] setline(System.IO.Stream Stream, long Offset, int Length)
+        public byte[] ComputeStreamRange(System.IO.Stream Stream, long Offset, int Length)
         {
             byte[] data;
             BinaryReader reader;
@@ -103,21 +103,21 @@ namespace kill
             reader.BaseStream.Position = Offset;
             data = reader.ReadBytes(Length);
             reader.Close();
-            result = this.com(data);
+            result = this.Compute(data);
             return result;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] clavichord(string File)
+        public byte[] ComputeFile(string File)
         {
             byte[] data;
             byte[] result;
             data = MyProject.Computer.FileSystem.ReadAllBytes(File);
-            result = com(data);
+            result = Compute(data);
             return result;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] apace(string File, long Offset, int Length)
+        public byte[] ComputeFileRange(string File, long Offset, int Length)
         {
             byte[] data;
             byte[] result;
@@ -127,12 +127,12 @@ namespace kill
             reader.BaseStream.Position = Offset;
             data = reader.ReadBytes(Length);
             reader.Close();
-            result = this.com(data);
+            result = this.Compute(data);
             return result;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string appendixes(string str)
+        public static string DecodeBase64(string str)
         {
             string text;
             text = Encoding.ASCII.GetString(Convert.FromBase64String(str));

@@ -4,21 +4,21 @@ using System.IO;
 using System;
 using tormetro_world_cup_hash_fixer.My;
 
-namespace inviolately
+namespace HashFixer
 {
     /// <summary>
     /// Unkeyed 32-bit hash. The same input always gives the same 4 bytes, most significant first.
     /// </summary>
-    public class ebulliently
+    public class JsHash
     {
 		
 		[MethodImpl(MethodImplOptions.NoInlining), System.Diagnostics.DebuggerNonUserCode()]
-		public ebulliently()
+		public JsHash()
 		{
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] pieta(byte[] bytes)
+		public byte[] Compute(byte[] bytes)
 		{
             // Empty input returns this seed unchanged. 1315423911 is 0x4E67C6A7, so the result is
             // {4E, 67, C6, A7}.
@@ -36,7 +36,7 @@ namespace inviolately
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] preordainment(byte[] Bytes, long Offset, int Length)
+		public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
 		{
             // A null Bytes throws here. An Offset past the end gives an empty read and so the seed
             // value.
@@ -46,18 +46,18 @@ namespace inviolately
             byte[] Bytes2 = InputReader.ReadBytes(Length);
             InputReader.Close();
             MemoryStream.Close();
-            // checked covers only this block's own expressions. Arithmetic inside pieta still
+            // checked covers only this block's own expressions. Arithmetic inside Compute still
             // wraps.
             checked
             {
-                byte[] ReturnValue = pieta(Bytes2);
+                byte[] ReturnValue = Compute(Bytes2);
 
                 return ReturnValue;
             }
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] integrated(Stream Stream)
+		public byte[] ComputeStream(Stream Stream)
 		{
             BinaryReader InputReader = new BinaryReader(Stream);
             InputReader.BaseStream.Position = 0;
@@ -67,14 +67,14 @@ namespace inviolately
 			
             checked
             {
-                byte[] ReturnValue = pieta(Bytes);
+                byte[] ReturnValue = Compute(Bytes);
 
                 return ReturnValue;
             }
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] overdoses(Stream Stream, long Offset, int Length)
+		public byte[] ComputeStreamRange(Stream Stream, long Offset, int Length)
 		{
 			BinaryReader InputReader = new BinaryReader(Stream);
 			InputReader.BaseStream.Position = Offset;
@@ -84,24 +84,24 @@ namespace inviolately
 			
             checked
             {
-                byte[] ReturnValue = pieta(Bytes);
+                byte[] ReturnValue = Compute(Bytes);
 
                 return ReturnValue;
             }
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] footlessly(string File)
+		public byte[] ComputeFile(string File)
 		{
             byte[] Bytes = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			
-			byte[] ReturnValue = pieta(Bytes);
+			byte[] ReturnValue = Compute(Bytes);
 			
 			return ReturnValue;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] oppositions(string File, long Offset, int Length)
+		public byte[] ComputeFileRange(string File, long Offset, int Length)
 		{
             FileStream FileStream = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
 			BinaryReader InputReader = new BinaryReader(FileStream);
@@ -111,14 +111,14 @@ namespace inviolately
 			
             checked
             {
-                byte[] ReturnValue = pieta(Bytes);
+                byte[] ReturnValue = Compute(Bytes);
 
                 return ReturnValue;
             }
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string appendixes(string str)
+		public static string DecodeBase64(string str)
 		{
 			string ReturnValue = System.Text.Encoding.ASCII.GetString(Convert.FromBase64String(str));
 			

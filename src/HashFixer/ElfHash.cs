@@ -5,53 +5,62 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
 
-namespace compliancy
+namespace HashFixer
 {
     /// <summary>
-    /// Computes a 4-byte check value with countermand. It uses no seed and no block reads, so any
-    /// input length needs no leftover handling.
+    /// Computes a 4-byte check value with Compute. After every byte the top four bits of the hash are
+    /// zero, so the first output byte is always between 00 and 0F.
     /// </summary>
-    public class despaired
+    public class ElfHash
     {
         [MethodImpl(MethodImplOptions.NoInlining), DebuggerNonUserCode()]
-        public despaired()
+        public ElfHash()
         {
         }
 
         // Methods
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] countermand(byte[] bytes)
+        public byte[] Compute(byte[] bytes)
         {
-            // Mixes each byte into the hash on its own, then applies three final steps. A null
-            // array throws at source.Length.
+            // 32, since Marshal.SizeOf of a uint is 4.
+            uint bitCount = (uint)(Marshal.SizeOf(uint.MaxValue) * 8);
             byte[] result;
             uint hash;
-            byte value;
-            byte[] source;
-            int index;
+            uint highMask;
+            uint oneEighth;
+            uint highBits;
+            // With 32 bits: threeQuarters is 24, oneEighth is 4, and highMask is 0xFFFFFFFF << 28
+            // = 0xF0000000.
+            uint threeQuarters = (uint)Math.Round((double)((((double)bitCount) * 3) / 4));
+            oneEighth = bitCount / 8;
+            highMask = uint.MaxValue << (int)(bitCount - oneEighth);
             hash = 0;
-            source = bytes;
+            highBits = 0;
+            byte value;
+            int index;
+            byte[] source = bytes;
             unchecked
             {
-                for (index = 0; index < source.Length; index += 1)
+                for (index = 0; index < source.Length; index = index + 1)
                 {
                     value = source[index];
-                    // Example for the single byte 01: 0x1, then 0x401, then 0x411. The final steps
-                    // then give 0x2499, 0x249D and 0x124EA49D, returned as 12 4E A4 9D.
-                    hash = (uint)(hash + value);
-                    hash = (uint)(hash + (hash << 10));
-                    hash = (uint)(hash ^ (hash >> 6));
+                    // Each byte enters the low bits after a 4-bit shift. Example: bytes 01 02 give
+                    // 0x1, then 0x12.
+                    hash = (hash << (int)oneEighth) + value;
+                    highBits = hash & highMask;
+                    // When the top nibble is set, it is folded down into bits 4 to 7 by the 24-bit
+                    // shift and then cleared, which keeps hash below 0x10000000.
+                    if (highBits != 0)
+                    {
+                        hash = ((hash ^ (highBits >> (int)threeQuarters)) & ~highMask);
+                    }
                 }
-                // Empty input leaves hash at 0, and every step keeps it at 0, so the result is 00
-                // 00 00 00.
-                hash = (uint)(hash + (hash << 3));
-                hash = (uint)(hash ^ (hash >> 11));
-                hash = (uint)(hash + (hash << 15));
             }
-            // Reversing the machine-order bytes gives the most significant byte first on
+            // Empty input gives 00 00 00 00. Reversing puts the most significant byte first on
             // little-endian hosts.
             bytes = BitConverter.GetBytes(hash);
             Array.Reverse(bytes);
@@ -59,11 +68,12 @@ namespace compliancy
             return result;
         }
 
+
         /// <summary>
         /// A slice past the array end hashes only the bytes present. A negative Offset throws.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] potboil(byte[] Bytes, long Offset, int Length)
+        public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
         {
             byte[] data;
             byte[] result;
@@ -74,15 +84,15 @@ namespace compliancy
             data = reader.ReadBytes(Length);
             reader.Close();
             input.Close();
-            result = this.countermand(data);
+            result = this.Compute(data);
             return result;
         }
 
         /// <summary>
-        /// The stream must be seekable. Closing the reader closes the caller's stream too.
+        /// The stream must be seekable. Closing the reader closes the caller's stream.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] gallantry(System.IO.Stream Stream)
+        public byte[] ComputeStream(System.IO.Stream Stream)
         {
             byte[] data;
             BinaryReader reader;
@@ -91,11 +101,11 @@ namespace compliancy
             reader.BaseStream.Position = 0L;
             data = reader.ReadBytes((int)Stream.Length);
             reader.Close();
-            result = this.countermand(data);
+            result = this.Compute(data);
             return result;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] scribbler(System.IO.Stream Stream, long Offset, int Length)
+        public byte[] ComputeStreamRange(System.IO.Stream Stream, long Offset, int Length)
         {
             byte[] data;
             BinaryReader reader;
@@ -104,20 +114,20 @@ namespace compliancy
             reader.BaseStream.Position = Offset;
             data = reader.ReadBytes(Length);
             reader.Close();
-            result = this.countermand(data);
+            result = this.Compute(data);
             return result;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] indisposes(string File)
+        public byte[] ComputeFile(string File)
         {
             byte[] data;
             byte[] result;
             data = MyProject.Computer.FileSystem.ReadAllBytes(File);
-            result = countermand(data);
+            result = Compute(data);
             return result;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] foursome(string File, long Offset, int Length)
+        public byte[] ComputeFileRange(string File, long Offset, int Length)
         {
             byte[] data;
             byte[] result;
@@ -127,12 +137,12 @@ namespace compliancy
             reader.BaseStream.Position = Offset;
             data = reader.ReadBytes(Length);
             reader.Close();
-            result = this.countermand(data);
+            result = this.Compute(data);
             return result;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string appendixes(string str)
+        public static string DecodeBase64(string str)
         {
             string text;
             text = Encoding.ASCII.GetString(Convert.FromBase64String(str));
