@@ -118,10 +118,10 @@ namespace Tests
             { var c = new HashFixer.JsHash(); yield return J("90A4224B", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new HashFixer.RsHash(); yield return J("704952E9", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new HashFixer.ElfHash(); yield return J("0678AEE9", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new congealed.associative(); yield return Seeded("congealed.associative.fiendish", J("DCCB0167", x => c.fiendish(x), c.demark, c.frothily, c.perusing, c.secondly, c.dissatisfying)); }
-            { var c = new photometer.grails(); yield return Seeded("photometer.grails.nationwide", J("A1C1E4A4", x => c.nationwide(x), c.unwieldiness, c.demiurge, c.photochemistry, c.licit, c.icy)); }
-            { var c = new isochronously.egghead(); yield return Seeded("isochronously.egghead.orbited", J("56CECFEE", x => c.orbited(x), c.fordable, c.countershaft, c.whippet, c.rooting, c.trance)); }
-            { var c = new repository.spontaneity(); yield return Seeded("repository.spontaneity.rpt", J("E9B7BC47", x => c.rpt(x), c.lambkill, c.upspring, c.emblazes, c.schlock, c.percussive)); }
+            { var c = new HashFixer.Murmur2ZeroSeed(); yield return Seeded("HashFixer.Murmur2ZeroSeed.Compute", J("DCCB0167", x => c.Compute(x), c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange)); }
+            { var c = new HashFixer.Murmur2MaxSeed(); yield return Seeded("HashFixer.Murmur2MaxSeed.Compute", J("A1C1E4A4", x => c.Compute(x), c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange)); }
+            { var c = new HashFixer.Murmur1MaxSeed(); yield return Seeded("HashFixer.Murmur1MaxSeed.Compute", J("56CECFEE", x => c.Compute(x), c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange)); }
+            { var c = new HashFixer.Murmur1ZeroSeed(); yield return Seeded("HashFixer.Murmur1ZeroSeed.Compute", J("E9B7BC47", x => c.Compute(x), c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange)); }
             { var c = new HashFixer.SuperFastHash(); yield return J("7A93BD40", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new HashFixer.XorChecksum(); yield return J("31", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new reorganized.CrcHash(); yield return J("CBFD397C", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
@@ -169,11 +169,11 @@ namespace Tests
         // Murmur2 shifts each block unsigned; Murmur1 and Murmur2 mix every tail byte, in its
         // place, before the tail's multiply.
         [Theory]
-        [InlineData("congealed.associative.fiendish", "Tr", "DD3BD59C")]
-        [InlineData("congealed.associative.fiendish", "abcd", "26873021")]
-        [InlineData("photometer.grails.nationwide", "Tr", "042C991A")]
-        [InlineData("isochronously.egghead.orbited", "Tr", "B8128117")]
-        [InlineData("repository.spontaneity.rpt", "Tr", "AF2C1AF2")]
+        [InlineData("HashFixer.Murmur2ZeroSeed.Compute", "Tr", "DD3BD59C")]
+        [InlineData("HashFixer.Murmur2ZeroSeed.Compute", "abcd", "26873021")]
+        [InlineData("HashFixer.Murmur2MaxSeed.Compute", "Tr", "042C991A")]
+        [InlineData("HashFixer.Murmur1MaxSeed.Compute", "Tr", "B8128117")]
+        [InlineData("HashFixer.Murmur1ZeroSeed.Compute", "Tr", "AF2C1AF2")]
         public void MurmurMixesWholeBlocksAndEveryTailByte(string job, string text, string hash)
         {
             Assert.Equal(Hex(hash), Get(job).Bytes(Encoding.ASCII.GetBytes(text)));

@@ -8,23 +8,23 @@ using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
 
-namespace isochronously
+namespace HashFixer
 {
     /// <summary>
     /// Computes a 4-byte check value over a whole array, a slice of one, a stream, a file or a file
-    /// slice. Every entry point reads the bytes first and then hashes them with orbited, passing
+    /// slice. Every entry point reads the bytes first and then hashes them with Compute, passing
     /// seed uint.MaxValue.
     /// </summary>
-    public class egghead
+    public class Murmur1MaxSeed
     {
         [MethodImpl(MethodImplOptions.NoInlining), DebuggerNonUserCode()]
-        public egghead()
+        public Murmur1MaxSeed()
         {
         }
 
         // Methods
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] orbited(byte[] bytes, uint seed = uint.MaxValue)
+        public byte[] Compute(byte[] bytes, uint seed = uint.MaxValue)
         {
             // The array is hashed four bytes at a time, then any one to three leftover bytes are
             // added and the result is mixed. A null array throws at bytes.Length.
@@ -94,7 +94,7 @@ namespace isochronously
         /// when Position is set.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] fordable(byte[] Bytes, long Offset, int Length)
+        public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
         {
             byte[] data;
             byte[] result;
@@ -105,7 +105,7 @@ namespace isochronously
             data = reader.ReadBytes(Length);
             reader.Close();
             input.Close();
-            result = this.orbited(data, uint.MaxValue);
+            result = this.Compute(data, uint.MaxValue);
             return result;
         }
 
@@ -114,7 +114,7 @@ namespace isochronously
         /// reader also closes the caller's stream.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] countershaft(System.IO.Stream Stream)
+        public byte[] ComputeStream(System.IO.Stream Stream)
         {
             byte[] data;
             BinaryReader reader;
@@ -123,11 +123,11 @@ namespace isochronously
             reader.BaseStream.Position = (long)0;
             data = reader.ReadBytes((int)Stream.Length);
             reader.Close();
-            result = this.orbited(data, uint.MaxValue);
+            result = this.Compute(data, uint.MaxValue);
             return result;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] whippet(System.IO.Stream Stream, long Offset, int Length)
+        public byte[] ComputeStreamRange(System.IO.Stream Stream, long Offset, int Length)
         {
             byte[] data;
             BinaryReader reader;
@@ -136,20 +136,20 @@ namespace isochronously
             reader.BaseStream.Position = Offset;
             data = reader.ReadBytes(Length);
             reader.Close();
-            result = this.orbited(data, uint.MaxValue);
+            result = this.Compute(data, uint.MaxValue);
             return result;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] rooting(string File)
+        public byte[] ComputeFile(string File)
         {
             byte[] data;
             byte[] result;
             data = MyProject.Computer.FileSystem.ReadAllBytes(File);
-            result = orbited(data, uint.MaxValue);
+            result = Compute(data, uint.MaxValue);
             return result;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] trance(string File, long Offset, int Length)
+        public byte[] ComputeFileRange(string File, long Offset, int Length)
         {
             byte[] data;
             byte[] result;
@@ -159,7 +159,7 @@ namespace isochronously
             reader.BaseStream.Position = Offset;
             data = reader.ReadBytes(Length);
             reader.Close();
-            result = this.orbited(data, uint.MaxValue);
+            result = this.Compute(data, uint.MaxValue);
             return result;
         }
 
@@ -168,7 +168,7 @@ namespace isochronously
         /// and bytes above 0x7F become '?'.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string appendixes(string str)
+        public static string DecodeBase64(string str)
         {
             string text;
             text = Encoding.ASCII.GetString(Convert.FromBase64String(str));

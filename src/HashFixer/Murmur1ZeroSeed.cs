@@ -5,42 +5,42 @@ using System.Security.Cryptography;
 using System;
 using tormetro_world_cup_hash_fixer.My;
 
-namespace repository
+namespace HashFixer
 {
     /// <summary>
     /// Unkeyed 32-bit hash with an optional seed. The result is 4 bytes, most significant first.
     /// </summary>
-    public class spontaneity
+    public class Murmur1ZeroSeed
     {
 		
 		[MethodImpl(MethodImplOptions.NoInlining), System.Diagnostics.DebuggerNonUserCode()]
-		public spontaneity()
+		public Murmur1ZeroSeed()
 		{
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] rpt(byte[] bytes, uint seed = 0)
+		public byte[] Compute(byte[] bytes, uint seed = 0)
 		{
             // This multiplier is used in every mixing step. All arithmetic below wraps modulo
             // 2^32.
             const uint multiplier = 3332679571;
             int remaining = bytes.Length;
             int index = 0;
-            uint num2;
+            uint hash;
             unchecked
             {
                 // The length is folded into the start value. For example, empty input with seed 0
                 // stays 0 throughout and returns four zero bytes.
-                num2 = (uint)((long)seed ^ remaining * (long)multiplier);
+                hash = (uint)((long)seed ^ remaining * (long)multiplier);
                 while (remaining >= 4)
                 {
                     // Four bytes are read little-endian, so 01 02 03 04 gives 0x04030201.
                     int block = (bytes[index] & 255) | ((bytes[index + 1] & 255) << 8) | ((bytes[index + 2] & 255) << 16) | ((bytes[index + 3] & 255) << 24);
                     // block can be negative as an int. Adding through long and truncating to uint
                     // gives the same result as wrapping uint addition.
-                    num2 = (uint)((long)num2 + block);
-                    num2 *= multiplier;
-                    num2 ^= num2 >> 16;
+                    hash = (uint)((long)hash + block);
+                    hash *= multiplier;
+                    hash ^= hash >> 16;
                     index += 4;
                     remaining -= 4;
                 }
@@ -49,32 +49,32 @@ namespace repository
                 switch (remaining - 1)
                 {
                     case 0:
-                        num2 += bytes[index];
-                        num2 *= multiplier;
-                        num2 ^= num2 >> 16;
+                        hash += bytes[index];
+                        hash *= multiplier;
+                        hash ^= hash >> 16;
                         break;
                     case 1:
-                        num2 += (uint)(bytes[index + 1] << 8);
+                        hash += (uint)(bytes[index + 1] << 8);
                         goto case 0;
                     case 2:
-                        num2 += (uint)(bytes[index + 2] << 16);
+                        hash += (uint)(bytes[index + 2] << 16);
                         goto case 1;
                 }
                 // The final multiply and shift steps spread the high bits into the low ones before
                 // output.
-                num2 *= multiplier;
-                num2 ^= num2 >> 10;
-                num2 *= multiplier;
-                num2 ^= num2 >> 17;
+                hash *= multiplier;
+                hash ^= hash >> 10;
+                hash *= multiplier;
+                hash ^= hash >> 17;
             }
-            bytes = BitConverter.GetBytes(num2);
+            bytes = BitConverter.GetBytes(hash);
             // On little-endian hardware, this reversal puts the most significant byte first.
             Array.Reverse(bytes);
             return bytes;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] lambkill(byte[] Bytes, long Offset, int Length)
+		public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
 		{
             MemoryStream MemoryStream = new MemoryStream(Bytes);
             BinaryReader InputReader = new BinaryReader(MemoryStream);
@@ -84,16 +84,16 @@ namespace repository
             MemoryStream.Close();
             checked
             {
-                // checked does not reach into rpt, so its arithmetic still wraps. The seed is
+                // checked does not reach into Compute, so its arithmetic still wraps. The seed is
                 // always 0 here.
-                byte[] ReturnValue = rpt(Bytes2, 0);
+                byte[] ReturnValue = Compute(Bytes2, 0);
 
                 return ReturnValue;
             }
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] upspring(Stream Stream)
+		public byte[] ComputeStream(Stream Stream)
 		{
             BinaryReader InputReader = new BinaryReader(Stream);
             InputReader.BaseStream.Position = 0;
@@ -103,14 +103,14 @@ namespace repository
 			
             checked
             {
-                byte[] ReturnValue = rpt(Bytes, 0);
+                byte[] ReturnValue = Compute(Bytes, 0);
 
                 return ReturnValue;
             }
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] emblazes(Stream Stream, long Offset, int Length)
+		public byte[] ComputeStreamRange(Stream Stream, long Offset, int Length)
 		{
 			BinaryReader InputReader = new BinaryReader(Stream);
 			InputReader.BaseStream.Position = Offset;
@@ -119,24 +119,24 @@ namespace repository
 			
             checked
             {
-                byte[] ReturnValue = rpt(Bytes, 0);
+                byte[] ReturnValue = Compute(Bytes, 0);
 
                 return ReturnValue;
             }
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] schlock(string File)
+		public byte[] ComputeFile(string File)
 		{
             byte[] Bytes = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			
-			byte[] ReturnValue = rpt(Bytes, 0);
+			byte[] ReturnValue = Compute(Bytes, 0);
 			
 			return ReturnValue;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public byte[] percussive(string File, long Offset, int Length)
+		public byte[] ComputeFileRange(string File, long Offset, int Length)
 		{
             FileStream FileStream = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
 			BinaryReader InputReader = new BinaryReader(FileStream);
@@ -146,14 +146,14 @@ namespace repository
 			
             checked
             {
-                byte[] ReturnValue = rpt(Bytes, 0);
+                byte[] ReturnValue = Compute(Bytes, 0);
 
                 return ReturnValue;
             }
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static string appendixes(string str)
+		public static string DecodeBase64(string str)
 		{
 			// Invalid Base64 throws FormatException. Bytes above 127 decode to '?'.
 			string ReturnValue = System.Text.Encoding.ASCII.GetString(Convert.FromBase64String(str));

@@ -1,32 +1,32 @@
 using tormetro_world_cup_hash_fixer.My;
 using System;
-using System.Linq;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
 
-namespace photometer
+namespace HashFixer
 {
     /// <summary>
-    /// Computes a 4-byte check value with nationwide. Every entry point passes seed uint.MaxValue,
-    /// so the same bytes give a different value than they would with seed 0.
+    /// Computes a 4-byte check value with Compute. Every entry point passes seed 0, so values from
+    /// this class only match values computed with that seed.
     /// </summary>
-    public class grails
+    public class Murmur2ZeroSeed
     {
         [MethodImpl(MethodImplOptions.NoInlining), DebuggerNonUserCode()]
-        public grails()
+        public Murmur2ZeroSeed()
         {
         }
 
         // Methods
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] nationwide(byte[] bytes, uint seed = uint.MaxValue)
+        public byte[] Compute(byte[] bytes, uint seed = 0)
         {
-            // Processes 4-byte little-endian blocks, then up to three leftover bytes, then applies
-            // a final mix. A null array throws at bytes.Length.
+            // Works through the input in 4-byte little-endian blocks, then handles the one to
+            // three leftover bytes, then applies a final mix. A null array throws at bytes.Length.
             byte[] result;
             uint hash;
             uint index;
@@ -36,31 +36,31 @@ namespace photometer
             unchecked
             {
                 remaining = (uint)bytes.Length;
-                // Example: for empty input, hash starts as 0xFFFFFFFF ^ 0 = 0xFFFFFFFF, and only
-                // the final mix acts on it.
+                // Example: empty input with seed 0 leaves hash at 0, the final mix keeps it at 0,
+                // and the result is 00 00 00 00.
                 hash = seed ^ remaining;
                 index = 0;
                 while (remaining >= 4)
                 {
-                    int block = (bytes[index + 0] & 0xff);
+                    int block = bytes[index + 0] & 0xff;
                     block |= (bytes[index + 1] & 0xff) << 8;
                     block |= (bytes[index + 2] & 0xff) << 0x10;
-                    block |= (bytes[index + 3] & 0xff) << 0x18;
+                    block |= (bytes[index + 3] & 0xff) << 24;
                     block *= (int)multiplier;
                     block ^= (int)((uint)block >> (int)shift);
                     block *= (int)multiplier;
-                    hash = (uint)(hash * multiplier);
+                    hash *= multiplier;
                     hash = (uint)(hash ^ ((uint)block));
                     index += 4;
                     remaining -= 4;
                 }
-                // With no leftover bytes, the uint subtraction wraps to uint.MaxValue and no case
-                // runs.
+                // remaining is a uint, so with no leftover bytes remaining - 1 wraps to
+                // uint.MaxValue and matches no case.
                 switch (remaining - 1)
                 {
                     case 0:
                         hash = (uint)(hash ^ (bytes[index + 0] & 0xff));
-                        hash = (uint)(hash * multiplier);
+                        hash *= multiplier;
                         break;
 
                     case 1:
@@ -71,13 +71,13 @@ namespace photometer
                         hash = (uint)(hash ^ ((bytes[index + 2] & 0xff) << 0x10));
                         goto case 1;
                 }
-                // This shift-multiply-shift order defines the output. Reordering it changes every
-                // stored check value.
+                // Changing the order of shift, multiply and shift changes every value this class
+                // produces, and stored check values would no longer match.
                 hash = (uint)(hash ^ (hash >> 13));
-                hash = (uint)(hash * multiplier);
+                hash *= multiplier;
                 hash = (uint)(hash ^ (hash >> 15));
             }
-            // GetBytes follows machine order. After the reverse, the most significant byte comes
+            // Reversing the machine-order bytes from GetBytes returns the most significant byte
             // first on little-endian hosts.
             bytes = BitConverter.GetBytes(hash);
             Array.Reverse(bytes);
@@ -85,13 +85,12 @@ namespace photometer
             return result;
         }
 
-
         /// <summary>
-        /// ReadBytes returns fewer than Length bytes when the slice passes the array end. A
-        /// negative Offset throws.
+        /// A slice that runs past the array end hashes only the bytes that exist. A negative Offset
+        /// throws when Position is set.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] unwieldiness(byte[] Bytes, long Offset, int Length)
+        public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
         {
             byte[] data;
             byte[] result;
@@ -102,15 +101,16 @@ namespace photometer
             data = reader.ReadBytes(Length);
             reader.Close();
             input.Close();
-            result = this.nationwide(data, uint.MaxValue);
+            result = this.Compute(data, 0);
             return result;
         }
+
         /// <summary>
-        /// Reads from position 0, so the stream must be seekable. The reader's Close also closes
-        /// the caller's stream.
+        /// The stream must be seekable and no longer than int.MaxValue bytes. Closing the reader
+        /// also closes the caller's stream.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] demiurge(System.IO.Stream Stream)
+        public byte[] ComputeStream(System.IO.Stream Stream)
         {
             byte[] data;
             BinaryReader reader;
@@ -119,11 +119,11 @@ namespace photometer
             reader.BaseStream.Position = 0L;
             data = reader.ReadBytes((int)Stream.Length);
             reader.Close();
-            result = this.nationwide(data, uint.MaxValue);
+            result = this.Compute(data, 0);
             return result;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] photochemistry(System.IO.Stream Stream, long Offset, int Length)
+        public byte[] ComputeStreamRange(System.IO.Stream Stream, long Offset, int Length)
         {
             byte[] data;
             BinaryReader reader;
@@ -132,20 +132,20 @@ namespace photometer
             reader.BaseStream.Position = Offset;
             data = reader.ReadBytes(Length);
             reader.Close();
-            result = this.nationwide(data, uint.MaxValue);
+            result = this.Compute(data, 0);
             return result;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] licit(string File)
+        public byte[] ComputeFile(string File)
         {
             byte[] data;
             byte[] result;
             data = MyProject.Computer.FileSystem.ReadAllBytes(File);
-            result = nationwide(data, uint.MaxValue);
+            result = Compute(data, 0);
             return result;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] icy(string File, long Offset, int Length)
+        public byte[] ComputeFileRange(string File, long Offset, int Length)
         {
             byte[] data;
             byte[] result;
@@ -155,19 +155,21 @@ namespace photometer
             reader.BaseStream.Position = Offset;
             data = reader.ReadBytes(Length);
             reader.Close();
-            result = this.nationwide(data, uint.MaxValue);
+            result = this.Compute(data, 0);
             return result;
         }
 
         /// <summary>
-        /// Invalid Base64 throws FormatException. Non-ASCII bytes decode as '?'.
+        /// Invalid Base64 throws FormatException. Decoded bytes above 0x7F become '?' in ASCII.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string appendixes(string str)
+        public static string DecodeBase64(string str)
         {
             string text;
             text = Encoding.ASCII.GetString(Convert.FromBase64String(str));
             return text;
         }
+
+
     }
 }
