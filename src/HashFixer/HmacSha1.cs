@@ -27,9 +27,7 @@ namespace HashFixer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] Compute(byte[] Bytes)
 		{
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -37,9 +35,7 @@ namespace HashFixer
 		{
 			// Offsets above int.MaxValue throw OverflowException here. A range past the array end
 			// makes ComputeHash throw.
-			byte[] ReturnValue = Hash.ComputeHash(Bytes, checked((int)Offset), Length);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes, checked((int)Offset), Length);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -52,9 +48,7 @@ namespace HashFixer
             // afterwards.
             InputReader.Close();
 			
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -67,9 +61,7 @@ namespace HashFixer
 			byte[] Bytes = InputReader.ReadBytes(Length);
 			InputReader.Close();
 			
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -77,9 +69,7 @@ namespace HashFixer
 		{
             byte[] Bytes = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -91,18 +81,14 @@ namespace HashFixer
 			byte[] Bytes = InputReader.ReadBytes(Length);
             InputReader.Close();
 			
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static string DecodeBase64(string str)
 		{
 			// Invalid Base64 throws FormatException. Decoded bytes above 127 come out as '?'.
-			string ReturnValue = Encoding.ASCII.GetString(Convert.FromBase64String(str));
-			
-			return ReturnValue;
+			return Encoding.ASCII.GetString(Convert.FromBase64String(str));
 		}
 	}
 }

@@ -26,17 +26,13 @@ namespace HashFixer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] Compute(byte[] Bytes)
 		{
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
 		{
-			byte[] ReturnValue = Hash.ComputeHash(Bytes, checked((int)Offset), Length);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes, checked((int)Offset), Length);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -49,9 +45,7 @@ namespace HashFixer
             byte[] Bytes = InputReader.ReadBytes(checked((int)Stream.Length));
             InputReader.Close();
 			
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -62,9 +56,7 @@ namespace HashFixer
 			byte[] Bytes = InputReader.ReadBytes(Length);
 			InputReader.Close();
 			
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -72,9 +64,7 @@ namespace HashFixer
 		{
             byte[] Bytes = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -89,18 +79,14 @@ namespace HashFixer
 			byte[] Bytes = InputReader.ReadBytes(Length);
             InputReader.Close();
 			
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static string DecodeBase64(string str)
 		{
 			// Throws FormatException on bad Base64. Bytes above 127 decode to '?'.
-			string ReturnValue = Encoding.ASCII.GetString(Convert.FromBase64String(str));
-			
-			return ReturnValue;
+			return Encoding.ASCII.GetString(Convert.FromBase64String(str));
 		}
 	}
 }

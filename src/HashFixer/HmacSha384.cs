@@ -27,18 +27,14 @@ namespace HashFixer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] Compute(byte[] Bytes)
 		{
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
 		{
 			// An Offset above int.MaxValue throws OverflowException before any hashing starts.
-			byte[] ReturnValue = Hash.ComputeHash(Bytes, checked((int)Offset), Length);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes, checked((int)Offset), Length);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -50,9 +46,7 @@ namespace HashFixer
             // The reader closes the caller's MemoryStream as well.
             InputReader.Close();
 			
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -64,9 +58,7 @@ namespace HashFixer
 			byte[] Bytes = InputReader.ReadBytes(Length);
 			InputReader.Close();
 			
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -74,9 +66,7 @@ namespace HashFixer
 		{
             byte[] Bytes = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -88,18 +78,14 @@ namespace HashFixer
 			byte[] Bytes = InputReader.ReadBytes(Length);
             InputReader.Close();
 			
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static string DecodeBase64(string str)
 		{
 			// Invalid Base64 throws FormatException. Non-ASCII bytes become '?'.
-			string ReturnValue = Encoding.ASCII.GetString(Convert.FromBase64String(str));
-			
-			return ReturnValue;
+			return Encoding.ASCII.GetString(Convert.FromBase64String(str));
 		}
 	}
 }

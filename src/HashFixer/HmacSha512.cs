@@ -26,18 +26,14 @@ namespace HashFixer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] Compute(byte[] Bytes)
 		{
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
 		{
 			// Offsets that do not fit in an int throw OverflowException here.
-			byte[] ReturnValue = Hash.ComputeHash(Bytes, checked((int)Offset), Length);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes, checked((int)Offset), Length);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -49,9 +45,7 @@ namespace HashFixer
             // Closing the reader closes the caller's stream, so later reads of it fail.
             InputReader.Close();
 			
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -63,9 +57,7 @@ namespace HashFixer
 			byte[] Bytes = InputReader.ReadBytes(Length);
 			InputReader.Close();
 			
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -73,9 +65,7 @@ namespace HashFixer
 		{
             byte[] Bytes = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -89,18 +79,14 @@ namespace HashFixer
 			byte[] Bytes = InputReader.ReadBytes(Length);
             InputReader.Close();
 			
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static string DecodeBase64(string str)
 		{
 			// Invalid Base64 throws FormatException. Bytes above 127 map to '?'.
-			string ReturnValue = Encoding.ASCII.GetString(Convert.FromBase64String(str));
-			
-			return ReturnValue;
+			return Encoding.ASCII.GetString(Convert.FromBase64String(str));
 		}
 	}
 }

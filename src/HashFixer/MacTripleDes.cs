@@ -26,9 +26,7 @@ namespace HashFixer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] Compute(byte[] Bytes)
 		{
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -36,9 +34,7 @@ namespace HashFixer
 		{
 			// Offsets over int.MaxValue throw OverflowException. Bad ranges throw from
 			// ComputeHash.
-			byte[] ReturnValue = Hash.ComputeHash(Bytes, checked((int)Offset), Length);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes, checked((int)Offset), Length);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -50,9 +46,7 @@ namespace HashFixer
             // Closing the reader closes the caller's stream as well.
             InputReader.Close();
 			
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -65,9 +59,7 @@ namespace HashFixer
 			byte[] Bytes = InputReader.ReadBytes(Length);
 			InputReader.Close();
 			
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -75,9 +67,7 @@ namespace HashFixer
 		{
             byte[] Bytes = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -91,18 +81,14 @@ namespace HashFixer
 			byte[] Bytes = InputReader.ReadBytes(Length);
             InputReader.Close();
 			
-			byte[] ReturnValue = Hash.ComputeHash(Bytes);
-			
-			return ReturnValue;
+			return Hash.ComputeHash(Bytes);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static string DecodeBase64(string str)
 		{
 			// Invalid Base64 throws FormatException. Bytes above 127 decode to '?'.
-			string ReturnValue = Encoding.ASCII.GetString(Convert.FromBase64String(str));
-			
-			return ReturnValue;
+			return Encoding.ASCII.GetString(Convert.FromBase64String(str));
 		}
 	}
 }
