@@ -30,79 +30,65 @@ namespace HashFixer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] Compute(byte[] Bytes)
         {
-            byte[] result;
-            result = this.Hash.ComputeHash(Bytes);
-            return result;
+            return this.Hash.ComputeHash(Bytes);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
         {
-            byte[] result;
             // Unlike the reader-based slices, this throws ArgumentException when Offset plus
             // Length passes the array end. Offset is cast to int, so it must fit in an int.
-            result = this.Hash.ComputeHash(Bytes, (int)Offset, Length);
-            return result;
+            return this.Hash.ComputeHash(Bytes, (int)Offset, Length);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeStream(MemoryStream Stream)
         {
             byte[] data;
             BinaryReader reader;
-            byte[] result;
             reader = new BinaryReader(Stream);
             // Reads the stream from position 0. Closing the reader closes the passed MemoryStream,
             // which the caller cannot read afterwards.
-            reader.BaseStream.Position = (long)0;
+            reader.BaseStream.Position = 0L;
             data = reader.ReadBytes((int)Stream.Length);
             reader.Close();
-            result = this.Hash.ComputeHash(data);
-            return result;
+            return this.Hash.ComputeHash(data);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeStreamRange(MemoryStream Stream, long Offset, int Length)
         {
             byte[] data;
             BinaryReader reader;
-            byte[] result;
             reader = new BinaryReader(Stream);
             // ReadBytes returns fewer than Length bytes when the slice runs past the stream end,
             // and the digest covers only those bytes.
             reader.BaseStream.Position = Offset;
             data = reader.ReadBytes(Length);
             reader.Close();
-            result = this.Hash.ComputeHash(data);
-            return result;
+            return this.Hash.ComputeHash(data);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeFile(string File)
         {
             byte[] data;
-            byte[] result;
             data = MyProject.Computer.FileSystem.ReadAllBytes(File);
-            result = this.Hash.ComputeHash(data);
-            return result;
+            return this.Hash.ComputeHash(data);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeFileRange(string File, long Offset, int Length) {
 
             byte[] data;
             BinaryReader reader;
-            byte[] result;
             FileStream input = new FileStream(File, FileMode.Open, FileAccess.Read);
             reader = new BinaryReader(input);
             reader.BaseStream.Position = Offset;
             data = reader.ReadBytes(Length);
             reader.Close();
-            result = this.Hash.ComputeHash(data);
-            return result;
+            return this.Hash.ComputeHash(data);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string DecodeBase64(string str)
         {
-            string text;
-            text = Encoding.ASCII.GetString(Convert.FromBase64String(str));
-            return text;
+            return Encoding.ASCII.GetString(Convert.FromBase64String(str));
         }
     }
 }
