@@ -19,7 +19,7 @@ namespace HashFixer
 			ushort sum = 0;
 			byte b;
 			int index = 0;
-			while (index < checked((int)Information.UBound((Array)Bytes) + 1))
+			while (index < checked(Information.UBound(Bytes) + 1))
 			{
 				b = Bytes[index];
 				// This line is outside a checked block, so the int sum is masked back to 16 bits:
@@ -30,7 +30,7 @@ namespace HashFixer
 			// Bytes {0x12, 0x34} sum to 0x0046. On a little-endian host GetBytes yields {0x46,
 			// 0x00}, which the reverse turns into {0x00, 0x46}.
 			Bytes = BitConverter.GetBytes(sum);
-			Array.Reverse((Array)Bytes);
+			Array.Reverse(Bytes);
 			result = Bytes;
 			return result;
 		}

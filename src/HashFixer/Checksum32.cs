@@ -21,7 +21,7 @@ namespace HashFixer
 			checked
 			{
 				int index = 0;
-				while (index < (int)Information.UBound((Array)Bytes) + 1)
+				while (index < Information.UBound(Bytes) + 1)
 				{
 					b = Bytes[index];
 					sum = unchecked((uint)(sum + b & ulong.MaxValue));
@@ -29,7 +29,7 @@ namespace HashFixer
 				}
 				// On a little-endian host, sum 0x01020304 comes out as {0x01, 0x02, 0x03, 0x04}.
 				Bytes = BitConverter.GetBytes(sum);
-				Array.Reverse((Array)Bytes);
+				Array.Reverse(Bytes);
 				result = Bytes;
 				return result;
 			}

@@ -21,7 +21,7 @@ namespace HashFixer
 			checked
 			{
 				int index = 0;
-				while (index < (int)Information.UBound((Array)Bytes) + 1)
+				while (index < Information.UBound(Bytes) + 1)
 				{
 					b = Bytes[index];
 					// 1099511627775 is 2^40 - 1, the mask for the low 40 bits.
@@ -32,7 +32,7 @@ namespace HashFixer
 				// Drops the top three of the eight little-endian bytes, so sum 0x0102030405 ends
 				// as {0x01, 0x02, 0x03, 0x04, 0x05}.
 				Array.Resize<byte>(ref Bytes, 5);
-				Array.Reverse((Array)Bytes);
+				Array.Reverse(Bytes);
 				result = Bytes;
 				return result;
 			}

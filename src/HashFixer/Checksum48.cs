@@ -21,7 +21,7 @@ namespace HashFixer
 			checked
 			{
 				int index = 0;
-				while (index < (int)Information.UBound((Array)Bytes) + 1)
+				while (index < Information.UBound(Bytes) + 1)
 				{
 					b = Bytes[index];
 					// 281474976710655 is 2^48 - 1, the mask for the low 48 bits.
@@ -32,7 +32,7 @@ namespace HashFixer
 				// Keeps bytes 0 to 5 of the little-endian value, so the two highest bytes are
 				// dropped before reversing into big-endian order.
 				Array.Resize<byte>(ref Bytes, 6);
-				Array.Reverse((Array)Bytes);
+				Array.Reverse(Bytes);
 				result = Bytes;
 				return result;
 			}

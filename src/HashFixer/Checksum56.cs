@@ -21,7 +21,7 @@ namespace HashFixer
 			checked
 			{
 				int index = 0;
-				while (index < (int)Information.UBound((Array)Bytes) + 1)
+				while (index < Information.UBound(Bytes) + 1)
 				{
 					b = Bytes[index];
 					// 72057594037927935 is 2^56 - 1, the mask for the low 56 bits.
@@ -32,7 +32,7 @@ namespace HashFixer
 				// On a little-endian host, truncating to seven bytes keeps the low-order end. The
 				// reverse then puts the most significant byte first.
 				Array.Resize<byte>(ref Bytes, 7);
-				Array.Reverse((Array)Bytes);
+				Array.Reverse(Bytes);
 				result = Bytes;
 				return result;
 			}

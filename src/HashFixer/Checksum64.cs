@@ -21,7 +21,7 @@ namespace HashFixer
 			checked
 			{
 				int index = 0;
-				while (index < (int)Information.UBound((Array)Bytes) + 1)
+				while (index < Information.UBound(Bytes) + 1)
 				{
 					b = Bytes[index];
 					// There is no mask because the ulong is the full checksum width. The checked
@@ -32,7 +32,7 @@ namespace HashFixer
 				Bytes = BitConverter.GetBytes(sum);
 				// Sum 0x1FE, from bytes {0xFF, 0xFF}, comes out as {0x00, 0x00, 0x00, 0x00, 0x00,
 				// 0x00, 0x01, 0xFE}.
-				Array.Reverse((Array)Bytes);
+				Array.Reverse(Bytes);
 				result = Bytes;
 				return result;
 			}
