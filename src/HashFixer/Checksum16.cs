@@ -15,7 +15,6 @@ namespace HashFixer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] Compute(byte[] Bytes)
 		{
-			byte[] result;
 			ushort sum = 0;
 			byte b;
 			int index = 0;
@@ -31,8 +30,7 @@ namespace HashFixer
 			// 0x00}, which the reverse turns into {0x00, 0x46}.
 			Bytes = BitConverter.GetBytes(sum);
 			Array.Reverse(Bytes);
-			result = Bytes;
-			return result;
+			return Bytes;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -15,7 +15,6 @@ namespace HashFixer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] Compute(byte[] Bytes)
 		{
-			byte[] result;
 			uint sum = 0u;
 			byte b;
 			checked
@@ -30,8 +29,7 @@ namespace HashFixer
 				// On a little-endian host, sum 0x01020304 comes out as {0x01, 0x02, 0x03, 0x04}.
 				Bytes = BitConverter.GetBytes(sum);
 				Array.Reverse(Bytes);
-				result = Bytes;
-				return result;
+				return Bytes;
 			}
 		}
 

@@ -15,7 +15,6 @@ namespace HashFixer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] Compute(byte[] Bytes)
 		{
-			byte[] result;
 			long sum = 0L;
 			byte b;
 			checked
@@ -33,8 +32,7 @@ namespace HashFixer
 				// as {0x01, 0x02, 0x03, 0x04, 0x05}.
 				Array.Resize<byte>(ref Bytes, 5);
 				Array.Reverse(Bytes);
-				result = Bytes;
-				return result;
+				return Bytes;
 			}
 		}
 

@@ -15,7 +15,6 @@ namespace HashFixer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] Compute(byte[] Bytes)
 		{
-			byte[] result;
 			long sum = 0L;
 			byte b;
 			checked
@@ -33,8 +32,7 @@ namespace HashFixer
 				// reverse then puts the most significant byte first.
 				Array.Resize<byte>(ref Bytes, 7);
 				Array.Reverse(Bytes);
-				result = Bytes;
-				return result;
+				return Bytes;
 			}
 		}
 

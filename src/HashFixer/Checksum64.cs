@@ -15,7 +15,6 @@ namespace HashFixer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] Compute(byte[] Bytes)
 		{
-			byte[] result;
 			ulong sum = 0uL;
 			byte b;
 			checked
@@ -33,8 +32,7 @@ namespace HashFixer
 				// Sum 0x1FE, from bytes {0xFF, 0xFF}, comes out as {0x00, 0x00, 0x00, 0x00, 0x00,
 				// 0x00, 0x01, 0xFE}.
 				Array.Reverse(Bytes);
-				result = Bytes;
-				return result;
+				return Bytes;
 			}
 		}
 
