@@ -105,11 +105,7 @@ namespace HashFixer
             BinRead.Close();
             MemStream.Close();
 
-            var ret = Compute(OutBytes);
-
-            {
-                return ret;
-            }
+            return Compute(OutBytes);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -123,11 +119,7 @@ namespace HashFixer
             var OutBytes = BinRead.ReadBytes(checked((int)Stream.Length));
             BinRead.Close();
 
-            var ret = Compute(OutBytes);
-
-            {
-                return ret;
-            }
+            return Compute(OutBytes);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -138,11 +130,7 @@ namespace HashFixer
             var OutBytes = BinRead.ReadBytes(Length);
             BinRead.Close();
 
-            var ret = Compute(OutBytes);
-
-            {
-                return ret;
-            }
+            return Compute(OutBytes);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -150,11 +138,7 @@ namespace HashFixer
         {
             var OutBytes = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
 
-            var ret = Compute(OutBytes);
-
-            {
-                return ret;
-            }
+            return Compute(OutBytes);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -166,20 +150,13 @@ namespace HashFixer
             var OutBytes = BinRead.ReadBytes(Length);
             BinRead.Close();
 
-            var ret = Compute(OutBytes);
-
-            {
-                return ret;
-            }
+            return Compute(OutBytes);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string DecodeBase64(string str)
         {
-            var ret = System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
-            {
-                return ret;
-            }
+            return System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
         }
 
     }

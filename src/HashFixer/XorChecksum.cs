@@ -49,11 +49,7 @@ namespace HashFixer
             BinRead.Close();
             MemStream.Close();
 
-            var ret = Compute(OutBytes);
-
-            {
-                return ret;
-            }
+            return Compute(OutBytes);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -66,11 +62,7 @@ namespace HashFixer
             var OutBytes = BinRead.ReadBytes(checked((int)Stream.Length));
             BinRead.Close();
 
-            var ret = Compute(OutBytes);
-
-            {
-                return ret;
-            }
+            return Compute(OutBytes);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -81,11 +73,7 @@ namespace HashFixer
             var OutBytes = BinRead.ReadBytes(Length);
             BinRead.Close();
 
-            var ret = Compute(OutBytes);
-
-            {
-                return ret;
-            }
+            return Compute(OutBytes);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -93,11 +81,7 @@ namespace HashFixer
         {
             var OutBytes = tormetro_world_cup_hash_fixer.My.MyProject.Computer.FileSystem.ReadAllBytes(File);
 
-            var ret = Compute(OutBytes);
-
-            {
-                return ret;
-            }
+            return Compute(OutBytes);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -111,11 +95,7 @@ namespace HashFixer
             var OutBytes = BinRead.ReadBytes(Length);
             BinRead.Close();
 
-            var ret = Compute(OutBytes);
-
-            {
-                return ret;
-            }
+            return Compute(OutBytes);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -123,10 +103,7 @@ namespace HashFixer
         {
             // Invalid Base64 throws FormatException, and bytes above 0x7F decode to '?' under
             // ASCII.
-            var ret = System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
-            {
-                return ret;
-            }
+            return System.Text.Encoding.ASCII.GetString(System.Convert.FromBase64String(str));
         }
 
     }
