@@ -50,9 +50,7 @@ namespace HashFixer
             // wraps.
             checked
             {
-                byte[] ReturnValue = Compute(Bytes2);
-
-                return ReturnValue;
+                return Compute(Bytes2);
             }
 		}
 
@@ -67,9 +65,7 @@ namespace HashFixer
 			
             checked
             {
-                byte[] ReturnValue = Compute(Bytes);
-
-                return ReturnValue;
+                return Compute(Bytes);
             }
 		}
 
@@ -84,9 +80,7 @@ namespace HashFixer
 			
             checked
             {
-                byte[] ReturnValue = Compute(Bytes);
-
-                return ReturnValue;
+                return Compute(Bytes);
             }
 		}
 
@@ -95,9 +89,7 @@ namespace HashFixer
 		{
             byte[] Bytes = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			
-			byte[] ReturnValue = Compute(Bytes);
-			
-			return ReturnValue;
+			return Compute(Bytes);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -111,18 +103,14 @@ namespace HashFixer
 			
             checked
             {
-                byte[] ReturnValue = Compute(Bytes);
-
-                return ReturnValue;
+                return Compute(Bytes);
             }
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static string DecodeBase64(string str)
 		{
-			string ReturnValue = System.Text.Encoding.ASCII.GetString(Convert.FromBase64String(str));
-			
-			return ReturnValue;
+			return System.Text.Encoding.ASCII.GetString(Convert.FromBase64String(str));
 		}
 	}
 }

@@ -86,9 +86,7 @@ namespace HashFixer
             {
                 // checked does not reach into Compute, so its arithmetic still wraps. The seed is
                 // always 0 here.
-                byte[] ReturnValue = Compute(Bytes2, 0);
-
-                return ReturnValue;
+                return Compute(Bytes2, 0);
             }
 		}
 
@@ -103,9 +101,7 @@ namespace HashFixer
 			
             checked
             {
-                byte[] ReturnValue = Compute(Bytes, 0);
-
-                return ReturnValue;
+                return Compute(Bytes, 0);
             }
 		}
 
@@ -119,9 +115,7 @@ namespace HashFixer
 			
             checked
             {
-                byte[] ReturnValue = Compute(Bytes, 0);
-
-                return ReturnValue;
+                return Compute(Bytes, 0);
             }
 		}
 
@@ -130,9 +124,7 @@ namespace HashFixer
 		{
             byte[] Bytes = MyProject.Computer.FileSystem.ReadAllBytes(File);
 			
-			byte[] ReturnValue = Compute(Bytes, 0);
-			
-			return ReturnValue;
+			return Compute(Bytes, 0);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -146,9 +138,7 @@ namespace HashFixer
 			
             checked
             {
-                byte[] ReturnValue = Compute(Bytes, 0);
-
-                return ReturnValue;
+                return Compute(Bytes, 0);
             }
 		}
 		
@@ -156,9 +146,7 @@ namespace HashFixer
 		public static string DecodeBase64(string str)
 		{
 			// Invalid Base64 throws FormatException. Bytes above 127 decode to '?'.
-			string ReturnValue = System.Text.Encoding.ASCII.GetString(Convert.FromBase64String(str));
-			
-			return ReturnValue;
+			return System.Text.Encoding.ASCII.GetString(Convert.FromBase64String(str));
 		}
 	}
 }
