@@ -88,23 +88,23 @@ namespace Tests
             { var c = new KermitCrc.Crc16Kermit(); yield return J("8921", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new IbmCrc.Crc16Ibm(); yield return J("FEE8", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new CcittCrc.Crc16Ccitt(); yield return J("31C3", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new sacrilegious.Checksum16(); yield return J("01DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new addiction.Checksum24(); yield return J("0001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new wrestles.Checksum40(); yield return J("00000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new snooty.Checksum48(); yield return J("0000000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new gory.Checksum56(); yield return J("000000000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new interbrain.Checksum32(); yield return J("000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new politicking.Checksum64(); yield return J("00000000000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.Checksum16(); yield return J("01DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.Checksum24(); yield return J("0001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.Checksum40(); yield return J("00000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.Checksum48(); yield return J("0000000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.Checksum56(); yield return J("000000000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.Checksum32(); yield return J("000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.Checksum64(); yield return J("00000000000001DD", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeMemoryStream, c.ComputeFile, c.ComputeFileRange); }
             const string md5 = "25F9E794323B453885F5181F1B624D0B";
-            { var c = new amphitheatres.cliques(); yield return J(md5, c.alluring, c.chunkily, c.decolourised, c.streetcar, c.ag, c.heuristics); }
-            { var c = new peaky.holdovers(); yield return J(md5, c.sends, c.legalist, c.baptises, c.jaundicing, c.physician, c.deconstruct); }
-            { var c = new cobblers.vacates(); yield return J("D3D0379126C1E5E0BA70AD6E5E53FF6AEAB9F4FA", c.virally, c.eased, c.catalysers, c.playfulness, c.lawsuit, c.mutilation); }
-            { var c = new compliancy.despaired(); yield return J("C66B58C5", c.countermand, c.potboil, c.gallantry, c.scribbler, c.indisposes, c.foursome); }
-            { var c = new footplates.beachcombers(); yield return K(c, k => new HMACSHA384(k), J(null, c.esparto, c.footy, c.emotionalise, c.resells, c.seers, c.grumbling)); }
-            { var c = new ingloriousness.plovers(); yield return K(c, k => new HMACSHA256(k), J(null, c.oversize, c.cliquishness, c.obtruding, c.devitalises, c.multinucleated, c.bunted)); }
-            { var c = new kinglier.glebe(); yield return K(c, k => new HMACSHA1(k), J(null, c.ensure, c.coeternally, c.prospered, c.matriarch, c.regenerated, c.gamecock)); }
-            { var c = new overstay.labile(); yield return K(c, k => new HMACSHA512(k), J(null, c.unofficial, c.clomped, c.leaguers, c.brambles, c.reproaching, c.emendate)); }
-            { var c = new nonentity.burlesqued(); yield return K(c, k => new MACTripleDES(k), J(null, c.deflagration, c.vermiculite, c.plotter, c.begs, c.cumulatively, c.averseness)); }
+            { var c = new HashFixer.Md5Cng(); yield return J(md5, c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.Md5Csp(); yield return J(md5, c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.Ripemd160Managed(); yield return J("D3D0379126C1E5E0BA70AD6E5E53FF6AEAB9F4FA", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.JenkinsOneAtATime(); yield return J("C66B58C5", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.HmacSha384(); yield return K(c, k => new HMACSHA384(k), J(null, c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange)); }
+            { var c = new HashFixer.HmacSha256(); yield return K(c, k => new HMACSHA256(k), J(null, c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange)); }
+            { var c = new HashFixer.HmacSha1(); yield return K(c, k => new HMACSHA1(k), J(null, c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange)); }
+            { var c = new HashFixer.HmacSha512(); yield return K(c, k => new HMACSHA512(k), J(null, c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange)); }
+            { var c = new HashFixer.MacTripleDes(); yield return K(c, k => new MACTripleDES(k), J(null, c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange)); }
             { var c = new Lsb1021Crc.Crc16Lsb1021(); yield return J("0C73", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new X25Crc.Crc16X25(); yield return J("906E", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new OpenPgpCrc.Crc24OpenPgp(); yield return J("21CF02", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
@@ -115,15 +115,15 @@ namespace Tests
             { var c = new XmodemCrc.Crc16Xmodem(); yield return J("31C3", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new ModbusCrc.Crc16Modbus(); yield return J("4B37", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new IsoHdlcCrc.Crc32IsoHdlc(); yield return J("CBF43926", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new inviolately.ebulliently(); yield return J("90A4224B", c.pieta, c.preordainment, c.integrated, c.overdoses, c.footlessly, c.oppositions); }
-            { var c = new kill.reformulating(); yield return J("704952E9", c.com, c.transference, c.frightfulness, c.setline, c.clavichord, c.apace); }
-            { var c = new lei.insolent(); yield return J("0678AEE9", c.toll, c.lean, c.ain, c.creaturely, c.vindicatory, c.elks); }
-            { var c = new congealed.associative(); yield return Seeded("congealed.associative.fiendish", J("DCCB0167", x => c.fiendish(x), c.demark, c.frothily, c.perusing, c.secondly, c.dissatisfying)); }
-            { var c = new photometer.grails(); yield return Seeded("photometer.grails.nationwide", J("A1C1E4A4", x => c.nationwide(x), c.unwieldiness, c.demiurge, c.photochemistry, c.licit, c.icy)); }
-            { var c = new isochronously.egghead(); yield return Seeded("isochronously.egghead.orbited", J("56CECFEE", x => c.orbited(x), c.fordable, c.countershaft, c.whippet, c.rooting, c.trance)); }
-            { var c = new repository.spontaneity(); yield return Seeded("repository.spontaneity.rpt", J("E9B7BC47", x => c.rpt(x), c.lambkill, c.upspring, c.emblazes, c.schlock, c.percussive)); }
-            { var c = new queerly.SuperFastHash(); yield return J("7A93BD40", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
-            { var c = new remediably.XorChecksum(); yield return J("31", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.JsHash(); yield return J("90A4224B", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.RsHash(); yield return J("704952E9", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.ElfHash(); yield return J("0678AEE9", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.Murmur2ZeroSeed(); yield return Seeded("HashFixer.Murmur2ZeroSeed.Compute", J("DCCB0167", x => c.Compute(x), c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange)); }
+            { var c = new HashFixer.Murmur2MaxSeed(); yield return Seeded("HashFixer.Murmur2MaxSeed.Compute", J("A1C1E4A4", x => c.Compute(x), c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange)); }
+            { var c = new HashFixer.Murmur1MaxSeed(); yield return Seeded("HashFixer.Murmur1MaxSeed.Compute", J("56CECFEE", x => c.Compute(x), c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange)); }
+            { var c = new HashFixer.Murmur1ZeroSeed(); yield return Seeded("HashFixer.Murmur1ZeroSeed.Compute", J("E9B7BC47", x => c.Compute(x), c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange)); }
+            { var c = new HashFixer.SuperFastHash(); yield return J("7A93BD40", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
+            { var c = new HashFixer.XorChecksum(); yield return J("31", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
             { var c = new CrcElfHash.CrcHash(); yield return J("CBFD397C", c.Compute, c.ComputeRange, c.ComputeStream, c.ComputeStreamRange, c.ComputeFile, c.ComputeFileRange); }
         }
 
@@ -169,11 +169,11 @@ namespace Tests
         // Murmur2 shifts each block unsigned; Murmur1 and Murmur2 mix every tail byte, in its
         // place, before the tail's multiply.
         [Theory]
-        [InlineData("congealed.associative.fiendish", "Tr", "DD3BD59C")]
-        [InlineData("congealed.associative.fiendish", "abcd", "26873021")]
-        [InlineData("photometer.grails.nationwide", "Tr", "042C991A")]
-        [InlineData("isochronously.egghead.orbited", "Tr", "B8128117")]
-        [InlineData("repository.spontaneity.rpt", "Tr", "AF2C1AF2")]
+        [InlineData("HashFixer.Murmur2ZeroSeed.Compute", "Tr", "DD3BD59C")]
+        [InlineData("HashFixer.Murmur2ZeroSeed.Compute", "abcd", "26873021")]
+        [InlineData("HashFixer.Murmur2MaxSeed.Compute", "Tr", "042C991A")]
+        [InlineData("HashFixer.Murmur1MaxSeed.Compute", "Tr", "B8128117")]
+        [InlineData("HashFixer.Murmur1ZeroSeed.Compute", "Tr", "AF2C1AF2")]
         public void MurmurMixesWholeBlocksAndEveryTailByte(string job, string text, string hash)
         {
             Assert.Equal(Hex(hash), Get(job).Bytes(Encoding.ASCII.GetBytes(text)));
@@ -182,7 +182,7 @@ namespace Tests
         [Fact]
         public void SuperFastHashMixesTheWholeShiftedHalfWord()
         {
-            Assert.Equal(Hex("B09DC87B"), new queerly.SuperFastHash().Compute(Encoding.ASCII.GetBytes("hello")));
+            Assert.Equal(Hex("B09DC87B"), new HashFixer.SuperFastHash().Compute(Encoding.ASCII.GetBytes("hello")));
         }
 
         [Fact]
@@ -194,7 +194,7 @@ namespace Tests
         [Fact]
         public void Checksum40LeavesTheCallersStreamOpen()
         {
-            var sum = new wrestles.Checksum40();
+            var sum = new HashFixer.Checksum40();
             var stream = new MemoryStream(Padded);
             Assert.Equal(sum.Compute(Check), sum.ComputeMemoryStream(stream, 3, 9));
             Assert.Equal(sum.Compute(Padded), sum.ComputeStream(stream));
@@ -204,7 +204,7 @@ namespace Tests
         [Fact]
         public void Checksum32WrapsPast32Bits()
         {
-            Assert.Equal(Hex("000000FE"), new interbrain.Checksum32().Compute(Enumerable.Repeat((byte)0xFF, 16843010).ToArray()));
+            Assert.Equal(Hex("000000FE"), new HashFixer.Checksum32().Compute(Enumerable.Repeat((byte)0xFF, 16843010).ToArray()));
         }
 
         // A CRC is linear: for one-byte inputs, C(x) ^ C(y) ^ C(0) == C(x ^ y). Each x reaches its
