@@ -28,7 +28,6 @@ namespace HashFixer
         {
             // 32, since Marshal.SizeOf of a uint is 4.
             uint bitCount = (uint)(Marshal.SizeOf(uint.MaxValue) * 8);
-            byte[] result;
             uint hash;
             uint highMask;
             uint oneEighth;
@@ -64,8 +63,7 @@ namespace HashFixer
             // little-endian hosts.
             bytes = BitConverter.GetBytes(hash);
             Array.Reverse(bytes);
-            result = bytes;
-            return result;
+            return bytes;
         }
 
 
@@ -76,7 +74,6 @@ namespace HashFixer
         public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
         {
             byte[] data;
-            byte[] result;
             BinaryReader reader;
             MemoryStream input = new MemoryStream(Bytes);
             reader = new BinaryReader(input);
@@ -84,8 +81,7 @@ namespace HashFixer
             data = reader.ReadBytes(Length);
             reader.Close();
             input.Close();
-            result = this.Compute(data);
-            return result;
+            return this.Compute(data);
         }
 
         /// <summary>
@@ -96,57 +92,47 @@ namespace HashFixer
         {
             byte[] data;
             BinaryReader reader;
-            byte[] result;
             reader = new BinaryReader(Stream);
             reader.BaseStream.Position = 0L;
             data = reader.ReadBytes((int)Stream.Length);
             reader.Close();
-            result = this.Compute(data);
-            return result;
+            return this.Compute(data);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeStreamRange(System.IO.Stream Stream, long Offset, int Length)
         {
             byte[] data;
             BinaryReader reader;
-            byte[] result;
             reader = new BinaryReader(Stream);
             reader.BaseStream.Position = Offset;
             data = reader.ReadBytes(Length);
             reader.Close();
-            result = this.Compute(data);
-            return result;
+            return this.Compute(data);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeFile(string File)
         {
             byte[] data;
-            byte[] result;
             data = MyProject.Computer.FileSystem.ReadAllBytes(File);
-            result = Compute(data);
-            return result;
+            return Compute(data);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeFileRange(string File, long Offset, int Length)
         {
             byte[] data;
-            byte[] result;
             BinaryReader reader;
             FileStream input = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
             reader = new BinaryReader(input);
             reader.BaseStream.Position = Offset;
             data = reader.ReadBytes(Length);
             reader.Close();
-            result = this.Compute(data);
-            return result;
+            return this.Compute(data);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string DecodeBase64(string str)
         {
-            string text;
-            text = Encoding.ASCII.GetString(Convert.FromBase64String(str));
-            return text;
+            return Encoding.ASCII.GetString(Convert.FromBase64String(str));
         }
     }
 }

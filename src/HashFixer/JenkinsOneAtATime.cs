@@ -27,7 +27,6 @@ namespace HashFixer
         {
             // Mixes each byte into the hash on its own, then applies three final steps. A null
             // array throws at source.Length.
-            byte[] result;
             uint hash;
             byte value;
             byte[] source;
@@ -41,22 +40,21 @@ namespace HashFixer
                     value = source[index];
                     // Example for the single byte 01: 0x1, then 0x401, then 0x411. The final steps
                     // then give 0x2499, 0x249D and 0x124EA49D, returned as 12 4E A4 9D.
-                    hash = (uint)(hash + value);
-                    hash = (uint)(hash + (hash << 10));
-                    hash = (uint)(hash ^ (hash >> 6));
+                    hash = hash + value;
+                    hash = hash + (hash << 10);
+                    hash = hash ^ (hash >> 6);
                 }
                 // Empty input leaves hash at 0, and every step keeps it at 0, so the result is 00
                 // 00 00 00.
-                hash = (uint)(hash + (hash << 3));
-                hash = (uint)(hash ^ (hash >> 11));
-                hash = (uint)(hash + (hash << 15));
+                hash = hash + (hash << 3);
+                hash = hash ^ (hash >> 11);
+                hash = hash + (hash << 15);
             }
             // Reversing the machine-order bytes gives the most significant byte first on
             // little-endian hosts.
             bytes = BitConverter.GetBytes(hash);
             Array.Reverse(bytes);
-            result = bytes;
-            return result;
+            return bytes;
         }
 
         /// <summary>
@@ -66,7 +64,6 @@ namespace HashFixer
         public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
         {
             byte[] data;
-            byte[] result;
             BinaryReader reader;
             MemoryStream input = new MemoryStream(Bytes);
             reader = new BinaryReader(input);
@@ -74,8 +71,7 @@ namespace HashFixer
             data = reader.ReadBytes(Length);
             reader.Close();
             input.Close();
-            result = this.Compute(data);
-            return result;
+            return this.Compute(data);
         }
 
         /// <summary>
@@ -86,57 +82,47 @@ namespace HashFixer
         {
             byte[] data;
             BinaryReader reader;
-            byte[] result;
             reader = new BinaryReader(Stream);
             reader.BaseStream.Position = 0L;
             data = reader.ReadBytes((int)Stream.Length);
             reader.Close();
-            result = this.Compute(data);
-            return result;
+            return this.Compute(data);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeStreamRange(System.IO.Stream Stream, long Offset, int Length)
         {
             byte[] data;
             BinaryReader reader;
-            byte[] result;
             reader = new BinaryReader(Stream);
             reader.BaseStream.Position = Offset;
             data = reader.ReadBytes(Length);
             reader.Close();
-            result = this.Compute(data);
-            return result;
+            return this.Compute(data);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeFile(string File)
         {
             byte[] data;
-            byte[] result;
             data = MyProject.Computer.FileSystem.ReadAllBytes(File);
-            result = Compute(data);
-            return result;
+            return Compute(data);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeFileRange(string File, long Offset, int Length)
         {
             byte[] data;
-            byte[] result;
             BinaryReader reader;
             FileStream input = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
             reader = new BinaryReader(input);
             reader.BaseStream.Position = Offset;
             data = reader.ReadBytes(Length);
             reader.Close();
-            result = this.Compute(data);
-            return result;
+            return this.Compute(data);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string DecodeBase64(string str)
         {
-            string text;
-            text = Encoding.ASCII.GetString(Convert.FromBase64String(str));
-            return text;
+            return Encoding.ASCII.GetString(Convert.FromBase64String(str));
         }
     }
 }

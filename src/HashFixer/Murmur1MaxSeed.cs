@@ -28,7 +28,6 @@ namespace HashFixer
         {
             // The array is hashed four bytes at a time, then any one to three leftover bytes are
             // added and the result is mixed. A null array throws at bytes.Length.
-            byte[] result;
             uint hash;
             int index;
             int remaining = bytes.Length;
@@ -51,8 +50,8 @@ namespace HashFixer
                     // uint plus int widens to long, and the cast keeps the low 32 bits, so this is
                     // addition modulo 2^32.
                     hash = (uint)(hash + block);
-                    hash = (uint)(hash * multiplier);
-                    hash = (uint)(hash ^ (hash >> 0x10));
+                    hash = hash * multiplier;
+                    hash = hash ^ (hash >> 0x10);
                     index += 4;
                     remaining -= 4;
                 }
@@ -62,8 +61,8 @@ namespace HashFixer
                 {
                     case 0:
                         hash = (uint)(hash + (bytes[index + 0] & 0xff));
-                        hash = (uint)(hash * multiplier);
-                        hash = (uint)(hash ^ (hash >> shift));
+                        hash = hash * multiplier;
+                        hash = hash ^ (hash >> shift);
                         break;
 
                     case 1:
@@ -74,17 +73,16 @@ namespace HashFixer
                         hash = (uint)(hash + ((bytes[index + 2] & 0xff) << 0x10));
                         goto case 1;
                 }
-                hash = (uint)(hash * multiplier);
-                hash = (uint)(hash ^ (hash >> 10));
-                hash = (uint)(hash * multiplier);
-                hash = (uint)(hash ^ (hash >> 0x11));
+                hash = hash * multiplier;
+                hash = hash ^ (hash >> 10);
+                hash = hash * multiplier;
+                hash = hash ^ (hash >> 0x11);
             }
             // GetBytes uses machine byte order, which is little-endian on x86 and x64. Reversing
             // it puts the most significant byte first.
             bytes = BitConverter.GetBytes(hash);
             Array.Reverse(bytes);
-            result = bytes;
-            return result;
+            return bytes;
         }
 
 
@@ -97,7 +95,6 @@ namespace HashFixer
         public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
         {
             byte[] data;
-            byte[] result;
             BinaryReader reader;
             MemoryStream input = new MemoryStream(Bytes);
             reader = new BinaryReader(input);
@@ -105,8 +102,7 @@ namespace HashFixer
             data = reader.ReadBytes(Length);
             reader.Close();
             input.Close();
-            result = this.Compute(data, uint.MaxValue);
-            return result;
+            return this.Compute(data, uint.MaxValue);
         }
 
         /// <summary>
@@ -118,49 +114,41 @@ namespace HashFixer
         {
             byte[] data;
             BinaryReader reader;
-            byte[] result;
             reader = new BinaryReader(Stream);
             reader.BaseStream.Position = (long)0;
             data = reader.ReadBytes((int)Stream.Length);
             reader.Close();
-            result = this.Compute(data, uint.MaxValue);
-            return result;
+            return this.Compute(data, uint.MaxValue);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeStreamRange(System.IO.Stream Stream, long Offset, int Length)
         {
             byte[] data;
             BinaryReader reader;
-            byte[] result;
             reader = new BinaryReader(Stream);
             reader.BaseStream.Position = Offset;
             data = reader.ReadBytes(Length);
             reader.Close();
-            result = this.Compute(data, uint.MaxValue);
-            return result;
+            return this.Compute(data, uint.MaxValue);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeFile(string File)
         {
             byte[] data;
-            byte[] result;
             data = MyProject.Computer.FileSystem.ReadAllBytes(File);
-            result = Compute(data, uint.MaxValue);
-            return result;
+            return Compute(data, uint.MaxValue);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeFileRange(string File, long Offset, int Length)
         {
             byte[] data;
-            byte[] result;
             BinaryReader reader;
             FileStream input = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
             reader = new BinaryReader(input);
             reader.BaseStream.Position = Offset;
             data = reader.ReadBytes(Length);
             reader.Close();
-            result = this.Compute(data, uint.MaxValue);
-            return result;
+            return this.Compute(data, uint.MaxValue);
         }
 
         /// <summary>
@@ -170,9 +158,7 @@ namespace HashFixer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string DecodeBase64(string str)
         {
-            string text;
-            text = Encoding.ASCII.GetString(Convert.FromBase64String(str));
-            return text;
+            return Encoding.ASCII.GetString(Convert.FromBase64String(str));
         }
     }
 }

@@ -27,7 +27,6 @@ namespace HashFixer
         {
             // Works through the input in 4-byte little-endian blocks, then handles the one to
             // three leftover bytes, then applies a final mix. A null array throws at bytes.Length.
-            byte[] result;
             uint hash;
             uint index;
             uint remaining;
@@ -50,7 +49,7 @@ namespace HashFixer
                     block ^= (int)((uint)block >> (int)shift);
                     block *= (int)multiplier;
                     hash *= multiplier;
-                    hash = (uint)(hash ^ ((uint)block));
+                    hash = hash ^ ((uint)block);
                     index += 4;
                     remaining -= 4;
                 }
@@ -73,16 +72,15 @@ namespace HashFixer
                 }
                 // Changing the order of shift, multiply and shift changes every value this class
                 // produces, and stored check values would no longer match.
-                hash = (uint)(hash ^ (hash >> 13));
+                hash = hash ^ (hash >> 13);
                 hash *= multiplier;
-                hash = (uint)(hash ^ (hash >> 15));
+                hash = hash ^ (hash >> 15);
             }
             // Reversing the machine-order bytes from GetBytes returns the most significant byte
             // first on little-endian hosts.
             bytes = BitConverter.GetBytes(hash);
             Array.Reverse(bytes);
-            result = bytes;
-            return result;
+            return bytes;
         }
 
         /// <summary>
@@ -93,7 +91,6 @@ namespace HashFixer
         public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
         {
             byte[] data;
-            byte[] result;
             BinaryReader reader;
             MemoryStream input = new MemoryStream(Bytes);
             reader = new BinaryReader(input);
@@ -101,8 +98,7 @@ namespace HashFixer
             data = reader.ReadBytes(Length);
             reader.Close();
             input.Close();
-            result = this.Compute(data, 0);
-            return result;
+            return this.Compute(data, 0);
         }
 
         /// <summary>
@@ -114,49 +110,41 @@ namespace HashFixer
         {
             byte[] data;
             BinaryReader reader;
-            byte[] result;
             reader = new BinaryReader(Stream);
             reader.BaseStream.Position = 0L;
             data = reader.ReadBytes((int)Stream.Length);
             reader.Close();
-            result = this.Compute(data, 0);
-            return result;
+            return this.Compute(data, 0);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeStreamRange(System.IO.Stream Stream, long Offset, int Length)
         {
             byte[] data;
             BinaryReader reader;
-            byte[] result;
             reader = new BinaryReader(Stream);
             reader.BaseStream.Position = Offset;
             data = reader.ReadBytes(Length);
             reader.Close();
-            result = this.Compute(data, 0);
-            return result;
+            return this.Compute(data, 0);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeFile(string File)
         {
             byte[] data;
-            byte[] result;
             data = MyProject.Computer.FileSystem.ReadAllBytes(File);
-            result = Compute(data, 0);
-            return result;
+            return Compute(data, 0);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeFileRange(string File, long Offset, int Length)
         {
             byte[] data;
-            byte[] result;
             BinaryReader reader;
             FileStream input = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
             reader = new BinaryReader(input);
             reader.BaseStream.Position = Offset;
             data = reader.ReadBytes(Length);
             reader.Close();
-            result = this.Compute(data, 0);
-            return result;
+            return this.Compute(data, 0);
         }
 
         /// <summary>
@@ -165,9 +153,7 @@ namespace HashFixer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string DecodeBase64(string str)
         {
-            string text;
-            text = Encoding.ASCII.GetString(Convert.FromBase64String(str));
-            return text;
+            return Encoding.ASCII.GetString(Convert.FromBase64String(str));
         }
 
 

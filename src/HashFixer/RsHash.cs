@@ -30,7 +30,6 @@ namespace HashFixer
             // position its own weight, so swapping two bytes usually changes the result.
             uint multiplier = 378551;
             factor = 63689;
-            byte[] result;
             uint hash = 0;
             byte value;
             int index;
@@ -42,7 +41,7 @@ namespace HashFixer
                     value = source[index];
                     // hash starts at 0, so the first byte is added unweighted. Example: input 05
                     // returns 00 00 00 05, and empty input returns 00 00 00 00.
-                    hash = (uint)((hash * factor) + value);
+                    hash = (hash * factor) + value;
                     // This update must come after the multiply-and-add. Doing it first would
                     // weight every byte with the next factor and change every stored value.
                     factor *= multiplier;
@@ -52,8 +51,7 @@ namespace HashFixer
             // little-endian hosts.
             bytes = BitConverter.GetBytes(hash);
             Array.Reverse(bytes);
-            result = bytes;
-            return result;
+            return bytes;
         }
 
         /// <summary>
@@ -64,7 +62,6 @@ namespace HashFixer
         public byte[] ComputeRange(byte[] Bytes, long Offset, int Length)
         {
             byte[] data;
-            byte[] result;
             BinaryReader reader;
             MemoryStream input = new MemoryStream(Bytes);
             reader = new BinaryReader(input);
@@ -72,8 +69,7 @@ namespace HashFixer
             data = reader.ReadBytes(Length);
             reader.Close();
             input.Close();
-            result = this.Compute(data);
-            return result;
+            return this.Compute(data);
         }
 
         /// <summary>
@@ -84,13 +80,11 @@ namespace HashFixer
         {
             byte[] data;
             BinaryReader reader;
-            byte[] result;
             reader = new BinaryReader(Stream);
             reader.BaseStream.Position = 0L;
             data = reader.ReadBytes((int)Stream.Length);
             reader.Close();
-            result = this.Compute(data);
-            return result;
+            return this.Compute(data);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -98,45 +92,37 @@ namespace HashFixer
         {
             byte[] data;
             BinaryReader reader;
-            byte[] result;
             reader = new BinaryReader(Stream);
             reader.BaseStream.Position = Offset;
             data = reader.ReadBytes(Length);
             reader.Close();
-            result = this.Compute(data);
-            return result;
+            return this.Compute(data);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeFile(string File)
         {
             byte[] data;
-            byte[] result;
             data = MyProject.Computer.FileSystem.ReadAllBytes(File);
-            result = Compute(data);
-            return result;
+            return Compute(data);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] ComputeFileRange(string File, long Offset, int Length)
         {
             byte[] data;
-            byte[] result;
             BinaryReader reader;
             FileStream input = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
             reader = new BinaryReader(input);
             reader.BaseStream.Position = Offset;
             data = reader.ReadBytes(Length);
             reader.Close();
-            result = this.Compute(data);
-            return result;
+            return this.Compute(data);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string DecodeBase64(string str)
         {
-            string text;
-            text = Encoding.ASCII.GetString(Convert.FromBase64String(str));
-            return text;
+            return Encoding.ASCII.GetString(Convert.FromBase64String(str));
         }
     }
 }
