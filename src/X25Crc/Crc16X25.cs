@@ -22,7 +22,7 @@ namespace X25Crc {
         public Crc16X25() {
             // Fixed 32 by 8 lookup table for the byte-at-a-time update. Changing any entry changes
             // every checksum this class returns, including those already stored in files.
-            ushort[] crcctt = new ushort[] {
+            crctab = new ushort[] {
                 0, 4489, 8978, 12955, 17956, 22445, 25910, 29887,
                 35912, 40385, 44890, 48851, 51820, 56293, 59774, 63735,
                 4225, 264, 13203, 8730, 22181, 18220, 30135, 25662,
@@ -56,7 +56,6 @@ namespace X25Crc {
                 63375, 58886, 54429, 50452, 45483, 40994, 37561, 33584,
                 31687, 27214, 22741, 18780, 15843, 11370, 7921, 3960
             };
-            crctab = crcctt;
         }
         #endregion
         #region Methods
